@@ -1,0 +1,12 @@
+using std;
+
+/// <summary>
+/// Holds no state.
+/// </summary>
+class StringHelpers
+{
+    public StringHelpers()
+    {
+        
+    }
+}

@@ -1,0 +1,147 @@
+using MachineAudioLib;
+using System;
+using ZalbeRia.MA;
+using LorlaviaCommon;
+
+namespace ZalbeRia
+{
+    public partial class AudioProcessor : IDisposable
+    {
+        /// <summary>
+        /// Owns the native processor and forwards its results events to managed subscribers.
+        /// </summary>
+        private unsafe XAudioSDK.AudioProcessor* pImpl;
+        private EventHandler<AudioResultsReadyEventArgs> resultsReady;
+        private unsafe AudioResultsEventHandler* pEventsHandler;
+        private ZalbeRia.MA.IMAParameters parameters;
+        private IAudioFrameSource attachedSource;
+
+        /// <summary>
+        /// The sink is removed before the processor is destroyed, so no callback reaches a
+        /// half-freed object.
+        /// </summary>
+        private unsafe void ReleaseResources()
+        {
+            XAudioSDK.AudioProcessor* p;
+
+            // The sink removal runs even when pImpl is null, so it must accept a null processor.
+            NativeMethods.RemoveResultsSink(this.pImpl, (XAudioSDK.AudioResultsEventSink*)this.pEventsHandler);
+            
+            XAudioSDK.AudioProcessor* p2 = this.pImpl;
+            if (p2 != null)
+            {
+                p = p2;
+                NativeMethods.DestroyAudioProcessor(p);
+                
+                // The processor's 16-byte block is freed but pImpl is not cleared, so a second
+                // Dispose repeats the release.
+                NativeMethods.Delete((void*)p, 16ul);
+            }
+        }
+
+        public unsafe uint FramesToBuffer
+        {
+            get
+            {
+                return NativeMethods.GetFramesToBuffer(this.pImpl);
+            }
+        }
+
+        public unsafe bool LowPassFilterEnabled
+        {
+            [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+            get
+            {
+                return NativeMethods.GetLowPassFilterEnabled(this.pImpl);
+            }
+        }
+
+
+        public unsafe float LowPassFilterFrequency
+        {
+            get
+            {
+                return NativeMethods.GetLowPassFilterFrequency(this.pImpl);
+            }
+        }
+
+          public unsafe bool HighPassFilterEnabled
+        {
+            [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+            get
+            {
+                return NativeMethods.GetHighPassFilterEnabled(this.pImpl);
+            }
+        }
+
+
+        public unsafe float HighPassFilterFrequency
+        {
+            get
+            {
+                return NativeMethods.GetHighPassFilterFrequency(this.pImpl);
+            }
+        }
+
+        public unsafe uint FFTSize
+        {
+            get
+            {
+                return NativeMethods.GetFFTSize(this.pImpl);
+            }
+        }
+
+        /// <summary>
+        /// Creates the parameters on first use and caches them; later calls return the same
+        /// instance.
+        /// </summary>
+        public IMAParameters GetParameters()
+        {
+            if (parameters == null)
+            {
+                parameters = this.MakeParameters();
+            }
+            return parameters;
+        }
+
+        
+        public event EventHandler<AudioResultsReadyEventArgs> AudioResultsReady
+        {
+            add
+            {
+                this.resultsReady = (EventHandler<AudioResultsReadyEventArgs>)global::System.Delegate.Combine(this.resultsReady, value);
+            }
+            remove
+            {
+                this.resultsReady = (EventHandler<AudioResultsReadyEventArgs>)
+                    global::System.Delegate.Remove(this.resultsReady, value);
+            }
+        }
+
+        /// <summary>
+        /// Each callback wraps the native arguments in a new disposable object, and subscribers are
+        /// responsible for disposing it.
+        /// </summary>
+        private unsafe void HandleResultsReady(XAudioSDK.AudioResultsReadyEventArgs* args)
+        {
+            if (this.resultsReady != null)
+            {
+                this.resultsReady.Invoke(this, new AudioResultsReadyEventArgs(args));
+            }
+        }
+
+        protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]bool disposing)
+        {
+            if (disposing)
+            {
+                this.ReleaseResources();
+            }
+        }
+
+        public void Dispose()
+        {
+            this.Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using System.Runtime.ExceptionServices;
+
+namespace BrataLix.MV
+{
+    /// <summary>
+    /// Parameters for WeldPool operations
+    /// </summary>
+    public class WeldPoolParameters : MVParameters
+    {
+        /// <summary>
+        /// Constructor wrapping an existing MVParameters object
+        /// </summary>
+        /// <param name="mvParams">Pointer to MVParameters</param>
+        public unsafe WeldPoolParameters(MachineVisionLib.CMVParameters* mvParams)
+            : base(mvParams) 
+        { 
+        }
+
+        /// <summary>
+        /// Constructs internal MVParameters object and assigns it to this object
+        /// </summary>
+        public unsafe WeldPoolParameters()
+            : base()
+        { 
+        }
+    }
+
+}

@@ -1,0 +1,8 @@
+using System;
+
+/// <summary>
+/// String helper methods.
+/// </summary>
+class StringHelpers
+{
+}

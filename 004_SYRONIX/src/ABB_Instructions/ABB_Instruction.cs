@@ -1,0 +1,20 @@
+using System;
+
+namespace SYRONIX.ABB_Instructions
+{
+    public abstract class ABB_Instruction
+    {
+        protected ABB_Instruction()
+        {
+
+        }
+
+        public abstract bool IsValid { get; }
+
+        public abstract ABB_Instruction Duplicate();
+
+        public abstract String Write_RAPID_Instruction();
+
+        public abstract int InstructionID { get; }
+    }
+}

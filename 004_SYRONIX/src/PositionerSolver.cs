@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+
+using Grasshopper.Kernel.Data;
+using Grasshopper.Kernel.Types;
+using Rhino.Geometry;
+
+namespace SYRONIX
+{
+    public abstract class PositionerSolver
+    {
+        protected List<GH_Plane> PositionerJPls_List;
+        public GH_Structure<GH_Plane> Positioner_JPlnsGroup_Oriented_at_Targets;
+        public ABB_DataTypes.WobjData Pos_WObjData { get; set; }
+        public Plane Pos_FCPL { get; set; }
+        /// <summary>
+        /// Shares, not copies, the positioner's joint-plane list, so later changes to that list are
+        /// seen here.
+        /// </summary>
+        public PositionerSolver(Positioner a)
+        {
+            this.PositionerJPls_List = a.PositionerJPls_List;
+            // Starts empty; subclasses fill it with joint planes per target path.
+            this.Positioner_JPlnsGroup_Oriented_at_Targets = new GH_Structure<GH_Plane>();
+        }
+        ///<summary>
+        /// To get positioner joint planes at robot traget join plane. 
+        /// This is used to solve back to Mechanism system.
+        ///</summary>
+        public abstract GH_Structure<GH_Plane> Get_Robtargets_on_Single_Axis_Positioner(string robTname,
+            GH_Structure<GH_Plane> refTargetPls, Plane sourcePln, Plane plane_for_adjustment);
+    }
+}

@@ -1,0 +1,49 @@
+using System;
+using System.Runtime.CompilerServices;
+using Grasshopper.Kernel;
+using Grasshopper;
+
+namespace SYRONIX.Utils
+{
+    /// <summary>
+    /// Builds paths relative to the folder holding the loaded plug-in assembly.
+    /// </summary>
+    public static class SYRONIXDirectory
+    {
+        private static Guid ComponentID = new Guid("fba45905-4167-48b8-9b17-041e2519ba15"); // 어셈블리 GUID
+        /// <summary>
+        /// These fields are initialised once when the class is first used, so the assembly must
+        /// already be registered with the component server at that point.
+        /// </summary>
+        private static GH_AssemblyInfo SYRONIXAssemblyGUI = Instances.ComponentServer.FindAssembly(ComponentID);
+        private static string ComponentLocation = SYRONIXAssemblyGUI.Location;
+        /// <summary>
+        /// Splitting on '/' only strips the file name when Location uses forward slashes. With a
+        /// backslashed path the array has one element, and every method returns null or a bare
+        /// suffix.
+        /// </summary>
+        private static string[] SYRONIXFile = ComponentLocation.Split('/');
+        //Requiered Directories
+        static string GERTYpath = null;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+
+        public static string SYRONIXDir()
+        { for (int i = 0; i < SYRONIXFile.Length - 1; i++) { if (i == 0) GERTYpath = SYRONIXFile[i]; else GERTYpath = GERTYpath + "/" + SYRONIXFile[i]; } return GERTYpath; }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+
+        public static string SYRONIXLicDir()
+        { for (int i = 0; i < SYRONIXFile.Length - 1; i++) { if (i == 0) GERTYpath = SYRONIXFile[i]; else GERTYpath = GERTYpath + "/" + SYRONIXFile[i]; } return GERTYpath + "/License";}
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+
+        public static string TPSiXMLDir()
+        { for (int i = 0; i < SYRONIXFile.Length - 1; i++) { if (i == 0) GERTYpath = SYRONIXFile[i]; else GERTYpath = GERTYpath + "/" + SYRONIXFile[i]; } return GERTYpath + "/XMLSys"; }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+
+        public static string TPSXMLDir()
+        { for (int i = 0; i < SYRONIXFile.Length - 1; i++) { if (i == 0) GERTYpath = SYRONIXFile[i]; else GERTYpath = GERTYpath + "/" + SYRONIXFile[i]; } return GERTYpath + "/resources"; }
+    }
+}
