@@ -1,0 +1,139 @@
+// Stand-in for WMI (System.Management), which Windows serves and Mono does not implement.
+// It answers the three classes the product queries from this machine's own state:
+// Win32_NetworkAdapterConfiguration from System.Net.NetworkInformation, Win32_PhysicalMedia
+// and Win32_USBHub from what Linux exposes under /sys, or nothing.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.NetworkInformation;
+
+namespace System.Management
+{
+    public class PropertyData
+    {
+        internal PropertyData(string name, object value) { Name = name; Value = value; }
+        public string Name { get; }
+        public object Value { get; }
+    }
+
+    public class PropertyDataCollection
+    {
+        private readonly Dictionary<string, object> values;
+        internal PropertyDataCollection(Dictionary<string, object> values) { this.values = values; }
+        public PropertyData this[string name]
+        {
+            get
+            {
+                if (!values.TryGetValue(name, out object value)) throw new ManagementException("Not found");
+                return new PropertyData(name, value);
+            }
+        }
+    }
+
+    public class ManagementException : Exception
+    {
+        public ManagementException(string message) : base(message) { }
+    }
+
+    public class ManagementObject
+    {
+        internal ManagementObject(Dictionary<string, object> values) { Properties = new PropertyDataCollection(values); }
+        public PropertyDataCollection Properties { get; }
+        public object this[string propertyName] => Properties[propertyName].Value;
+    }
+
+    public class ManagementObjectCollection : IEnumerable
+    {
+        private readonly List<ManagementObject> items;
+        internal ManagementObjectCollection(List<ManagementObject> items) { this.items = items; }
+        public int Count => items.Count;
+        public IEnumerator GetEnumerator() => items.GetEnumerator();
+    }
+
+    public class ManagementClass
+    {
+        private readonly string className;
+        public ManagementClass(string path) { className = path; }
+        public ManagementObjectCollection GetInstances() => Wmi.Query(className);
+    }
+
+    public class ManagementObjectSearcher
+    {
+        private readonly string className;
+        public ManagementObjectSearcher(string queryString)
+        {
+            // "Select * From <class>": the class is the word after FROM.
+            string[] words = queryString.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            int from = Array.FindIndex(words, w => w.Equals("from", StringComparison.OrdinalIgnoreCase));
+            className = from >= 0 && from + 1 < words.Length ? words[from + 1] : "";
+        }
+        public ManagementObjectCollection Get() => Wmi.Query(className);
+    }
+
+    internal static class Wmi
+    {
+        internal static ManagementObjectCollection Query(string className)
+        {
+            IEnumerable<Dictionary<string, object>> rows;
+            switch (className.ToLowerInvariant())
+            {
+                case "win32_networkadapterconfiguration": rows = Adapters(); break;
+                case "win32_physicalmedia": rows = Disks(); break;
+                case "win32_usbhub": rows = UsbDevices(); break;
+                default: throw new ManagementException("Invalid class " + className);
+            }
+            return new ManagementObjectCollection(rows.Select(r => new ManagementObject(r)).ToList());
+        }
+
+        private static Dictionary<string, object> Row() => new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+
+        private static IEnumerable<Dictionary<string, object>> Adapters()
+        {
+            foreach (NetworkInterface nic in NetworkInterface.GetAllNetworkInterfaces())
+            {
+                IPInterfaceProperties props = nic.GetIPProperties();
+                string[] addresses = props.UnicastAddresses.Select(a => a.Address.ToString()).ToArray();
+                bool dhcp = false;
+                try { dhcp = props.GetIPv4Properties()?.IsDhcpEnabled ?? false; } catch (Exception) { }
+                Dictionary<string, object> row = Row();
+                row["Description"] = nic.Description;
+                row["IPEnabled"] = nic.OperationalStatus == OperationalStatus.Up && addresses.Length > 0;
+                row["IPAddress"] = addresses.Length > 0 ? addresses : null;
+                row["DHCPEnabled"] = dhcp;
+                yield return row;
+            }
+        }
+
+        private static string ReadTrimmed(string path) => File.Exists(path) ? File.ReadAllText(path).Trim() : null;
+
+        private static IEnumerable<Dictionary<string, object>> Disks()
+        {
+            if (!Directory.Exists("/sys/block")) yield break;
+            foreach (string dir in Directory.GetDirectories("/sys/block"))
+            {
+                string serial = ReadTrimmed(Path.Combine(dir, "device/serial"));
+                Dictionary<string, object> row = Row();
+                row["Tag"] = "/dev/" + Path.GetFileName(dir);
+                row["SerialNumber"] = serial;
+                yield return row;
+            }
+        }
+
+        private static IEnumerable<Dictionary<string, object>> UsbDevices()
+        {
+            if (!Directory.Exists("/sys/bus/usb/devices")) yield break;
+            foreach (string dir in Directory.GetDirectories("/sys/bus/usb/devices"))
+            {
+                string vendor = ReadTrimmed(Path.Combine(dir, "idVendor"));
+                string product = ReadTrimmed(Path.Combine(dir, "idProduct"));
+                if (vendor == null || product == null) continue;
+                string serial = ReadTrimmed(Path.Combine(dir, "serial")) ?? Path.GetFileName(dir);
+                Dictionary<string, object> row = Row();
+                row["DeviceID"] = $"USB\\VID_{vendor.ToUpperInvariant()}&PID_{product.ToUpperInvariant()}\\{serial}";
+                yield return row;
+            }
+        }
+    }
+}
