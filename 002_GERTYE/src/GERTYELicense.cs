@@ -9,7 +9,7 @@ namespace GERTYE
     {
         public static string SYRONIXDecrypt(string InputText)
         {
-            var EncryptedBytes = Convert.FromBase64String(InputText.Substring(11, InputText.Length - 12));
+            var EncryptedBytes = Convert.FromBase64String(InputText.Substring(12));
 
             var Salt = Convert.FromBase64String(InputText.Substring(0, 11) + "=");
 

@@ -17,6 +17,8 @@ using System.Management;
 
 using Grasshopper.Kernel.Types;
 
+[assembly: InternalsVisibleTo("002_GERTYE")]
+
 namespace SYRONIX.Utils
 {
     #region SYRONIX License data_structure
@@ -94,6 +96,11 @@ namespace SYRONIX.Utils
         #region License crucial bridge_ Encrypt/Decrypt
 
         private static string enKey_License = "LICENSE_KEY_PLACEHOLDER";
+
+        /// <summary>
+        /// The licence key, for the licence decrypt of 002_GERTYE.
+        /// </summary>
+        internal static string Password => enKey_License;
 
         /// <summary>
         /// syronix License_R
@@ -355,7 +362,7 @@ namespace SYRONIX.Utils
 
             string finalPW = EncryptedData;
 
-            return finalPW.Insert(0, saltInString.Replace("+", "")); //to delete<+>1
+            return finalPW.Insert(0, saltInString);
         }
 
          public static byte[] ConvertDoubleToByteArray(double d)
@@ -371,7 +378,7 @@ namespace SYRONIX.Utils
         {
             RijndaelManaged RijndaelCipher = new RijndaelManaged();
 
-            byte[] EncryptedData = Convert.FromBase64String(InputText.Substring(11, InputText.Length - 12));
+            byte[] EncryptedData = Convert.FromBase64String(InputText.Substring(12));
             byte[] saltByteArray = Convert.FromBase64String(InputText.Substring(0, 11) + "=");
 
             PasswordDeriveBytes SecretKey = new PasswordDeriveBytes(enKey_License, saltByteArray);
