@@ -1,0 +1,161 @@
+// Stand-in for RhinoCommon (Rhino.Geometry.Brep, BrepFace, BrepEdge): a Brep is held as its faces, each a point grid
+// (a box gives six planar faces), with the edges where face boundaries meet; it meshes as those grids.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Rhino.Geometry.Collections;
+
+namespace Rhino.Geometry
+{
+    [Serializable]
+    public class Brep : GeometryBase
+    {
+        internal readonly List<BrepFace> FaceItems = new List<BrepFace>();
+        internal readonly List<BrepEdge> EdgeItems = new List<BrepEdge>();
+
+        public Brep() { }
+
+        public BrepFaceList Faces => new BrepFaceList(this);
+        public BrepEdgeList Edges => new BrepEdgeList(this);
+        public override bool IsValid => FaceItems.Count > 0;
+        public bool IsSolid => EdgeItems.Count > 0 && EdgeItems.All(e => e.FaceIndices.Count == 2);
+        internal override IEnumerable<Point3d> SpanPoints => FaceItems.SelectMany(f => f.Grid.Cast<Point3d>());
+
+        internal void AddFace(Point3d[,] grid)
+        {
+            FaceItems.Add(new BrepFace(this, FaceItems.Count, grid));
+            BuildEdges();
+        }
+
+        /// <summary>Edges: each face's four grid borders, merged where two faces share one.</summary>
+        internal void BuildEdges()
+        {
+            EdgeItems.Clear();
+            foreach (BrepFace face in FaceItems)
+            {
+                Point3d[,] g = face.Grid;
+                int nu = g.GetLength(0), nv = g.GetLength(1);
+                var borders = new[]
+                {
+                    Enumerable.Range(0, nu).Select(i => g[i, 0]), Enumerable.Range(0, nv).Select(j => g[nu - 1, j]),
+                    Enumerable.Range(0, nu).Select(i => g[nu - 1 - i, nv - 1]), Enumerable.Range(0, nv).Select(j => g[0, nv - 1 - j]),
+                };
+                foreach (var border in borders)
+                {
+                    var pts = border.ToList();
+                    if (pts.Zip(pts.Skip(1), (a, b) => a.DistanceTo(b)).Sum() <= RhinoMath.ZeroTolerance) continue;
+                    BrepEdge shared = EdgeItems.FirstOrDefault(e => e.SameShape(pts));
+                    if (shared != null) { if (!shared.FaceIndices.Contains(face.FaceIndex)) shared.FaceIndices.Add(face.FaceIndex); }
+                    else EdgeItems.Add(new BrepEdge(this, EdgeItems.Count, pts, face.FaceIndex));
+                }
+            }
+        }
+
+        public override bool Transform(Transform xform)
+        {
+            foreach (BrepFace f in FaceItems) f.Transform(xform);
+            BuildEdges();
+            return true;
+        }
+
+        public override GeometryBase Duplicate() => DuplicateBrep();
+
+        public Brep DuplicateBrep()
+        {
+            var b = new Brep();
+            foreach (BrepFace f in FaceItems) b.FaceItems.Add(new BrepFace(b, b.FaceItems.Count, (Point3d[,])f.Grid.Clone()) { Domains = (Interval[])f.Domains.Clone() });
+            b.BuildEdges();
+            return b;
+        }
+
+        /// <summary>The box's six sides as planar faces whose normals point out.</summary>
+        public static Brep CreateFromBox(Box box)
+        {
+            if (!box.IsValid) return null;
+            var brep = new Brep();
+            foreach (var (corner, u, v) in Mesh.BoxSides(box)) brep.FaceItems.Add(new BrepFace(brep, brep.FaceItems.Count, Mesh.SideGrid(corner, u, v, 1, 1)));
+            brep.BuildEdges();
+            return brep;
+        }
+
+        public static Brep CreateFromBox(BoundingBox box) => CreateFromBox(new Box(box));
+
+        /// <summary>The faces' grids as one quad mesh.</summary>
+        internal Mesh ToMesh()
+        {
+            var mesh = new Mesh();
+            foreach (BrepFace f in FaceItems) mesh.AppendGrid(f.Grid);
+            mesh.Normals.ComputeNormals();
+            return mesh;
+        }
+    }
+
+    [Serializable]
+    public class BrepFace : Surface
+    {
+        internal BrepFace(Brep brep, int index, Point3d[,] grid) : base(grid) { Brep = brep; FaceIndex = index; }
+        public Brep Brep { get; }
+        public int FaceIndex { get; }
+        public Brep DuplicateFace(bool duplicateMeshes)
+        {
+            var b = new Brep();
+            b.FaceItems.Add(new BrepFace(b, 0, (Point3d[,])Grid.Clone()) { Domains = (Interval[])Domains.Clone() });
+            b.BuildEdges();
+            return b;
+        }
+    }
+
+    [Serializable]
+    public class BrepEdge : Curve
+    {
+        internal readonly List<int> FaceIndices = new List<int>();
+
+        internal BrepEdge(Brep brep, int index, IEnumerable<Point3d> points, int faceIndex)
+        {
+            Brep = brep; EdgeIndex = index;
+            SetPoints(points);
+            FaceIndices.Add(faceIndex);
+        }
+
+        public Brep Brep { get; }
+        public int EdgeIndex { get; }
+        public int[] AdjacentFaces() => FaceIndices.ToArray();
+
+        internal bool SameShape(List<Point3d> points)
+        {
+            const double tol = 1e-9;
+            if (points.Count != Pts.Count) return false;
+            bool forward = true, backward = true;
+            for (int i = 0; i < points.Count; i++)
+            {
+                forward &= points[i].DistanceTo(Pts[i]) <= tol;
+                backward &= points[i].DistanceTo(Pts[Pts.Count - 1 - i]) <= tol;
+            }
+            return forward || backward;
+        }
+    }
+}
+
+namespace Rhino.Geometry.Collections
+{
+    public class BrepFaceList : IEnumerable<BrepFace>
+    {
+        readonly Brep brep;
+        internal BrepFaceList(Brep brep) { this.brep = brep; }
+        public int Count => brep.FaceItems.Count;
+        public BrepFace this[int index] => brep.FaceItems[index];
+        public IEnumerator<BrepFace> GetEnumerator() => brep.FaceItems.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public class BrepEdgeList : IEnumerable<BrepEdge>
+    {
+        readonly Brep brep;
+        internal BrepEdgeList(Brep brep) { this.brep = brep; }
+        public int Count => brep.EdgeItems.Count;
+        public BrepEdge this[int index] => brep.EdgeItems[index];
+        public IEnumerator<BrepEdge> GetEnumerator() => brep.EdgeItems.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+}

@@ -1,0 +1,137 @@
+// Stand-in for RhinoCommon (Rhino.Geometry.Quaternion): A + B*i + C*j + D*k, with real maths for rotations.
+using System;
+
+namespace Rhino.Geometry
+{
+    [Serializable]
+    public struct Quaternion : IEquatable<Quaternion>
+    {
+        public Quaternion(double a, double b, double c, double d) { A = a; B = b; C = c; D = d; }
+
+        public double A { get; set; }
+        public double B { get; set; }
+        public double C { get; set; }
+        public double D { get; set; }
+
+        public static Quaternion Identity => new Quaternion(1, 0, 0, 0);
+        public static Quaternion Zero => new Quaternion(0, 0, 0, 0);
+        public Quaternion Conjugate => new Quaternion(A, -B, -C, -D);
+        public Vector3d Vector => new Vector3d(B, C, D);
+        public double Scalar => A;
+        public double Length => Math.Sqrt(A * A + B * B + C * C + D * D);
+        public bool IsValid => RhinoMath.IsValidDouble(A) && RhinoMath.IsValidDouble(B) && RhinoMath.IsValidDouble(C) && RhinoMath.IsValidDouble(D);
+
+        public Quaternion Inverse
+        {
+            get { double l2 = A * A + B * B + C * C + D * D; return l2 > 0 ? Conjugate * (1.0 / l2) : Zero; }
+        }
+
+        public bool Unitize()
+        {
+            double l = Length;
+            if (!(l > 0)) return false;
+            A /= l; B /= l; C /= l; D /= l;
+            return true;
+        }
+
+        /// <summary>Rotation by an angle around an axis.</summary>
+        public static Quaternion Rotation(double angle, Vector3d axisOfRotation)
+        {
+            if (!axisOfRotation.Unitize()) return Identity;
+            double s = Math.Sin(0.5 * angle);
+            return new Quaternion(Math.Cos(0.5 * angle), s * axisOfRotation.X, s * axisOfRotation.Y, s * axisOfRotation.Z);
+        }
+
+        /// <summary>Rotation that turns plane0's axes into plane1's axes (origins ignored).</summary>
+        public static Quaternion Rotation(Plane plane0, Plane plane1)
+        {
+            var m = new double[3, 3];
+            Vector3d[] a = { plane0.XAxis, plane0.YAxis, plane0.ZAxis }, b = { plane1.XAxis, plane1.YAxis, plane1.ZAxis };
+            for (int i = 0; i < 3; i++)
+                for (int j = 0; j < 3; j++)
+                    m[i, j] = b[0][i] * a[0][j] + b[1][i] * a[1][j] + b[2][i] * a[2][j];
+            return FromMatrix(m);
+        }
+
+        static Quaternion FromMatrix(double[,] m)
+        {
+            double trace = m[0, 0] + m[1, 1] + m[2, 2];
+            Quaternion q;
+            if (trace > 0)
+            {
+                double s = 2 * Math.Sqrt(trace + 1);
+                q = new Quaternion(0.25 * s, (m[2, 1] - m[1, 2]) / s, (m[0, 2] - m[2, 0]) / s, (m[1, 0] - m[0, 1]) / s);
+            }
+            else if (m[0, 0] > m[1, 1] && m[0, 0] > m[2, 2])
+            {
+                double s = 2 * Math.Sqrt(1 + m[0, 0] - m[1, 1] - m[2, 2]);
+                q = new Quaternion((m[2, 1] - m[1, 2]) / s, 0.25 * s, (m[0, 1] + m[1, 0]) / s, (m[0, 2] + m[2, 0]) / s);
+            }
+            else if (m[1, 1] > m[2, 2])
+            {
+                double s = 2 * Math.Sqrt(1 + m[1, 1] - m[0, 0] - m[2, 2]);
+                q = new Quaternion((m[0, 2] - m[2, 0]) / s, (m[0, 1] + m[1, 0]) / s, 0.25 * s, (m[1, 2] + m[2, 1]) / s);
+            }
+            else
+            {
+                double s = 2 * Math.Sqrt(1 + m[2, 2] - m[0, 0] - m[1, 1]);
+                q = new Quaternion((m[1, 0] - m[0, 1]) / s, (m[0, 2] + m[2, 0]) / s, (m[1, 2] + m[2, 1]) / s, 0.25 * s);
+            }
+            q.Unitize();
+            return q;
+        }
+
+        /// <summary>Rotates a vector: q v q*.</summary>
+        public Vector3d Rotate(Vector3d v)
+        {
+            Quaternion q = this;
+            if (!q.Unitize()) return v;
+            return (q * new Quaternion(0, v.X, v.Y, v.Z) * q.Conjugate).Vector;
+        }
+
+        /// <summary>The world XY frame rotated by this quaternion, at the origin.</summary>
+        public bool GetRotation(out Plane plane)
+        {
+            plane = Plane.WorldXY;
+            if (!(Length > 0)) return false;
+            plane = new Plane(Point3d.Origin, Rotate(Vector3d.XAxis), Rotate(Vector3d.YAxis));
+            return true;
+        }
+
+        public bool GetRotation(out double angle, out Vector3d axis)
+        {
+            Quaternion q = this;
+            angle = 0; axis = Vector3d.ZAxis;
+            if (!q.Unitize()) return false;
+            Vector3d v = q.Vector;
+            double s = v.Length;
+            angle = 2 * Math.Atan2(s, q.A);
+            if (s > 0) axis = v / s;
+            return true;
+        }
+
+        public bool GetRotation(out Transform xform)
+        {
+            xform = Transform.Identity;
+            if (!GetRotation(out Plane plane)) return false;
+            xform = Transform.PlaneToPlane(Plane.WorldXY, plane);
+            return true;
+        }
+
+        public static Quaternion operator *(Quaternion p, Quaternion q) => new Quaternion(
+            p.A * q.A - p.B * q.B - p.C * q.C - p.D * q.D,
+            p.A * q.B + p.B * q.A + p.C * q.D - p.D * q.C,
+            p.A * q.C - p.B * q.D + p.C * q.A + p.D * q.B,
+            p.A * q.D + p.B * q.C - p.C * q.B + p.D * q.A);
+
+        public static Quaternion operator *(Quaternion q, double t) => new Quaternion(q.A * t, q.B * t, q.C * t, q.D * t);
+        public static Quaternion operator +(Quaternion p, Quaternion q) => new Quaternion(p.A + q.A, p.B + q.B, p.C + q.C, p.D + q.D);
+        public static Quaternion operator -(Quaternion p, Quaternion q) => new Quaternion(p.A - q.A, p.B - q.B, p.C - q.C, p.D - q.D);
+        public static bool operator ==(Quaternion p, Quaternion q) => p.A == q.A && p.B == q.B && p.C == q.C && p.D == q.D;
+        public static bool operator !=(Quaternion p, Quaternion q) => !(p == q);
+        public bool Equals(Quaternion other) => this == other;
+        public override bool Equals(object obj) => obj is Quaternion q && this == q;
+        public override int GetHashCode() => A.GetHashCode() ^ (B.GetHashCode() * 397) ^ (C.GetHashCode() * 7919) ^ (D.GetHashCode() * 104729);
+        public override string ToString() => Format.Of(A, B, C, D);
+    }
+}
