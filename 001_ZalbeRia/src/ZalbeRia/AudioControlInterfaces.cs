@@ -10,6 +10,19 @@ namespace ZalbeRia
         /// not keep it beyond the lifetime of the source.
         /// </summary>
         unsafe XAudioSDK.IAudioFrameEventSource* GetNativeFrameSource();
+
+        /// <summary>
+        /// The encoding of the frames the native source delivers.
+        /// </summary>
+        AudioFormat GetNativeAudioFormat();
+    }
+
+    /// <summary>
+    /// Encodings of the frames an audio source delivers.
+    /// </summary>
+    public enum AudioFormat
+    {
+        UncompressedPCM = 0,
     }
 
     /// <summary>

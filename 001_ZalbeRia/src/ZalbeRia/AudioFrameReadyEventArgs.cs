@@ -3,7 +3,7 @@ namespace ZalbeRia
     /// <summary>
     /// Carries the index of a produced frame and its managed wrapper.
     /// </summary>
-    public class AudioFrameReadyEventArgs : System.EventArgs
+    public partial class AudioFrameReadyEventArgs : System.EventArgs
     {
         private int frameIndex;
         private AudioFrame frame;

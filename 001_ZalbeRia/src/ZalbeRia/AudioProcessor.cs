@@ -37,6 +37,10 @@ namespace ZalbeRia
                 // Dispose repeats the release.
                 NativeMethods.Delete((void*)p, 16ul);
             }
+
+            // The sink block made by the constructor is freed once no processor can call it.
+            NativeMethods.Delete((void*)this.pEventsHandler, (ulong)sizeof(AudioResultsEventHandler));
+            this.pEventsHandler = null;
         }
 
         public unsafe uint FramesToBuffer

@@ -6,7 +6,7 @@ namespace ZalbeRia
     /// Owns a native copy of the results-ready arguments along with its timestamp and processed
     /// frame.
     /// </summary>
-    public class AudioResultsReadyEventArgs : EventArgs, IDisposable
+    public partial class AudioResultsReadyEventArgs : EventArgs, IDisposable
     {
         private bool disposed;
         private unsafe XAudioSDK.AudioResultsReadyEventArgs* nativeArgs;
@@ -17,6 +17,10 @@ namespace ZalbeRia
         {
             if (!this.disposed)
             {
+                if (this.processedFrame != null)
+                {
+                    this.processedFrame.Dispose();
+                }
                 this.ReleaseNative();
                 this.disposed = true;
             }

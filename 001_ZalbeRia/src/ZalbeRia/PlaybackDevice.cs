@@ -7,7 +7,7 @@ namespace ZalbeRia
     /// <summary>
     /// Owns a native output device; every call depends on pImpl being valid.
     /// </summary>
-    public class PlaybackDevice : IVolumeControl, ICutoffFilterControl, IEqualizerControl, IDisposable
+    public partial class PlaybackDevice : IVolumeControl, ICutoffFilterControl, IEqualizerControl, IDisposable
     {
         private unsafe XAudioSDK.PlaybackDevice* pImpl;
 

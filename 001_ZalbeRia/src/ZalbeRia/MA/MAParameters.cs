@@ -6,7 +6,7 @@ namespace ZalbeRia.MA
     /// Holds the native parameters without owning them; every accessor checks for null first.
     /// </summary>
     [Serializable()]
-    public class MAParameters : IMAParameters, IDisposable
+    public partial class MAParameters : IMAParameters, IDisposable
     {
         protected unsafe MachineAudioLib.CMAParameters* _maParams;
 

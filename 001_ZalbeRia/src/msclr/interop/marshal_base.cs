@@ -4,7 +4,7 @@ namespace msclr.interop
     /// Owns every conversion node added to the clean-up list and releases them together when the
     /// context is disposed.
     /// </summary>
-    class marshal_context : System.IDisposable
+    partial class marshal_context : System.IDisposable
     {
         /// <summary>
         /// Entries that are not IDisposable are kept but skipped during clean-up, so adding one
