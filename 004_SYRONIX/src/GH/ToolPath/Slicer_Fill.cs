@@ -14,7 +14,6 @@ using Rhino.Geometry;
 using Rhino.Collections;
 using Rhino.Display;
 
-using ClipperLib;
 
 using SYRONIX.Utils;
 using SYRONIX.Enum;

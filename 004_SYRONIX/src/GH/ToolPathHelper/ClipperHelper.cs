@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Rhino.Geometry;
 using Grasshopper.Kernel.Data;
-using ClipperLib;
 using Rhino.Collections;
 using Rhino.DocObjects;
 using Rhino;
