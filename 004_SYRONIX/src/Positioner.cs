@@ -7,8 +7,6 @@ using Rhino.Display;
 using Rhino.Geometry;
 
 using SYRONIX.Enum;
-using SYRONIX.GH_Parameter;
-using SYRONIX.Properties;
 using SYRONIX.Utils;
 
 namespace SYRONIX

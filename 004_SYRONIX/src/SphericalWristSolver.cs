@@ -10,7 +10,6 @@ using ABB.Robotics.Math;
 using Grasshopper.Kernel.Types;
 using Grasshopper.Kernel.Data;
 using SYRONIX.ABB_DataTypes;
-using SYRONIX.Positioner;
 
 namespace SYRONIX
 {

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using Rhino.Geometry;
-using SYRONIX.GH.AttributeUtils;
 using SYRONIX.GH.CustomUI;
 using SYRONIX.GH.CustomUI.Containers;
 using Grasshopper.Kernel.Attributes;
@@ -33,7 +32,7 @@ namespace SYRONIX.GH.ABB_DataTypes
 
         }
 
-        protected override Bitmap Icon => Resources.IO_Data;
+        protected override Bitmap Icon => Properties.Resources.IO_Data;
 
         public override Guid ComponentGuid => new Guid("93FDDC32-2C0E-4C87-98CB-72C3EBABEB45");
 

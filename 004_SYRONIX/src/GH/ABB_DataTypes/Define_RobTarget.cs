@@ -46,7 +46,7 @@ namespace SYRONIX.GH.ABB_DataTypes
         private IGH_Param[] UI_elements;
         #endregion
         public override GH_Exposure Exposure => GH_Exposure.primary;
-        protected override Bitmap Icon => Resources.SYRONIX_RobtTarget;
+        protected override Bitmap Icon => Properties.Resources.SYRONIX_RobtTarget;
         public override Guid ComponentGuid => new Guid("d1d211c2-1eb7-455e-b1e3-542123bc1a90");
 
         public override void ClearData()

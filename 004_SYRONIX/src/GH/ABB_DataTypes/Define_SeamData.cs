@@ -7,8 +7,6 @@ using SYRONIX.GH.CustomUI;
 using SYRONIX.GH.CustomUI.Containers;
 using SYRONIX.GH.GlobalComponentHelper;
 using SYRONIX.GH.Params;
-using SYRONIX.GH.OOP;
-using SYRONIX.Networking;
 using SYRONIX.Utils;
 using Grasshopper.GUI;
 using Grasshopper.GUI.Canvas;
@@ -110,7 +108,7 @@ namespace SYRONIX.GH.ABB_DataTypes
         /// You can add image files to your project resources and access them like this:
         /// return Resources.BuiltinUI;
         /// </summary>
-        protected override System.Drawing.Bitmap Icon => SYRONIX_EO_Bitmap.DefineSeamData;
+        protected override System.Drawing.Bitmap Icon => Properties.Resources.DefineSeamData;
 
         /// <summary>
         /// Each component must have a unique Guid to identify it. 

@@ -8,8 +8,6 @@ using SYRONIX.GH.CustomUI;
 using SYRONIX.GH.CustomUI.Containers;
 using SYRONIX.GH.GlobalComponentHelper;
 using SYRONIX.GH.Params;
-using SYRONIX.GH.OOP;
-using SYRONIX.Networking;
 using SYRONIX.Utils;
 using Grasshopper.GUI;
 using Grasshopper.GUI.Canvas;
@@ -104,7 +102,7 @@ namespace SYRONIX.GH.ABB_DataTypes
         /// You can add image files to your project resources and access them like this:
         /// return Resources.BuiltinUI;
         /// </summary>
-        protected override System.Drawing.Bitmap Icon => SYRONIX_EO_Bitmap.DefineWeaveData;
+        protected override System.Drawing.Bitmap Icon => Properties.Resources.DefineWeaveData;
 
         /// <summary>
         /// Each component must have a unique Guid to identify it. 

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text.Json;
 using SYRONIX.ABB_DataTypes;
 using SYRONIX.GH.CustomUI;
-using SYRONIX.GH.Misc;
 using SYRONIX.GH.Params;
 using SYRONIX.Utils;
 using Grasshopper.Kernel;
@@ -15,7 +14,6 @@ using Rhino;
 using Rhino.Runtime;
 using Rhino.Geometry;
 using SYRONIX.GH.GlobalComponentHelper;
-using SYRONIX.GH.AttributeUtils;
 using SYRONIX.GH.CustomUI.Containers;
 using Grasshopper.Kernel.Attributes;
 
@@ -137,7 +135,7 @@ namespace SYRONIX.GH.ABB_DataTypes
             }
         }
 
-        protected override System.Drawing.Bitmap Icon => Resources.WeldDefinition;
+        protected override System.Drawing.Bitmap Icon => Properties.Resources.WeldDefinition;
 
         /// <summary>
         /// Clearing the names here keeps ToRegister in step with the current solution. Otherwise

@@ -8,10 +8,8 @@ using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
 using Grasshopper.Kernel.Undo;
 using Grasshopper.Kernel.Undo.Actions;
-using SYRONIX.GH.AttributeUtils;
 using Grasshopper.Kernel.Attributes;
 using Rhino;
-using SYRONIX.GH.Misc;
 
 namespace SYRONIX.GH.ABB_DataTypes
 {
@@ -90,7 +88,7 @@ namespace SYRONIX.GH.ABB_DataTypes
             }
         }
 
-        protected override System.Drawing.Bitmap Icon => Resources.FANUCWeldProgram;
+        protected override System.Drawing.Bitmap Icon => Properties.Resources.FANUCWeldProgram;
 
         public override void CreateAttributes()
         {

@@ -8,8 +8,6 @@ using Grasshopper.Kernel.Types;
 using Grasshopper.Kernel.Undo;
 using Grasshopper.Kernel.Undo.Actions;
 using Rhino;
-using SYRONIX.GH.Misc;
-using SYRONIX.GH.AttributeUtils;
 using Grasshopper.Kernel.Attributes;
 
 namespace SYRONIX.GH.ABB_DataTypes
@@ -87,7 +85,7 @@ namespace SYRONIX.GH.ABB_DataTypes
             }
         }
 
-        protected override System.Drawing.Bitmap Icon => Resources.WeldProgram;
+        protected override System.Drawing.Bitmap Icon => Properties.Resources.WeldProgram;
 
         /// <summary>
         /// SolveInstance reads dropDown, so attributes must be created before the first solve.

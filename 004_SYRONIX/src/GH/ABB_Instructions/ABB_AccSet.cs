@@ -19,7 +19,7 @@ namespace SYRONIX.GH.ABB_Instructions
 
         }
         public override GH_Exposure Exposure => GH_Exposure.secondary;
-        protected override System.Drawing.Bitmap Icon => Resources.GERTYabb_AccSet;
+        protected override System.Drawing.Bitmap Icon => Properties.Resources.GERTYabb_AccSet;
 
         /// <summary>
         /// Gets the unique ID for this component. Do not change this ID after release.

@@ -99,7 +99,7 @@ namespace SYRONIX.GH.ABB_Instructions
         {
             get
             {
-                return Resources.SYRONIX_RobArcMove;
+                return Properties.Resources.SYRONIX_RobArcMove;
             }
         }
 

@@ -34,7 +34,7 @@ namespace SYRONIX.GH.ABB_Instructions
         {
             get
             {
-                return Resources.SYRONIX_RobDeActUnit;
+                return Properties.Resources.SYRONIX_RobDeActUnit;
             }
         }
 

@@ -61,7 +61,7 @@ namespace SYRONIX.GH.ABB_Instructions
         {
             get
             {
-                return Resources.SYRONIX_RobMove;
+                return Properties.Resources.SYRONIX_RobMove;
 
             }
         }

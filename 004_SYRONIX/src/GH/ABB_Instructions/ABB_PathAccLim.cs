@@ -35,7 +35,7 @@ namespace SYRONIX.GH.ABB_Instructions
         {
             get
             {
-                return Resources.SYRONIX_RobPathAccLim;
+                return Properties.Resources.SYRONIX_RobPathAccLim;
             }
         }
 

@@ -49,7 +49,7 @@ namespace SYRONIX.GH.ABB_Instructions
 		{
 			get
 			{
-				return CustomIconMaker.ABB_Instructions.SetDO;
+				return Properties.Resources.SetDO;
 			}
 		}
 

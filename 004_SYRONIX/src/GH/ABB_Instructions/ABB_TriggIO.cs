@@ -8,7 +8,6 @@ using SYRONIX.Enum;
 using Grasshopper.Kernel.Types;
 using System.Windows.Forms;
 using SYRONIX.GH.Params;
-using SYRONIX.GH.Canvas;
 using SYRONIX.GH.CustomUI;
 using SYRONIX.GH.CustomUI.Containers;
 using SYRONIX.ABB_Instructions;
@@ -76,7 +75,7 @@ namespace SYRONIX.GH.ABB_Instructions
 		{
 			get
 			{
-				return CustomIconMaker.ABB_Instructions.TriggIO;
+				return Properties.Resources.TriggIO;
 			}
 		}
 

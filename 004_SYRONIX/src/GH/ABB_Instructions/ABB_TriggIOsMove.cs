@@ -7,7 +7,6 @@ using SYRONIX.ABB_DataTypes;
 using SYRONIX.Enum;
 using Grasshopper.Kernel.Types;
 using SYRONIX.GH.Params;
-using SYRONIX.GH.Canvas;
 using SYRONIX.GH.CustomUI;
 using SYRONIX.GH.CustomUI.Containers;
 using SYRONIX.ABB_Instructions;
@@ -81,7 +80,7 @@ namespace SYRONIX.GH.ABB_Instructions
 		{
 			get
 			{
-				return CustomIconMaker.ABB_Instructions.TriggIOsMove;
+				return Properties.Resources.TriggIOsMove;
 			}
 		}
 

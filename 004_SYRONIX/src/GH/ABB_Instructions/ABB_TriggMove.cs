@@ -25,7 +25,7 @@ namespace SYRONIX.GH.ABB_Instructions
         }
         public override GH_Exposure Exposure => GH_Exposure.primary;
 
-        protected override System.Drawing.Bitmap Icon => Resources.triggmove_build;
+        protected override System.Drawing.Bitmap Icon => Properties.Resources.triggmove_build;
 
         public override Guid ComponentGuid => new Guid("B911A9F0-1434-4340-ABD9-28E61F44E623");
 

@@ -23,7 +23,7 @@ namespace SYRONIX.GH.ABB_Instructions
         }
         public override GH_Exposure Exposure => GH_Exposure.secondary;
 
-        protected override System.Drawing.Bitmap Icon => Resources.roboClock;
+        protected override System.Drawing.Bitmap Icon => Properties.Resources.roboClock;
 
         public override Guid ComponentGuid => new Guid("585073FA-F0CE-4F6D-B763-6865FDE681CF");
 

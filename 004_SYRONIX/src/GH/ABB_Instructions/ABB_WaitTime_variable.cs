@@ -23,7 +23,7 @@ namespace SYRONIX.GH.ABB_Instructions
         }
         public override GH_Exposure Exposure => GH_Exposure.secondary;
 
-        protected override System.Drawing.Bitmap Icon => Resources.roboClock_variable;
+        protected override System.Drawing.Bitmap Icon => Properties.Resources.roboClock_variable;
 
         public override Guid ComponentGuid => new Guid("fa14a353-a297-4112-9b0d-fedd361b2358");
 

@@ -30,7 +30,7 @@ namespace SYRONIX.GH.ABB_Types
 
         public override GH_Exposure Exposure => GH_Exposure.secondary;
 
-        protected override System.Drawing.Bitmap Icon => Resources.triggdata;
+        protected override System.Drawing.Bitmap Icon => Properties.Resources.triggdata;
 
         public override Guid ComponentGuid => new Guid("7DFC5E4A-99C6-4250-9A22-10EC0E316AB5");
 

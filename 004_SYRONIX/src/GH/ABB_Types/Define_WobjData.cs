@@ -46,7 +46,7 @@ namespace SYRONIX.GH.ABB_Types
             get { return new Guid("{9ba55bd3-7d6d-49b3-8d39-bbbd41e73dd0}"); }
         }
 
-        protected override System.Drawing.Bitmap Icon => Resources.Define_Wobj;
+        protected override System.Drawing.Bitmap Icon => Properties.Resources.Define_Wobj;
 
         public override void ClearData()
         {

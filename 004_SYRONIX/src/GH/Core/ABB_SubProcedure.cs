@@ -5,7 +5,6 @@ using System.Drawing;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
 using Rhino.Geometry;
-using SYRONIX.Export;
 using SYRONIX.Enum;
 using SYRONIX.GH.Params;
 using SYRONIX.ABB_Instructions;

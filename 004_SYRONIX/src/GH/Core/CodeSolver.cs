@@ -6,7 +6,6 @@ using Grasshopper.Kernel.Data;
 using GH_IO.Serialization;
 using SYRONIX.Utils;
 using SYRONIX.GH.Params;
-using SYRONIX.GH.NonUI;
 using SYRONIX.GH.Goos;
 using SYRONIX.GH.CustomUI;
 using SYRONIX.GH.CustomUI.Containers;

@@ -60,7 +60,7 @@ namespace SYRONIX.GH.Core
         {
             get
             {
-                return Resources.SYRONIXIgtoInverseSolversDisplay;
+                return Properties.Resources.SYRONIXIgtoInverseSolversDisplay;
             }
         }
 
@@ -126,11 +126,10 @@ namespace SYRONIX.GH.Core
                 return;
             if (!DA.GetData(1, ref gSolver))
                 return;
-            // Inputs 2 and 3 are fetched by name rather than index, so these names must match the
-            // ones registered in RegisterInputParams.
-            if (!DA.GetData(Module.ej<string>(1992442641), ref iCurrentIdx))
+            // Inputs 2 and 3 are fetched by the index they were registered at.
+            if (!DA.GetData(2, ref iCurrentIdx))
                 return;
-            if (!DA.GetData(Module.eh<string>(-1892956591), ref iRange))
+            if (!DA.GetData(3, ref iRange))
                 return;
             
             
@@ -154,7 +153,7 @@ namespace SYRONIX.GH.Core
             DA.SetData(0, gSim);
             // Always outputs the TCP of the last target (pathCount), not the current index. With
             // an empty tree pathCount is 0 and the index may be out of range.
-            DA.SetData(Module.el<string>(887746524), gSolver.Value.FlippedTCPs_Oriented_at_Targets[pathCount.Value].Value); 
+            DA.SetData(1, gSolver.Value.FlippedTCPs_Oriented_at_Targets[pathCount.Value].Value); 
         }
         public override bool IsPreviewCapable => true;
 

@@ -72,8 +72,8 @@ namespace SYRONIX.GH.Core
                 // Shows a separate icon when the licence is expired, matching the error raised in
                 // SolveInstance.
                 if (license.licAvailability == SYRONIXLicense.LicenseAvailability.Expired)
-                    return Resources.SYRONIXIgto_InverseSolversUI_Expired;
-                return Resources.SYRONIXIgto_InverseSolversUI;
+                    return Properties.Resources.SYRONIXIgto_InverseSolversUI_Expired;
+                return Properties.Resources.SYRONIXIgto_InverseSolversUI;
             }
         }
 

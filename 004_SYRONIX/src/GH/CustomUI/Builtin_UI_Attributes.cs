@@ -8,15 +8,11 @@ using Grasshopper.Kernel;
 using Grasshopper;
 using SYRONIX.GH.CustomUI.Containers;
 using Rhino.NodeInCode;
-using SYRONIX.RAPID.Util;
 using System.Windows.Forms;
 using Grasshopper.GUI;
 using SYRONIX.GH.Params;
 using Grasshopper.Kernel.Parameters;
-using SYRONIX.CustomGooTypes;
 using Grasshopper.Kernel.Special;
-using SYRONIX.Viewer;
-using SYRONIX.VirtualController;
 using System.Diagnostics;
 
 namespace SYRONIX.GH.CustomUI

@@ -8,7 +8,7 @@ namespace SYRONIX.GH.Properties {
     // with the /str option, or rebuild your VS project.
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Build.Tasks.StronglyTypedResourceBuilder", "15.1.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-    internal class Resources {
+    internal partial class Resources {
         
         private static global::System.Resources.ResourceManager resourceMan;
         
@@ -24,7 +24,7 @@ namespace SYRONIX.GH.Properties {
         internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager(Module.eh<string>(-911410786), typeof(Resources).Assembly);
+                    global::System.Resources.ResourceManager temp = new BlankFallbackResourceManager(Module.eh<string>(-911410786), typeof(Resources).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;

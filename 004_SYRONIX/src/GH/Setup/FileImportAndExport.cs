@@ -10,7 +10,6 @@ using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
 using Rhino.Geometry;
 
-using SYRONIX.Core;
 using SYRONIX.GH.CustomUI.Containers;
 using SYRONIX.GH.CustomUI;
 using SYRONIX.Utils;
@@ -79,7 +78,7 @@ namespace SYRONIX.GH.Setup
             m_attributes = new Builtin_UI_Attributes(this, Grps);
         }
         public override GH_Exposure Exposure => GH_Exposure.primary;
-        protected override Bitmap Icon => Resources.FileTransfer;
+        protected override Bitmap Icon => Properties.Resources.FileTransfer;
         public override Guid ComponentGuid => new Guid("709C48F2-71A9-4F4C-8277-B553DD140544");
         protected override void RegisterInputParams(GH_InputParamManager pManager)
         {

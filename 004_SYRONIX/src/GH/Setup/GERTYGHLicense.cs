@@ -8,7 +8,6 @@ using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
 using Rhino.Geometry;
 
-using SYRONIX.Core;
 using SYRONIX.GH.CustomUI.Containers;
 using SYRONIX.GH.CustomUI;
 using SYRONIX.Utils;
@@ -37,7 +36,7 @@ namespace SYRONIX.GH.Setup
 
         #region setup
         public override GH_Exposure Exposure => GH_Exposure.primary;
-        protected override Bitmap Icon => Resources.Key;
+        protected override Bitmap Icon => Properties.Resources.Key;
         public override Guid ComponentGuid => new Guid("1D94DCD3-2A95-4C4F-AA13-9EEC87F8A1BE");
         protected override void RegisterInputParams(GH_InputParamManager pManager)
         {

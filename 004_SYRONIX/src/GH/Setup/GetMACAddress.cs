@@ -6,7 +6,6 @@ using System.Net.NetworkInformation;
 using Grasshopper.Kernel;
 using Rhino.Geometry;
 
-using SYRONIX.Core;
 using SYRONIX.GH.CustomUI.Containers;
 using SYRONIX.GH.CustomUI;
 
@@ -34,7 +33,7 @@ namespace SYRONIX.GH.Setup
 
         #region setup
         public override GH_Exposure Exposure => GH_Exposure.primary;
-        protected override Bitmap Icon => Resources.Sword;
+        protected override Bitmap Icon => Properties.Resources.Sword;
         public override Guid ComponentGuid => new Guid("6178CAD4-FA11-4520-A1FC-BF553F60F384");
         protected override void RegisterInputParams(GH_InputParamManager pManager)
         {

@@ -9,7 +9,6 @@ using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
 using Rhino.Geometry;
 
-using SYRONIX.Core;
 using SYRONIX.GH.CustomUI.Containers;
 using SYRONIX.GH.CustomUI;
 using SYRONIX.Utils;
@@ -45,7 +44,7 @@ namespace SYRONIX.GH.Setup
 
         #region setup
         public override Guid ComponentGuid => new Guid("88286921-4118-479C-9DF9-87A2F387EF8A");
-        protected override Bitmap Icon => Resources.Usb;
+        protected override Bitmap Icon => Properties.Resources.Usb;
 
         protected override void RegisterInputParams(GH_InputParamManager pManager)
         {

@@ -46,7 +46,7 @@ public class BlockDesign : GH_Component
 
     public override GH_Exposure Exposure => GH_Exposure.quinary;
 
-    protected override Bitmap Icon => Resources.Syronix_Library_Generator;
+    protected override Bitmap Icon => Properties.Resources.Syronix_Library_Generator;
     public override Guid ComponentGuid => new Guid(Module.eh<string>(-489978261));
 
     private List<Builtin_UI_Group> ElementElementGroups;

@@ -2,7 +2,6 @@ using SYRONIX.GH.CustomUI;
 using SYRONIX.GH.CustomUI.Containers;
 using SYRONIX.GH.ToolPathHelper;
 using SYRONIX.Utils;
-using SYRONIX.Models;
 using SYRONIX.Enum;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Parameters;
@@ -13,9 +12,7 @@ using System.Drawing;
 using Grasshopper.Kernel.Data;
 using Rhino.Geometry;
 using System.Linq;
-using SYRONIX.GH.CustomUI.Builder;
 using System.ComponentModel;
-using static SYRONIX.GH.CustomUI.Containers.Builtin_ItemList_UI;
 using System.Text.Json;
 using System.Windows.Forms;
 

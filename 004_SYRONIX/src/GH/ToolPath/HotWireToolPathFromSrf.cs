@@ -45,7 +45,7 @@ namespace SYRONIX.GH.ToolPath
 
         public override GH_Exposure Exposure => GH_Exposure.secondary;
 
-        protected override Bitmap Icon => Resources.HotWireToolPathFromSrf;
+        protected override Bitmap Icon => Properties.Resources.HotWireToolPathFromSrf;
 
         public override Guid ComponentGuid => new Guid("1d67eb9d-e365-4b38-8243-9f8fe4baf181"); //hotWireToolPathFromSrf
 

@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Text.Json;
 using System.Threading.Tasks;
-using SYRONIX.CustomUI;
-using SYRONIX.Forms_Install;
 using SYRONIX.GH.CustomUI;
 using SYRONIX.GH.CustomUI.Containers;
-using SYRONIX.GH.Hidden;
 using SYRONIX.GH.ToolPathHelper;
 using SYRONIX.Utils;
 using Grasshopper;
@@ -67,7 +64,7 @@ public class ObjRoughing : GH_TaskCapableComponent<ObjRoughing.SolveResults>
     private List<Builtin_UI_Group> uiContainer;
     
     public override GH_Exposure Exposure => GH_Exposure.tertiary;
-    protected override Bitmap Icon { get { return Resources.Roughing_Obj_Icon; } }
+    protected override Bitmap Icon { get { return Properties.Resources.Roughing_Obj_Icon; } }
     public override Guid ComponentGuid => new Guid("5E46436B-3629-41E5-B81A-6B1C8E9A3D8E");
 
     public override void CreateAttributes()

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using SYRONIX.GH.CustomUI;
 using SYRONIX.GH.CustomUI.Containers;
-using SYRONIX.GH.Hidden;
 using SYRONIX.GH.ToolPathHelper;
 using SYRONIX.Utils;
 using Grasshopper;
@@ -29,7 +28,7 @@ public class OnionPeeling : GH_Component
     }
     
     public override GH_Exposure Exposure => GH_Exposure.secondary;
-    protected override Bitmap Icon { get { return Resources.Onion_Peeling_Icon; } }
+    protected override Bitmap Icon { get { return Properties.Resources.Onion_Peeling_Icon; } }
 
     public override Guid ComponentGuid => new Guid("0ff6c037-ef16-4f12-0439-b9afbb955689");
 

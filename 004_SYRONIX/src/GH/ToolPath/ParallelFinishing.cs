@@ -46,7 +46,7 @@ namespace SYRONIX.GH.ToolPath
         public override GH_Exposure Exposure => GH_Exposure.tertiary;
         protected override System.Drawing.Bitmap Icon
         {
-            get { return SYRONIX.Preview.Resources.ParallelFinishingMotion; }
+            get { return Properties.Resources.ParallelFinishingMotion; }
         }
         public override Guid ComponentGuid
         {

@@ -84,7 +84,7 @@ namespace SYRONIX.GH.ToolPath
                 localavai = new GH_Boolean(false);
         }
 
-        protected override Bitmap Icon => SYRONIX.Resource.Slicer_3_InfillOffset36x24;
+        protected override Bitmap Icon => Properties.Resources.Slicer_3_InfillOffset36x24;
 
         public override Guid ComponentGuid => new Guid("{d48dde0c-98bc-4c1b-a2fa-3d9dd62a472a}");
 

@@ -10,7 +10,6 @@ using SYRONIX.GH.Goos;
 using SYRONIX.GH.Params;
 using GH_IO.Serialization;
 using SYRONIX.GH.ToolPathHelper;
-using SYRONIX.Resources;
 using SYRONIX.Utils;
 using Grasshopper;
 using Grasshopper.Kernel;
@@ -108,7 +107,7 @@ namespace SYRONIX.GH.ToolPath
             }
         }
 
-        protected override Bitmap Icon => Resource_SYRONIXComponent.slicer;
+        protected override Bitmap Icon => Properties.Resources.slicer;
         public override Guid ComponentGuid => new Guid("7eb0295f-8619-47a8-bf05-098ff2c74acb");
 
         public override void CreateAttributes()

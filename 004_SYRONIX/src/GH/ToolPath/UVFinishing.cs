@@ -1,11 +1,9 @@
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
-using SYRONIX.Robots;
 using Rhino.Geometry;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using GRhino = SYRONIX.GH.RhinoTypeConverter;
 using Grasshopper.Kernel.Data;
 using SYRONIX.GH.ToolPathHelper;
 using SYRONIX.GH.CustomUI;

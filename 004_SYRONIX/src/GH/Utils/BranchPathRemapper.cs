@@ -32,7 +32,7 @@ namespace SYRONIX.GH.Utils
         }
 
         public override GH_Exposure Exposure => GH_Exposure.primary;
-        protected override System.Drawing.Bitmap Icon => Res.branchPathRemapper;
+        protected override System.Drawing.Bitmap Icon => Properties.Resources.branchPathRemapper;
         public override Guid ComponentGuid => new Guid("{9E01EAA8-EE9F-4B80-AB42-344F8067B372}");
 
         protected override void RegisterInputParams(GH_Component.GH_InputParamManager pManager)

@@ -21,7 +21,7 @@ namespace SYRONIX.GH.Utils
         }
 
         public override GH_Exposure Exposure => GH_Exposure.primary;
-        protected override System.Drawing.Bitmap Icon => Res.branchToList;
+        protected override System.Drawing.Bitmap Icon => Properties.Resources.branchToList;
         public override Guid ComponentGuid => new Guid("{03A52A73-FC09-4317-882E-C17DBE0670F8}");
 
         protected override void RegisterInputParams(GH_Component.GH_InputParamManager pManager)

@@ -21,7 +21,7 @@ namespace SYRONIX.GH.Utils
         }
 
         public override GH_Exposure Exposure => GH_Exposure.primary;
-        protected override System.Drawing.Bitmap Icon => Res.insert;
+        protected override System.Drawing.Bitmap Icon => Properties.Resources.insert;
         public override Guid ComponentGuid => new Guid("{AF38CE8D-16EC-4D6D-BB9D-164D34389142}");
 
         protected override void RegisterInputParams(GH_Component.GH_InputParamManager pManager)

@@ -30,7 +30,7 @@ namespace SYRONIX.GH.Utils
         }
 
         public override GH_Exposure Exposure => GH_Exposure.secondary;
-        protected override System.Drawing.Bitmap Icon => Resource_SYRONIX.Branch_24x24;
+        protected override System.Drawing.Bitmap Icon => Properties.Resources.Branch_24x24;
         public override Guid ComponentGuid => new Guid("{355be9a0-933b-4879-a542-830bf0e4de09}");
         #region UI_Region
         public override void CreateAttributes()

@@ -58,7 +58,7 @@ namespace SYRONIX.GH.Robots.ABB
 
         public override GH_Exposure Exposure => GH_Exposure.secondary;
         public override Guid ComponentGuid => new Guid("{436bbe46-1525-4ac1-a6e4-3debd4599284}");
-        protected override System.Drawing.Bitmap Icon => GH_RelayIO.Properties.Resources.ABB_IRBP_Positioner;
+        protected override System.Drawing.Bitmap Icon => Properties.Resources.ABB_IRBP_Positioner;
 
         #region UI Related Components
         private List<Builtin_UI_Group> UI_Controls;

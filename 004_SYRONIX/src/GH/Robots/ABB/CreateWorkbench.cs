@@ -42,7 +42,7 @@ namespace SYRONIX.GH.Robots.ABB
 
         public override GH_Exposure Exposure => GH_Exposure.secondary;
         public override Guid ComponentGuid => new Guid("{aa9f5e05-11e3-483b-ab26-3252bb894493}");
-        protected override System.Drawing.Bitmap Icon => GH_RelayIO.Properties.Resources.ABB_IRBP_Workbench;
+        protected override System.Drawing.Bitmap Icon => Properties.Resources.ABB_IRBP_Workbench;
 
         #region UI Related Components
         private List<Builtin_UI_Group> UI_Controls;
