@@ -16,7 +16,6 @@ using SYRONIX.GH.CustomUI;
 using SYRONIX.GH.CustomUI.Containers;
 using SYRONIX.GH.ToolPathHelper;
 using GH_IO.Serialization;
-using SYRONIX.GH.Util;
 
 namespace SYRONIX.GH.ToolPath
 {

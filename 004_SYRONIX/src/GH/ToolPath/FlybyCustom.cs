@@ -7,7 +7,6 @@ using System.Text.Json;
 
 using SYRONIX.Enum;
 using SYRONIX.Utils;
-using SYRONIX.Resources;
 using SYRONIX.GH.ToolPathHelper;
 
 using Grasshopper;
@@ -74,7 +73,7 @@ namespace SYRONIX.GH.ToolPath
         {
             get
             {
-                return SYRONIXImages.FyB;
+                return Properties.Resources.FyB;
             }
         }
 
