@@ -78,7 +78,7 @@ namespace SYRONIX.GH.ToolPath
                     // Only the first pick gets a raised home plane followed by the pick plane
                     // itself, both placed on path 0.
                     GH_Plane initialHome = new GH_Plane(fromT[i]);
-                    initialHome.Value.Translate(initialHome.Value.ZAxis * fT_liftV.Value);
+                    initialHome.Transform(Transform.Translation(initialHome.Value.ZAxis * fT_liftV.Value));
                     flyPlanes.Append(new GH_Plane(initialHome), new GH_Path(i));
                     flyPlanes.Append(new GH_Plane(fromT[i]), new GH_Path(i));
                 }
@@ -96,10 +96,9 @@ namespace SYRONIX.GH.ToolPath
                 else
                 {
                     GH_Path path = new GH_Path(2 * i + 2);
-                    // GH_Plane holds a Plane struct, so this is meant to be a lifted copy of the
-                    // last place plane, serving as the final retract.
-                    GH_Plane toTLift = toT[i];
-                    toTLift.Value.Translate(toTLift.Value.ZAxis * tT_liftV.Value);
+                    // A lifted copy of the last place plane serves as the final retract.
+                    GH_Plane toTLift = new GH_Plane(toT[i]);
+                    toTLift.Transform(Transform.Translation(toTLift.Value.ZAxis * tT_liftV.Value));
                     flyPlanes.Append(toTLift, path);
                 }
             }
@@ -115,21 +114,21 @@ namespace SYRONIX.GH.ToolPath
             GH_Plane liftedPlane_toT = new GH_Plane(toTarget);
             if (fromPl_toPl_shift.Value == true)
             {
-                liftedPlane_fromT.Value.Translate(liftedPlane_fromT.Value.ZAxis * fT_liftValue.Value);
+                liftedPlane_fromT.Transform(Transform.Translation(liftedPlane_fromT.Value.ZAxis * fT_liftValue.Value));
                 // On the toT-to-fromT leg the target is moved along its own Z by the lift value
                 // minus its current OriginZ. With a level plane this puts the lifted origin at an
                 // absolute height of tT_liftValue rather than raising it relative to the plane.
-                liftedPlane_toT.Value.Translate(liftedPlane_toT.Value.ZAxis * (tT_liftValue.Value - liftedPlane_toT.Value.OriginZ));
-                liftedPlane_fromT.Value.Rotate(Rhino.RhinoMath.ToRadians(tT_tiltValue.Value), -1 * (liftedPlane_fromT.Value.YAxis), liftedPlane_fromT.Value.Origin);
+                liftedPlane_toT.Transform(Transform.Translation(liftedPlane_toT.Value.ZAxis * (tT_liftValue.Value - liftedPlane_toT.Value.OriginZ)));
+                liftedPlane_fromT.Transform(Transform.Rotation(Rhino.RhinoMath.ToRadians(tT_tiltValue.Value), -1 * (liftedPlane_fromT.Value.YAxis), liftedPlane_fromT.Value.Origin));
             }
             else
             {
                 // The same absolute-height rule is used here for the from side, while the opposite
                 // side is lifted relative to its own plane and then tilted about its negative Y
                 // axis.
-                liftedPlane_fromT.Value.Translate(liftedPlane_fromT.Value.ZAxis * (fT_liftValue.Value - liftedPlane_fromT.Value.OriginZ));
-                liftedPlane_toT.Value.Translate(liftedPlane_toT.Value.ZAxis * tT_liftValue.Value);
-                liftedPlane_toT.Value.Rotate(Rhino.RhinoMath.ToRadians(tT_tiltValue.Value), -1 * (liftedPlane_toT.Value.YAxis), liftedPlane_toT.Value.Origin);
+                liftedPlane_fromT.Transform(Transform.Translation(liftedPlane_fromT.Value.ZAxis * (fT_liftValue.Value - liftedPlane_fromT.Value.OriginZ)));
+                liftedPlane_toT.Transform(Transform.Translation(liftedPlane_toT.Value.ZAxis * tT_liftValue.Value));
+                liftedPlane_toT.Transform(Transform.Rotation(Rhino.RhinoMath.ToRadians(tT_tiltValue.Value), -1 * (liftedPlane_toT.Value.YAxis), liftedPlane_toT.Value.Origin));
             }
 
 
@@ -168,14 +167,14 @@ namespace SYRONIX.GH.ToolPath
             {
                 if (zAx_plane_t.Value.OriginY < 0)
                 {
-                    plane_ref.Value.Flip();
+                    plane_ref.Value = new Plane(refpl.Value.Origin, refpl.Value.YAxis, refpl.Value.XAxis);
                 }
             }
             else
             {
                 if (zAx_plane.Value.OriginY > 0)
                 {
-                    plane_ref.Value.Flip();
+                    plane_ref.Value = new Plane(refpl.Value.Origin, refpl.Value.YAxis, refpl.Value.XAxis);
                 }
             }
 
@@ -188,7 +187,7 @@ namespace SYRONIX.GH.ToolPath
             // point of the three-point arc.
             GH_Number angle_bisector = new GH_Number(Vector3d.VectorAngle(vector_fromT, vector_toT, plane_ref.Value) * 0.5);//두 벡터 사이 각도의 절반만큼으로 회전(이등분하는 곳을 찾는다는 의미)
             GH_Plane plane_ref0 = new GH_Plane(zAx_plane);
-            plane_ref0.Value.Rotate(angle_bisector.Value, plane_ref.Value.ZAxis, plane_ref.Value.Origin);
+            plane_ref0.Transform(Transform.Rotation(angle_bisector.Value, plane_ref.Value.ZAxis, plane_ref.Value.Origin));
 
             plane_ref0.Transform(Transform.Translation(plane_ref_distance.Value * refpl.Value.ZAxis));//ref_zAx_distance만큼 ref plane의 z축 direction으로 이동해준다.
 
@@ -204,9 +203,9 @@ namespace SYRONIX.GH.ToolPath
             EulerAngles(plane_ref0, new GH_Plane(temp), ref refEuler);
             // Half of each Euler angle is applied in Z, Y, X order to turn the middle plane
             // halfway between the two end orientations.
-            plane_ref0.Value.Rotate(0.5 * refEuler[0].Value, refpl.Value.ZAxis, plane_ref0.Value.Origin);
-            plane_ref0.Value.Rotate(0.5 * refEuler[1].Value, refpl.Value.YAxis, plane_ref0.Value.Origin);
-            plane_ref0.Value.Rotate(0.5 * refEuler[2].Value, refpl.Value.XAxis, plane_ref0.Value.Origin);
+            plane_ref0.Transform(Transform.Rotation(0.5 * refEuler[0].Value, refpl.Value.ZAxis, plane_ref0.Value.Origin));
+            plane_ref0.Transform(Transform.Rotation(0.5 * refEuler[1].Value, refpl.Value.YAxis, plane_ref0.Value.Origin));
+            plane_ref0.Transform(Transform.Rotation(0.5 * refEuler[2].Value, refpl.Value.XAxis, plane_ref0.Value.Origin));
 
 
             averagePl(fromPl_toPl_shift.Value == true ? zAx_plane : zAx_plane_t, fromPl_toPl_shift.Value == true ? zAx_plane_t : zAx_plane, plane_ref0, iN, ref plList);

@@ -74,7 +74,7 @@ namespace SYRONIX.GH.ToolPath
                             new Builtin_Slider_UI("Plane tilt", 0.0, 10.0, 0.0, 1),
                             new Builtin_Slider_UI("Orientation geometry plane weight (%)", 0.0, 100.0, 100.0, 1),
                             new Builtin_Slider_UI("Preview plane orientation size", 0.0, 1.0, 0.0, 3),
-                            new Builtin_Slider_UI("Z offset", 2.0, 10.0, 2.0, 1, show_chk_toggle: true)
+                            new Builtin_Slider_UI("Z offset", 2.0, 10.0, 2.0, 1)
                         },
                         true
                     )
@@ -173,7 +173,7 @@ namespace SYRONIX.GH.ToolPath
             if (this.draw_planes.Count == 0) return;
 
             #region Draw Planes
-            SYRONIXCustomPreview.SetTargetPlanesPreview(this.draw_planes, args, this.normalSize, Selected: this.Attributes.Selected);
+            SYRONIXCustomPreview.SetTargetPlanesPreview(this.draw_planes, args, this.normalSize, selected: this.Attributes.Selected);
             #endregion
         }
 

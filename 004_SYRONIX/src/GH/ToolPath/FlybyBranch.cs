@@ -71,8 +71,8 @@ namespace SYRONIX.GH.ToolPath
                     new List<UI_Element> {
                     new Builtin_Dropdown_UI(this, new List<string> {"Offset Start Direction"}, new List<int> {1}, a1_FirstDropdown),
                     new Builtin_Dropdown_UI(this, new List<string> {"Offset End Direction"}, new List<int> {1}, a1_FirstDropdown),
-                    new Builtin_Slider_UI("Offset Start Distance",0,100,50),
-                    new Builtin_Slider_UI("Offset End Distance",0,100,50),
+                    new Builtin_Slider_UI("Offset Start Distance",0,100,50,1),
+                    new Builtin_Slider_UI("Offset End Distance",0,100,50,1),
                     new Builtin_Slider_UI("Blending Shape", 2, 50, 10.0, 0, false)
                     },
                     true),

@@ -79,7 +79,7 @@ namespace SYRONIX.GH.ToolPath
 
         public override Guid ComponentGuid
         {
-            get { return new Guid("{366treb2-90ae-4855-ab21-d0c596e150aa}"); }
+            get { return new Guid("{366a0eb2-90ae-4855-ab21-d0c596e150aa}"); }
         }
         public override void CreateAttributes()
         {
@@ -271,7 +271,7 @@ namespace SYRONIX.GH.ToolPath
             // Nothing is drawn before the first successful solve.
             if (outputTP.DataCount == 0) return;
             
-            SYRONIXCustomPreview.SetTargetPlanesPreview(outputTP, args, thickness: 1, highlight: Attributes.Selected);
+            SYRONIXCustomPreview.SetTargetPlanesPreview(outputTP, args, 1, Attributes.Selected);
         }
 
         /// <summary>

@@ -144,17 +144,17 @@ namespace SYRONIX.GH.ToolPath
                     {
                         new Builtin_Dropdown_UI(this, new List<string>() {"offsetstart"}, new List<int>(){1}, offsetOptions, "Plane Dir", true),
                         new Builtin_Dropdown_UI(this, new List<string>() {"offsetend"}, new List<int>(){1}, offsetOptions, "Plane Dir", true),
-                        new Builtin_Slider_UI("offsetstartdistance", pMin:0.0, pMax:100.0, pDefault:50.0, decimals:1, pEnforceBound:true),
-                         new Builtin_Slider_UI("offsetenddistance", pMin:0.0, pMax:100.0, pDefault:50.0, decimals:1, pEnforceBound:true),
+                        new Builtin_Slider_UI("offsetstartdistance", 0.0, 100.0, 50.0, 1),
+                         new Builtin_Slider_UI("offsetenddistance", 0.0, 100.0, 50.0, 1),
                         new Builtin_Slider_UI("filletpercentage", 2, 50, 10, 0, false)
-                    }, expandState:true),
+                    }, true),
                     new Builtin_UI_Group("Custom Fillet",
                     new List<UI_Element>()
                     {
                         new Builtin_Dropdown_UI(this, new List<string>() {"FilletType"}, new List<int>(){0}, filletWhere, "Fillet Where", true),
                         new Builtin_Slider_UI("BlendContinuity", 0, 1, 1, 1, false),
                         new Builtin_Slider_UI("BlendTangentFactor", 0, 1, 1, 1, false),
-                    }, expandState:false)
+                    }, false)
             };
 
             m_attributes = new Builtin_UI_Attributes(this, UIGroups);

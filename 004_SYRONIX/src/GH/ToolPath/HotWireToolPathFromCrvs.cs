@@ -68,7 +68,7 @@ namespace SYRONIX.GH.ToolPath
                 }),
                 new Builtin_UI_Group("ปุ่มแสดงผล", new List<UI_Element>
                 {
-                    new Builtin_Slider_UI("ขนาด Normal ที่แสดงผล", 2, 10, 2)
+                    new Builtin_Slider_UI("ขนาด Normal ที่แสดงผล", 2, 10, 2, 0)
                 })
             };
 
@@ -155,23 +155,16 @@ namespace SYRONIX.GH.ToolPath
                 hasWristPoint = false;
             }
 
+            // toolPathLines keeps every item of this solution for the preview; this item's lines
+            // start at firstLine.
+            int firstLine = toolPathLines.Count;
             CreateHotwireToolPathSwitch
 
             (crvA, crvB, iGH_Goo, cutDirFlip.Values[0], toolFlip.Values[0], divVal, shiftVal, extensionLength,
                 ref targetPls, value);
 
-            // Each plane turns half a revolution about its own Z axis, which swaps the X and Y
-            // directions while keeping the normal.
-            if (toolFlip.Values[0])
-                for (var i = 0; i < targetPls.Count; i++)
-                {
-                    var t = targetPls[i];
-                    t.Transform(Transform.Rotation(Math.PI, t.ZAxis, t.Origin));
-                    targetPls[i] = t;
-                }
-
             DA.SetDataList(0, targetPls);
-            DA.SetDataList(1, toolPathLines);
+            DA.SetDataList(1, toolPathLines.Skip(firstLine));
 
             // The planes are stored after any flip, so the preview matches the output.
             previewPlanes.AddRange(targetPls.ConvertAll(a => new GH_Plane(a)));

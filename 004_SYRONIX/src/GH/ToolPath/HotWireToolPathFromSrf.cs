@@ -58,13 +58,13 @@ namespace SYRONIX.GH.ToolPath
                     { new Builtin_Switch_UI(new List<string>{ "Use UV Travel Case for Planar Surfaces" },new List<bool>{ false })},
                     { new Builtin_Switch_UI(new List<string>{ "Reverse Cutting Direction" } , new List<bool>{ false })},
                     { new Builtin_Switch_UI(new List<string>{ "Rotate Tool by 180" }    , new List<bool>{ false })},
-                    { new Builtin_Slider_UI("Tolerance"       , min: 0   , max: 100 , value: 0   , showBigTick: true  , decimals: 1)},
-                    { new Builtin_Slider_UI("Cutting Shift"   , min: 0   , max: 1   , value: 0   , showBigTick: false , decimals: 3)}
-                }, isLocked: true),
+                    { new Builtin_Slider_UI("Tolerance"       , 0   , 100 , 0   , 1)},
+                    { new Builtin_Slider_UI("Cutting Shift"   , 0   , 1   , 0   , 3)}
+                }, true),
                 new Builtin_UI_Group("Extension", new List<UI_Element>()
                 {
-                    { new Builtin_Slider_UI("Extension Delimiter Index" , min:2 , max: 10 , value: 2 , showBigTick: true , decimals: 1) }
-                }, isLocked: true)
+                    { new Builtin_Slider_UI("Extension Delimiter Index" , 2 , 10 , 2 , 1) }
+                }, true)
             };
 
             m_attributes = new Builtin_UI_Attributes(this, builtin_UI_Container);
@@ -157,11 +157,14 @@ namespace SYRONIX.GH.ToolPath
             else hasClippedToSurfaceInput = false;
 
 
-            CreateHotwireToolpaths_from_Surf(inputSrf, wrist_PlGeo, toolDirFlip, uvSelFlag, cutDirFlip, iDivVal,
+            // The curve lists keep every item of this solution for the preview; this item's curves
+            // start at firstCrv.
+            int firstCrv = ghToolpathCrvs.Count;
+            CreateHotwireToolpaths_from_Surf(inputSrf, wrist_PlGeo, uvSelFlag, cutDirFlip, toolDirFlip, iDivVal,
                                     inputTInputList, shiftVal, RngVal_UI.CurrentValue, ref plns);
 
             DA.SetDataList(0, plns);
-            DA.SetDataList(1, ghToolpathCrvs);
+            DA.SetDataList(1, ghToolpathCrvs.Skip(firstCrv));
 
             // The preview planes build up across solves until ClearData empties them.
             ghComWrTargetPls.AddRange(plns.ConvertAll(i => new GH_Plane(i)));
@@ -312,9 +315,9 @@ namespace SYRONIX.GH.ToolPath
            List<double> it, ref List<Plane> targetPls)
         {
             #region internal subroutine
-            // Reads the two edge curves that GetUVDirForCutting just appended, so it must run
+            // Reads the two edge curves that GetUVDirForCutting appended last, so it must run
             // after that call and before anything else is added to the preview list.
-            bool srfIsClosed = ghCutDirPreviewCrvs[0].Value.IsClosed && ghCutDirPreviewCrvs[1].Value.IsClosed;
+            bool srfIsClosed = ghCutDirPreviewCrvs.Skip(ghCutDirPreviewCrvs.Count - 2).All(c => c.Value.IsClosed);
             #endregion
 
             for (int k = 0; k < iDivVal; k++)
@@ -372,7 +375,7 @@ namespace SYRONIX.GH.ToolPath
             // Stored so the viewport note can be drawn at the wrist location.
             myWristPt = iWristPt;
 
-            bool srfIsClosed = ghCutDirPreviewCrvs[0].Value.IsClosed && ghCutDirPreviewCrvs[1].Value.IsClosed;
+            bool srfIsClosed = ghCutDirPreviewCrvs.Skip(ghCutDirPreviewCrvs.Count - 2).All(c => c.Value.IsClosed);
 
             #endregion
             for (int k = 0; k < iDivVal; k++)
@@ -417,7 +420,7 @@ namespace SYRONIX.GH.ToolPath
             // The start of the curve serves as the anchor for the viewport note.
             myWristPt = iWristCrv.PointAtStart;
 
-            bool srfIsClosed = ghCutDirPreviewCrvs[0].Value.IsClosed && ghCutDirPreviewCrvs[1].Value.IsClosed;
+            bool srfIsClosed = ghCutDirPreviewCrvs.Skip(ghCutDirPreviewCrvs.Count - 2).All(c => c.Value.IsClosed);
 
             // Divides the wrist curve into iDivVal points, ends included, so sample k on the wrist
             // curve pairs with isocurve k.

@@ -69,7 +69,7 @@ public class OnionPeeling : GH_Component
 
         // DivideByCount with includeEnds true returns divideNumber + 1 parameters, so the default
         // of 5 gives 6 frames and 6 branches.
-        double[] sectionDivisions = sectionIntersection[1].DivideByCount(divideNumber, true);
+        double[] sectionDivisions = sectionIntersection[0].DivideByCount(divideNumber, true);
 
         DataTree<Curve> curveTree = new DataTree<Curve>();
         List<Plane> targetPlanes = new List<Plane>();

@@ -116,17 +116,17 @@ namespace SYRONIX.GH.ToolPath
             {
                 new Builtin_UI_Group("工具头设置", new List<UI_Element>()
                 {
-                    new Builtin_Slider_UI("工具头半径", -3, 10,0),
+                    new Builtin_Slider_UI("工具头半径", -3, 10,0,0),
                     new Builtin_Slider_UI("工具头末端最大修边角",1,5,1,0),
-                    new Builtin_Slider_UI("直线段上最大设置点数量",0,10,5),
+                    new Builtin_Slider_UI("直线段上最大设置点数量",0,10,5,0),
                     new Builtin_Slider_UI("允许修边的最大半径百分比",0,5,0.5,1),
-                    new Builtin_Slider_UI("工具头末端最大修边退让(x%工具头半径k)",0.4,10,10),
-                    new Builtin_Slider_UI("工具头末端最大修边退让触发比",0.1,0.5,0.5),
-                    new Builtin_Slider_UI("公差",0,1,0),
+                    new Builtin_Slider_UI("工具头末端最大修边退让(x%工具头半径k)",0.4,10,10,1),
+                    new Builtin_Slider_UI("工具头末端最大修边退让触发比",0.1,0.5,0.5,1),
+                    new Builtin_Slider_UI("公差",0,1,0,2),
                 }, true),
                 new Builtin_UI_Group("起止点/线设置", new List<UI_Element>()
                 {
-                    new Builtin_Slider_UI("曲线外扩距离（曲线起始点）", 0,15,0),
+                    new Builtin_Slider_UI("曲线外扩距离（曲线起始点）", 0,15,0,1),
                     new Builtin_Slider_UI("曲线外扩距离（曲线末尾点）", 1,4,1,0),
                     new Builtin_Slider_UI("启用起止点/连接线倾角变化",0,1,0,2)
                 },true),

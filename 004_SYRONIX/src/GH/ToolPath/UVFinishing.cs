@@ -63,10 +63,10 @@ namespace SYRONIX.GH.ToolPath
                 new Builtin_UI_Group("Static UI",new List<UI_Element>()
                 {
                     new Builtin_Switch_UI(new List<string>(){"Use Sorting?"},new List<bool>(){false}),
-                    new Builtin_Slider_UI("Number of External Contours",1,10,10,1,integerSlider:true),
-                    new Builtin_Slider_UI("Curve Filter Size",0,1,0,2,integerSlider:false),
-                    new Builtin_Slider_UI("Distance Between External Contours",0.01,0.5,0.5,2,integerSlider:false),
-                },expanded:true)
+                    new Builtin_Slider_UI("Number of External Contours",1,10,10,1),
+                    new Builtin_Slider_UI("Curve Filter Size",0,1,0,2),
+                    new Builtin_Slider_UI("Distance Between External Contours",0.01,0.5,0.5,2),
+                },true)
             };
             m_attributes = new Builtin_UI_Attributes(this, UIGroup);
         }
