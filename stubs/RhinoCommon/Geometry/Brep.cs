@@ -9,7 +9,7 @@ using Rhino.Geometry.Collections;
 namespace Rhino.Geometry
 {
     [Serializable]
-    public class Brep : GeometryBase
+    public partial class Brep : GeometryBase
     {
         internal readonly List<BrepFace> FaceItems = new List<BrepFace>();
         internal readonly List<BrepEdge> EdgeItems = new List<BrepEdge>();
@@ -22,11 +22,8 @@ namespace Rhino.Geometry
         public bool IsSolid => EdgeItems.Count > 0 && EdgeItems.All(e => e.FaceIndices.Count == 2);
         internal override IEnumerable<Point3d> SpanPoints => FaceItems.SelectMany(f => f.Grid.Cast<Point3d>());
 
-        internal void AddFace(Point3d[,] grid)
-        {
-            FaceItems.Add(new BrepFace(this, FaceItems.Count, grid));
-            BuildEdges();
-        }
+        internal void AddFace(Point3d[,] grid, Interval[] domains) =>
+            FaceItems.Add(new BrepFace(this, FaceItems.Count, grid) { Domains = (Interval[])domains.Clone() });
 
         /// <summary>Edges: each face's four grid borders, merged where two faces share one.</summary>
         internal void BuildEdges()
@@ -46,7 +43,7 @@ namespace Rhino.Geometry
                     var pts = border.ToList();
                     if (pts.Zip(pts.Skip(1), (a, b) => a.DistanceTo(b)).Sum() <= RhinoMath.ZeroTolerance) continue;
                     BrepEdge shared = EdgeItems.FirstOrDefault(e => e.SameShape(pts));
-                    if (shared != null) { if (!shared.FaceIndices.Contains(face.FaceIndex)) shared.FaceIndices.Add(face.FaceIndex); }
+                    if (shared != null) shared.FaceIndices.Add(face.FaceIndex);
                     else EdgeItems.Add(new BrepEdge(this, EdgeItems.Count, pts, face.FaceIndex));
                 }
             }
@@ -64,7 +61,7 @@ namespace Rhino.Geometry
         public Brep DuplicateBrep()
         {
             var b = new Brep();
-            foreach (BrepFace f in FaceItems) b.FaceItems.Add(new BrepFace(b, b.FaceItems.Count, (Point3d[,])f.Grid.Clone()) { Domains = (Interval[])f.Domains.Clone() });
+            foreach (BrepFace f in FaceItems) b.AddFace((Point3d[,])f.Grid.Clone(), f.Domains);
             b.BuildEdges();
             return b;
         }
@@ -100,7 +97,7 @@ namespace Rhino.Geometry
         public Brep DuplicateFace(bool duplicateMeshes)
         {
             var b = new Brep();
-            b.FaceItems.Add(new BrepFace(b, 0, (Point3d[,])Grid.Clone()) { Domains = (Interval[])Domains.Clone() });
+            b.AddFace((Point3d[,])Grid.Clone(), Domains);
             b.BuildEdges();
             return b;
         }

@@ -131,6 +131,6 @@ namespace Rhino.Geometry
             return true;
         }
 
-        public NurbsCurve ToNurbsCurve() => new NurbsCurve(new ArcCurve(this).Points);
+        public NurbsCurve ToNurbsCurve() => new ArcCurve(this).ToNurbsCurve();
     }
 }

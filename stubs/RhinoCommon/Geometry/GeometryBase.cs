@@ -45,4 +45,10 @@ namespace Rhino.Geometry
         public override bool Transform(Transform xform) { Location = xform * Location; return true; }
         public override GeometryBase Duplicate() => new Point(Location);
     }
+
+    /// <summary>A deformation of space, point by point.</summary>
+    public abstract class SpaceMorph
+    {
+        public abstract Point3d MorphPoint(Point3d point);
+    }
 }
