@@ -7,7 +7,6 @@ using SYRONIX.GH.CustomUI.Containers;
 using SYRONIX.Utils;
 using GH_IO.Serialization;
 using Grasshopper;
-using Grasshopper.Documentation;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Data;
 using Grasshopper.Kernel.Types;

@@ -13,7 +13,6 @@ using Grasshopper;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
 using Grasshopper.Kernel.Parameters;
-using Grasshopper.GUI.Gradient;
 
 using Grasshopper.Kernel.Data;
 

@@ -14,9 +14,6 @@ using Grasshopper.Kernel.Types;
 using Rhino.DocObjects;
 using Rhino.Geometry;
 using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.Render;
 
 namespace SYRONIX.GH.ToolPath;
 

@@ -13,9 +13,6 @@ using Rhino;
 using Rhino.DocObjects;
 using Rhino.Geometry;
 using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.Render;
 
 namespace SYRONIX.GH.ToolPath;
 
