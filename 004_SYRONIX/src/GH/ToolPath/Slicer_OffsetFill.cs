@@ -9,6 +9,7 @@ using SYRONIX.GH.Goos;
 using SYRONIX.GH.Params;
 using SYRONIX.GH.ToolPathHelper;
 
+using Grasshopper;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Data;
 using Grasshopper.Kernel.Types;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Rhino.Geometry;
+using Grasshopper;
 using Grasshopper.Kernel.Data;
 using Rhino.Collections;
 using Rhino.DocObjects;
