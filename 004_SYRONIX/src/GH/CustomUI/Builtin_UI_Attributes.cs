@@ -7,7 +7,6 @@ using Grasshopper.GUI.Canvas;
 using Grasshopper.Kernel;
 using Grasshopper;
 using SYRONIX.GH.CustomUI.Containers;
-using Rhino.NodeInCode;
 using System.Windows.Forms;
 using Grasshopper.GUI;
 using SYRONIX.GH.Params;
@@ -138,6 +137,7 @@ namespace SYRONIX.GH.CustomUI
                     // A button is only pressed while the mouse is held; its values are reset on
                     // release and the solution reruns with the reset state.
                     activeButton.ResetValues();
+                    buttonFlag = false;
                     component.ExpireSolution(true);
                     return GH_ObjectResponse.Release;
                 }
@@ -403,7 +403,7 @@ namespace SYRONIX.GH.CustomUI
                                 {
                                     string value = uI_Slider.CurrentValue.ToString();
 
-                                    Show_TextBoxBase textbox = new Show_TextBoxBase(this, uI_Slider, uI_Slider.SliderBounds);
+                                    TextBox_Slider textbox = new TextBox_Slider(this, uI_Slider, uI_Slider.SliderBounds);
                                     textbox.ShowTextInputBox(sender, value, true, true, sender.Viewport.XFormMatrix(Grasshopper.GUI.Canvas.GH_Viewport.GH_DisplayMatrix.View));
                                     return GH_ObjectResponse.Handled;
                                 }

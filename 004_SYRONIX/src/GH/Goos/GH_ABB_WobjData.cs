@@ -19,6 +19,7 @@ namespace SYRONIX.GH.Goos
             this.Value = a.Value;
         }
 
+        public override bool IsValid => Value != null && Value.IsValid;
         public override string TypeName => "GH_ABB_WobjData";
 
         public override string TypeDescription => "ABB work object data";

@@ -1,7 +1,6 @@
 using Rhino.Geometry;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
-using Grasshopper.Kernel.Geometry;
 
 namespace SYRONIX.GH.Goos {
   /// <summary>
@@ -31,6 +30,9 @@ namespace SYRONIX.GH.Goos {
         return Value.ClippingBox;
       }
     }
+
+
+    public override bool IsValid => Value != null;
 
 
     public override string TypeName {
@@ -75,7 +77,7 @@ namespace SYRONIX.GH.Goos {
     }
 
 
-    public override bool CastTo<Q>(out Q target) {
+    public override bool CastTo<Q>(ref Q target) {
       // Q may be WorkBench or any base type. A null Value still reports success, with target at
       // default.
       if (typeof(Q).IsAssignableFrom(typeof(WorkBench))) {

@@ -28,6 +28,7 @@ namespace SYRONIX.GH.Goos
 			this.Value = _value.Value;
 		}
 
+		public override bool IsValid => Value != null && Value.IsValid;
 		public override string TypeName => "SeamData";
 		public override string TypeDescription => "ABB SeamData";
 		public override IGH_Goo Duplicate()

@@ -36,6 +36,7 @@ namespace SYRONIX.GH.Goos
 			this.Value = _value.Value;
 		}
 
+		public override bool IsValid => Value != null && Value.IsValid;
 		public override string TypeName => "TriggData";
 		public override string TypeDescription => "ABB TriggData";
 		public override IGH_Goo Duplicate()

@@ -27,6 +27,7 @@ namespace SYRONIX.GH.Goos
 		{
 			this.Value = _value.Value;
 		}
+		public override bool IsValid => Value != null && Value.IsValid;
 		public override string TypeName => "TriggIOs";
 		public override string TypeDescription => "ABB TriggIOs";
 		public override IGH_Goo Duplicate()

@@ -28,6 +28,7 @@ namespace SYRONIX.GH.Goos
 			this.Value = _value.Value;
 		}
 
+		public override bool IsValid => Value != null && Value.IsValid;
 		public override string TypeName => "WeldData";
 		public override string TypeDescription => "ABB WeldData";
 		public override IGH_Goo Duplicate()

@@ -4,12 +4,9 @@ using System.Resources;
 using System.Windows.Forms;
 using SYRONIX.GH.Goos;
 using Grasshopper;
-using Grasshopper.GUI.Canvas.Interaction;
 using Grasshopper.Kernel;
-using Grasshopper.Kernel.Expressions;
 using Grasshopper.Kernel.Types;
 using Grasshopper.Kernel.Parameters;
-using Rhino.Render;
 
 namespace SYRONIX.GH.Params
 {

@@ -4,9 +4,7 @@ using System.Windows.Forms;
 using SYRONIX.GH.Goos;
 using SYRONIX.GH.Properties;
 using Grasshopper;
-using Grasshopper.GUI.Canvas.Interaction;
 using Grasshopper.Kernel;
-using Grasshopper.Kernel.Expressions;
 using Grasshopper.Kernel.Parameters;
 using Grasshopper.Kernel.Types;
 

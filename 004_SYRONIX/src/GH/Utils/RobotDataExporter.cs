@@ -4,7 +4,6 @@ using System.Drawing;
 using System.IO;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
-using Rhino.FileIO;
 using Rhino.Geometry;
 
 namespace SYRONIX.GH.Utils {

@@ -116,7 +116,7 @@ namespace SYRONIX.GH.CustomUI.Containers
         public override void Render(Graphics graphics, bool locked)
         {
             // Set the text color
-            var labelforecolor = locked ? CustomPalette.LockedBrush : CustomPalette.NormalBrush;
+            var labelforecolor = locked ? UIColors.GrayBrush : UIColors.CustomForeground;
             Font font = new Font(valueFont.FontFamily, valueFont.Size / GH_GraphicsUtil.UiScale, FontStyle.Regular);
             // A lone label is right-aligned against its switch; several labels are left-aligned in
             // their cells.
@@ -133,7 +133,7 @@ namespace SYRONIX.GH.CustomUI.Containers
 
         protected void DrawSwitchRail(Graphics graphics, RectangleF switch_Rail_Bound, bool isOn, bool locked)
         {
-            var switch_color = isOn == true ? CustomPalette.SwitchOnColour : CustomPalette.SwitchOffColour;
+            var switch_color = isOn == true ? UIColors.NormalBackgroundColor : UIColors.GrayColor;
 
             using (GH_Capsule capsule = GH_Capsule.CreateCapsule(switch_Rail_Bound, GH_Palette.White, 7, 0))
             {

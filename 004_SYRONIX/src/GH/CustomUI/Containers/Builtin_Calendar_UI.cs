@@ -68,7 +68,7 @@ namespace SYRONIX.GH.CustomUI.Containers
 
             _contextMenus = new List<ContextMenuStrip>();
 
-            for (int i = 0; i < maxCalendar; i++)
+            for (int i = 0; i < _maxCalendars; i++)
             {
                 ContextMenuStrip cms = new ContextMenuStrip();
                 MonthCalendar mycal = new MonthCalendar();
@@ -235,6 +235,25 @@ namespace SYRONIX.GH.CustomUI.Containers
         }
 
         #region Rendering Methods
+
+        /// <summary>
+        /// Draws the left label and, per calendar, its box, the selected date and the arrow button.
+        /// </summary>
+        public override void Render(Graphics graphics, bool locked)
+        {
+            Brush textBrush = locked ? UIColors.GrayBrush : UIColors.CustomForeground;
+            var font = new Font(label_font.FontFamily, label_font.Size / GH_GraphicsUtil.UiScale, FontStyle.Regular);
+            if (HasLabel)
+                graphics.DrawString(_name, font, textBrush, LeftBound, GH_TextRenderingConstants.FarCenter);
+            for (int i = 0; i < ContentBorderBound.Count; i++)
+            {
+                using (GH_Capsule box = GH_Capsule.CreateCapsule(ContentBorderBound[i], GH_Palette.White, 2, 0))
+                    box.Render(graphics, false, locked, false);
+                graphics.DrawString(_selectedDates[i].ToString("yyyy-MM-dd"), font, textBrush, DropDownTextBorderBound[i], GH_TextRenderingConstants.NearCenter);
+                var button = DropDownButtonBorderBound[i];
+                DrawDropDownButton(graphics, new PointF(button.X + button.Width / 2, button.Y + button.Height / 2), locked ? UIColors.GrayColor : UIColors.NormalText, _ELEMENT_HEIGHT, true);
+            }
+        }
 
         /// <summary>
         /// Convenience method for drawing a dropdown button

@@ -279,6 +279,28 @@ namespace SYRONIX.GH.CustomUI.Containers
         #region Rendering Methods
 
         /// <summary>
+        /// Draws the left label, the box with the checked items in one line (else the display
+        /// text) and the arrow button.
+        /// </summary>
+        public override void Render(Graphics graphics, bool locked)
+        {
+            Brush textBrush = locked ? UIColors.GrayBrush : UIColors.CustomForeground;
+            var labelFont = new Font(label_font.FontFamily, label_font.Size / GH_GraphicsUtil.UiScale, FontStyle.Regular);
+            var contentFont = new Font(content_font.FontFamily, content_font.Size / GH_GraphicsUtil.UiScale, FontStyle.Regular);
+            if (HasLabel)
+                graphics.DrawString(_name, labelFont, textBrush, LeftLabelBound, GH_TextRenderingConstants.FarCenter);
+            using (GH_Capsule box = GH_Capsule.CreateCapsule(ContentBorderBound, GH_Palette.White, 2, 0))
+                box.Render(graphics, false, locked, false);
+            var textBound = new RectangleF(ContentBorderBound.X + _SPACING, ContentBorderBound.Y, ContentBorderBound.Width - _DROPDOWNSPACE, _ELEMENT_HEIGHT);
+            if (_selectedItemsDic.Count > 0)
+                graphics.DrawString(string.Join(", ", _selectedItemsDic.Values), contentFont, textBrush, textBound, GH_TextRenderingConstants.NearCenter);
+            else
+                graphics.DrawString(_displayupdate, labelFont, textBrush, textBound, GH_TextRenderingConstants.NearCenter);
+            var center = new PointF(DropDownButtonBorderBound.X + DropDownButtonBorderBound.Width / 2, DropDownButtonBorderBound.Y + DropDownButtonBorderBound.Height / 2);
+            DrawDropDownButton(graphics, center, locked ? UIColors.GrayColor : UIColors.NormalText, _ELEMENT_HEIGHT, true);
+        }
+
+        /// <summary>
         /// Convenience method for drawing a dropdown button
         /// </summary>
         /// <param name="graphics"></param>

@@ -8,7 +8,7 @@ using Grasshopper.GUI;
 
 namespace SYRONIX.GH.CustomUI.Containers
 {
-    using CanvasColours = Colours;
+    using CanvasColours = UIColors;
 
     /// <summary>
     /// Row of labelled colour swatches, each with its own context menu holding a colour picker;
@@ -203,7 +203,7 @@ namespace SYRONIX.GH.CustomUI.Containers
         /// </summary>
         public override void Render(Graphics graphics, bool locked)
         {
-            Brush textBrush = locked ? CanvasColours.CanvasTextFill_Locked : CanvasColours.CanvasTextFill;
+            Brush textBrush = locked ? CanvasColours.GrayBrush : CanvasColours.CustomForeground;
             // The size of label will always be relative
             Font font = new Font(_font.FontFamily, _font.Size / GH_GraphicsUtil.UiScale, FontStyle.Regular);
             StringFormat format = _hasLeftLabel ? GH_TextRenderingConstants.FarCenter : GH_TextRenderingConstants.NearCenter;

@@ -447,7 +447,31 @@ namespace SYRONIX.GH.CustomUI.Containers
                                             currentBounds.Height + _dropDownHeight + 2 * _padding);
             return currentBounds;
         }
-            /// <summary>
+
+        /// <summary>
+        /// Draws the left label and, per dropdown, its box, the current choice (else the initial
+        /// or inner label) and the arrow button.
+        /// </summary>
+        public override void Render(Graphics graphics, bool locked)
+        {
+            Font font = new Font(GH_FontServer.FamilyStandard, _font.Size / GH_GraphicsUtil.UiScale, FontStyle.Regular);
+            Brush textBrush = locked ? UIColors.GrayBrush : UIColors.CustomForeground;
+            if (_hasLeftLabel)
+                graphics.DrawString(_name, font, textBrush, _leftlabelbounds, GH_TextRenderingConstants.FarCenter);
+            for (int i = 0; i < ContentBorderBound.Count; i++)
+            {
+                string text = _selections[i] != "" ? _selections[i]
+                    : _initialLabels != null && i < _initialLabels.Count ? _initialLabels[i]
+                    : i < _innerLabels.Count ? _innerLabels[i] : "";
+                using (GH_Capsule box = GH_Capsule.CreateCapsule(ContentBorderBound[i], GH_Palette.White, 2, 0))
+                    box.Render(graphics, false, locked, false);
+                graphics.DrawString(text, font, textBrush, _dropDownInnerLabelBounds[i], GH_TextRenderingConstants.NearCenter);
+                RectangleF button = _dropDownRightButtonBounds[i];
+                DrawDropDownButton(graphics, new PointF(button.X + button.Width / 2, button.Y + button.Height / 2), locked ? UIColors.GrayColor : UIColors.NormalText, _dropDownHeight, true);
+            }
+        }
+
+        /// <summary>
         /// Draws Dropdown Button
         /// </summary>
         /// <param name="graphics"></param>

@@ -267,8 +267,8 @@ namespace SYRONIX.GH.CustomUI.Containers
 			// Make text/edit size consistent of every "builtinSlider".
 			Font namefont = new Font(baseFont.FontFamily, baseFont.Size / GH_GraphicsUtil.UiScale, FontStyle.Regular);
 
-			Pen pen = locked ? new Pen(dd.foh) : new Pen(dd.fog);
-			Brush brush = locked ? dd.fov : dd.fou;
+			Pen pen = locked ? new Pen(UIColors.GrayColor) : new Pen(UIColors.NormalText);
+			Brush brush = locked ? UIColors.GrayBrush : UIColors.CustomForeground;
 
 			#region Name_text
 			{
@@ -290,7 +290,7 @@ namespace SYRONIX.GH.CustomUI.Containers
 			{
 				RectangleF t_sliderJog = new RectangleF(SliderGrabBounds.X, SliderGrabBounds.Y, SliderGrabBounds.Width, SliderGrabBounds.Height);
 				t_sliderJog.Inflate(-2f, -2f);
-				Brush brush2 = new SolidBrush(dd.foi);
+				Brush brush2 = new SolidBrush(UIColors.NormalBackgroundColor);
 				graphics.FillEllipse(brush2, t_sliderJog);
 				graphics.DrawEllipse(pen, t_sliderJog);
 			}
@@ -311,7 +311,7 @@ namespace SYRONIX.GH.CustomUI.Containers
 
 		protected void DrawSliderRail(RectangleF sliderBound, RectangleF grabBound, Graphics graphics)
 		{
-			Pen pen_default = new Pen(dd.fos);
+			Pen pen_default = new Pen(UIColors.NormalText);
 			pen_default.StartCap = LineCap.Round;
 			pen_default.EndCap = LineCap.Round;
 			// The rail is inset by half a grab width at both ends, so the grab's centre spans

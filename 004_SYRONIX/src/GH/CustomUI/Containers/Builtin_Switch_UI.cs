@@ -167,11 +167,11 @@ namespace SYRONIX.GH.CustomUI.Containers
 		public override void Render(Graphics graphics, bool locked)
 		{
 			// 0. Create brush for coloring the text.
-			Brush brush = locked ? dd.fov : dd.fou;
+			Brush brush = locked ? UIColors.GrayBrush : UIColors.CustomForeground;
 
 			// 1. Create font for the switch labels.
 			Font name_font = new Font(baseFont.FontFamily, baseFont.Size / GH_GraphicsUtil.UiScale, FontStyle.Regular);
-			SolidBrush brush_rect = new SolidBrush(dd.foj); // Control brush color for builtin_Switch
+			SolidBrush brush_rect = new SolidBrush(UIColors.TextColor); // Control brush color for builtin_Switch
 
 			// Create string format for further use.
 			StringFormat format = hasLeftLabel ? GH_TextRenderingConstants.FarCenter : GH_TextRenderingConstants.NearCenter;
@@ -202,7 +202,7 @@ namespace SYRONIX.GH.CustomUI.Containers
 		protected void DrawSwitchRail(Graphics graphics, RectangleF switch_Rail_Bound, bool isOn, bool locked)
 		{
 			// Create some Color shortcuts
-			Color color = isOn ? dd.fom : dd.fon;
+			Color color = isOn ? UIColors.NormalBackgroundColor : UIColors.GrayColor;
 
 			// Rounded capsule with radius 7; locked switches render in the palette's locked look
 			// and ignore the on/off colour.
