@@ -15,8 +15,6 @@ using Rhino.DocObjects.Tables;
 using Rhino.DocObjects;
 using System.Runtime.Remoting.Messaging;
 using System.Data.SqlTypes;
-using Rhino.Render.Fields.FieldEvaluators;
-using Rhino.NodeInCode;
 using Rhino.Display;
 using SYRONIX.ABB_DataTypes;
 using SYRONIX.ABB_Instructions;
@@ -212,13 +210,14 @@ namespace SYRONIX
         }
 
         /// <summary>
-        /// Wraps all instructions in PROC main for single-module export, one line per instruction.
+        /// Wraps all instructions in PROC &lt;FileName&gt;_main for single-module export, one line per
+        /// instruction.
         /// </summary>
         public virtual void Writing_Instruction_Code()
         {
             Instructions_code.Clear();
 
-            Instructions_code.Add("PROC main()");  // 'Code Generator Output
+            Instructions_code.Add("PROC " + FileName + "_main()");  // 'Code Generator Output
             for (int i = 0; i < Used_Instructions.Count; i++)
             {
                 Instructions_code.Add(Used_Instructions[i].Write_RAPID_Instruction());
@@ -272,8 +271,8 @@ namespace SYRONIX
         }
 
         /// <summary>
-        /// Splits the instructions into per-module Init procedures. Each branch starts with "PROC
-        /// Init()" and ends with ENDPROC.
+        /// Splits the instructions into the bodies of the per-module procedures, one branch per
+        /// module.
         /// </summary>
         public void Writing_Instruction_CodeForLoadAndUnload( GH_Integer NumofModules, GH_Integer numofLine, GH_Integer numofLine_atLast )
         {
@@ -286,14 +285,9 @@ namespace SYRONIX
 
             for ( int j = 0; j < NumofModules.Value; j++ )
             {
-                //PROC init 只有呼叫安川IO所實現的次數
-                Instructions_code_str.Insert(new GH_String("PROC Init()"), new GH_Path(j), 0);
-
                 if ( j < NumofModules.Value - 1 )
                 {
-                    // Index 0 of each branch already holds "PROC Init()", so instruction lines
-                    // start at index 1.
-                    int movcount = 1; //PROC Init 只有呼叫安川IO所實現的次數估計佔去1個line數。
+                    int movcount = 0;
                     for ( int i = 0; i < numofLine.Value; i++ ) //若lineinmodule的數字多於實際列印出來的module instruction就會出bug
                     {
                         //標準wobj中也需定義 package call call module.
@@ -310,17 +304,15 @@ namespace SYRONIX
                         }
                         opcount += 1;
                     }
-
-                    Instructions_code_str.Insert(new GH_String("ENDPROC"), new GH_Path(j), movcount);
                 }
                 else
                 {
-                    int movcount = 1;
+                    int movcount = 0;
                     for ( int i = 0; i < numofLine_atLast.Value; i++ ) //若lineinmodule的數字多於實際列印出來的module instruction就會出bug
                     {
                         //標準wobj中也需定義 package call call module.
 
-                        if ( Used_Instructions[opcount].InstructionID == 0 )
+                        if ( Used_Instructions[opcount].InstructionID == 0 || Used_Instructions[opcount].InstructionID == 9 )
                         {
                             Instructions_onMainMoule_code_list.Add(new GH_String(Used_Instructions[opcount].Write_RAPID_Instruction()));
                         }
@@ -332,8 +324,8 @@ namespace SYRONIX
                         opcount += 1;
                     }
 
-                    // Only the last module ends with RETURN before ENDPROC.
-                    Instructions_code_str.Insert(new GH_String("RETURN;" + "\n" + "ENDPROC"), new GH_Path(j), movcount);
+                    // Only the last module ends with RETURN.
+                    Instructions_code_str.Insert(new GH_String("RETURN;"), new GH_Path(j), movcount);
                 }
             }
 
@@ -361,10 +353,7 @@ namespace SYRONIX
             string n = DateTime.Now.ToString("yyMMdd");
             int nInt = int.Parse(n);
 
-            // The slashes in this date make the folder name a path. CreateSubdirectory then builds
-            // nested folders, and every file below is written at the deepest level.
-            string timeUpdate = DateTime.Now.ToString("yyyy/MM/dd", DateTimeFormatInfo.InvariantInfo);
-            timeUpdate = "_" + n + "_" + timeUpdate;
+            string timeUpdate = "_" + n;
 
             FileName_withDetails = FileName + timeUpdate;
             string dir = Dir.Value + @"/" + FileName_withDetails;
@@ -382,7 +371,7 @@ namespace SYRONIX
             {
                 sw1.WriteLine("");
                 sw1.WriteLine("MODULE Module_From_SYRONIX");
-                sw1.WriteLine(FileName + "_" + "main" + "();");
+                sw1.WriteLine("PROC Main()" + "\n" + FileName + "_main;" + "\n" + "ENDPROC");
                 sw1.WriteLine("ENDMODULE");
             }
 
@@ -392,6 +381,7 @@ namespace SYRONIX
             using (StreamWriter sw = new StreamWriter(strPath2, false))
             {
                 sw.WriteLine("");
+                sw.WriteLine("MODULE " + FileName + "_01");
                 // Code_mod mirrors the file layout by branch: 0 label, 1 declarations, 2
                 // instructions, 3 sub-procedures, 4 trailer.
                 Code_mod.Add("defCode", new GH_Path(0));
@@ -436,8 +426,7 @@ namespace SYRONIX
             string n = DateTime.Now.ToString("yyMMdd");
             int nInt = int.Parse(n);
 
-            string timeUpdate = DateTime.Now.ToString("yyyy/MM/dd", DateTimeFormatInfo.InvariantInfo);
-            timeUpdate = "_" + n + "_" + timeUpdate;
+            string timeUpdate = "_" + n;
 
             FileName_withDetails = FileName + timeUpdate;
 
@@ -454,7 +443,7 @@ namespace SYRONIX
             {
                 sw1.WriteLine("");
                 sw1.WriteLine("MODULE Module_From_SYRONIX");
-                sw1.WriteLine("PROC Main()" + "\n" + FileName + "_" + "init" + "();" + "\n" + "RETURN;" + "\n" + "ENDPROC");
+                sw1.WriteLine("PROC Main()" + "\n" + FileName + "_init;" + "\n" + "RETURN;" + "\n" + "ENDPROC");
                 sw1.WriteLine("ENDMODULE");
             }
 
@@ -482,7 +471,7 @@ namespace SYRONIX
                     // The init procedure holds the collected main-module instructions first and
                     // then the load/unload sequence. This order decides what runs before the first
                     // numbered module is loaded.
-                    sw.WriteLine("PROC init()");
+                    sw.WriteLine("PROC " + FileName + "_init()");
 
                     Code_mod.Add("funcCode", new GH_Path(2));
                     if (Instructions_onMainMoule_code_list != null)
@@ -533,7 +522,8 @@ namespace SYRONIX
                 using (StreamWriter sw = new StreamWriter(strPath3, false))
                 {
                     // Each numbered file wraps its robtarget declarations and instructions in a
-                    // single PROC named after the file.
+                    // single PROC named after the file, which init calls once the module is loaded.
+                    sw.WriteLine("MODULE " + fileName[i].Value);
                     sw.WriteLine("PROC " + fileName[i].Value + "()");
 
                     if (Definition_code_str.Branches[i].Count > 0)
@@ -553,6 +543,7 @@ namespace SYRONIX
                     }
 
                     sw.WriteLine("ENDPROC");
+                    sw.WriteLine("ENDMODULE");
                 }
             }
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Drawing;
 
 using Rhino;
-using Rhino.NodeInCode;
 using Rhino.Geometry;
 using Rhino.DocObjects;
 using Rhino.Collections;

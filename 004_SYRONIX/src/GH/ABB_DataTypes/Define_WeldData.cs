@@ -8,8 +8,6 @@ using SYRONIX.GH.Params;
 using SYRONIX.Utils;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
-using Grasshopper.Kernel.Undo;
-using Grasshopper.Kernel.Undo.Actions;
 using Rhino;
 using Rhino.Runtime;
 using Rhino.Geometry;

@@ -6,8 +6,6 @@ using SYRONIX.GH.CustomUI;
 using SYRONIX.Utils;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
-using Grasshopper.Kernel.Undo;
-using Grasshopper.Kernel.Undo.Actions;
 using Grasshopper.Kernel.Attributes;
 using Rhino;
 
