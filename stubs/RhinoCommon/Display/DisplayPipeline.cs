@@ -17,8 +17,16 @@ namespace Rhino.Display
         public double Transparency { get; set; }
     }
 
+    public enum PointStyle { RoundSimple = 9 }
+
     public class DisplayPipeline
     {
         public void DrawMeshShaded(Mesh mesh, DisplayMaterial material) { }
+        public void DrawLine(Line line, Color color) { }
+        public void DrawLines(IEnumerable<Line> lines, Color color) { }
+        public void DrawCurve(Curve curve, Color color) { }
+        public void DrawCurve(Curve curve, Color color, int thickness) { }
+        public void DrawPoints(IEnumerable<Point3d> points, PointStyle style, int radius, Color color) { }
+        public void Draw2dText(string text, Color color, Point3d worldPosition, bool middleJustified, int height) { }
     }
 }

@@ -11,6 +11,7 @@ namespace Rhino.Geometry
 {
     public enum Continuity { C1_continuous = 2 }
     public enum BlendContinuity { Position = 0, Tangency = 1, Curvature = 2 }
+    public enum PointContainment { Unset = 0, Inside = 1, Outside = 2, Coincident = 3 }
 
     [Serializable]
     public abstract class Curve : GeometryBase
@@ -203,6 +204,20 @@ namespace Rhino.Geometry
             plane = new Plane(Pts[0], x - plane.ZAxis * (x * plane.ZAxis), Vector3d.CrossProduct(plane.ZAxis, x));
             Plane p0 = plane;
             return plane.IsValid && Pts.All(p => Math.Abs(p0.DistanceTo(p)) <= tolerance);
+        }
+
+        /// <summary>Where a point lies against a closed planar curve, tested in the plane (even-odd crossings).</summary>
+        public PointContainment Contains(Point3d testPoint, Plane plane, double tolerance)
+        {
+            if (!IsClosed) return PointContainment.Unset;
+            if (DistanceTo(plane.ClosestPoint(testPoint)) <= tolerance) return PointContainment.Coincident;
+            plane.ClosestParameter(testPoint, out double x, out double y);
+            bool inside = false;
+            var uv = Pts.Select(p => { plane.ClosestParameter(p, out double u, out double v); return new Point2d(u, v); }).ToList();
+            for (int i = 0, j = uv.Count - 1; i < uv.Count; j = i++)
+                if ((uv[i].Y > y) != (uv[j].Y > y) && x < uv[j].X + (uv[i].X - uv[j].X) * (y - uv[j].Y) / (uv[i].Y - uv[j].Y))
+                    inside = !inside;
+            return inside ? PointContainment.Inside : PointContainment.Outside;
         }
 
         /// <summary>Rotation-minimizing frame with Z along the tangent, carried from the start of the curve.</summary>

@@ -112,6 +112,14 @@ namespace Rhino.Geometry
 
         public Point3d ClosestPoint(Point3d testPoint) => PointAt(ClosestParameter(testPoint));
 
+        /// <summary>Removes points that lie within the tolerance of the point before them; returns how many.</summary>
+        public int RemoveNearlyEqualSubsequentPoints(double tolerance)
+        {
+            int before = Count;
+            for (int i = Count - 1; i > 0; i--) if (this[i].DistanceTo(this[i - 1]) <= tolerance) RemoveAt(i);
+            return before - Count;
+        }
+
         public Polyline Duplicate() => new Polyline(this);
         public PolylineCurve ToPolylineCurve() => new PolylineCurve(this);
         public NurbsCurve ToNurbsCurve() => new NurbsCurve(this);

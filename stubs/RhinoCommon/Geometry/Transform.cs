@@ -104,6 +104,16 @@ namespace Rhino.Geometry
             return Rotation(sin, cos, axis, rotationCenter);
         }
 
+        /// <summary>Rotation about the origin that turns the first frame's axes into the second's.</summary>
+        public static Transform Rotation(Vector3d x0, Vector3d y0, Vector3d z0, Vector3d x1, Vector3d y1, Vector3d z1)
+        {
+            var r = Identity;
+            for (int i = 0; i < 3; i++)
+                for (int j = 0; j < 3; j++)
+                    r[i, j] = x1[i] * x0[j] + y1[i] * y0[j] + z1[i] * z0[j];
+            return r;
+        }
+
         /// <summary>Maps plane0's frame onto plane1's frame.</summary>
         public static Transform PlaneToPlane(Plane plane0, Plane plane1) => FromFrame(plane1) * ToFrame(plane0);
 
