@@ -51,7 +51,12 @@ namespace Grasshopper.Kernel
         public GH_DataMapping DataMapping { get; set; }
         public GH_ParamWireDisplay WireDisplay { get; set; }
         public Type Type => typeof(T);
-        public virtual string TypeName => typeof(T).Name.Replace("GH_", "");
+        private string typeName;
+
+        /// <summary>The name of this parameter's kind of goo.</summary>
+        public virtual string TypeName => typeName ?? (typeName = typeof(T).IsAbstract || typeof(T).GetConstructor(Type.EmptyTypes) == null
+            ? typeof(T).Name.Replace("GH_", "").Replace("IGH_", "")
+            : ((T)Activator.CreateInstance(typeof(T))).TypeName);
         public IList<IGH_Param> Sources => sources.AsReadOnly();
         public IList<IGH_Param> Recipients => recipients.AsReadOnly();
         public int SourceCount => sources.Count;
