@@ -114,6 +114,29 @@ namespace SYRONIX.GH.CustomUI
 
         }
 
+        /// <summary>
+        /// Draws each row laid out above: label, box, current choice (else the initial label) and
+        /// arrow button.
+        /// </summary>
+        protected override void Render(GH_Canvas canvas, Graphics graphics, GH_CanvasChannel channel)
+        {
+            base.Render(canvas, graphics, channel);
+            if (channel != GH_CanvasChannel.Objects) return;
+            var font = new Font(valueFont.FontFamily, valueFont.Size / GH_GraphicsUtil.UiScale, FontStyle.Regular);
+            Brush brush = Owner.Locked ? UIColors.GrayBrush : UIColors.CustomForeground;
+            for (int i = 0; i < label_rects.Count; ++i)
+            {
+                graphics.DrawString(labels[i], font, brush, label_rects[i], GH_TextRenderingConstants.FarCenter);
+                using (var box = GH_Capsule.CreateCapsule(content_rects[i], GH_Palette.White, 2, 0))
+                    box.Render(graphics, Selected, Owner.Locked, false);
+                string text = i < selected_Labels.Count && selected_Labels[i] != "" ? selected_Labels[i]
+                    : initial_show != null && i < initial_show.Count ? initial_show[i] : "";
+                graphics.DrawString(text, font, brush, icon_rects[i], GH_TextRenderingConstants.NearCenter);
+                var button = dropdown_rects[i];
+                DrawDropDownButton(graphics, new PointF(button.X + button.Width / 2, button.Y + button.Height / 2), UIColors.NormalText, valueWidth, true);
+            }
+        }
+
         public override GH_ObjectResponse RespondToMouseDown(Grasshopper.GUI.Canvas.GH_Canvas sender, GH_CanvasMouseEvent e)
         {
             if (e.Button == MouseButtons.Left)

@@ -231,6 +231,38 @@ namespace SYRONIX.GH.CustomUI
             Bounds = new RectangleF(Bounds.X, Bounds.Y, Bounds.Width, Bounds.Height + 4 * _margin);
         }
 
+        /// <summary>
+        /// Draws the rows laid out above: the drop-down rows (label, box, choice or initial label,
+        /// arrow), the separator band and the read-only lower rows on their background.
+        /// </summary>
+        protected override void Render(GH_Canvas canvas, Graphics graphics, GH_CanvasChannel channel)
+        {
+            base.Render(canvas, graphics, channel);
+            if (channel != GH_CanvasChannel.Objects) return;
+            var font = new Font(_font.FontFamily, _font.Size / GH_GraphicsUtil.UiScale, FontStyle.Regular);
+            var lowerFont = new Font(_lowerFont.FontFamily, _lowerFont.Size / GH_GraphicsUtil.UiScale, FontStyle.Regular);
+            Brush brush = Owner.Locked ? UIColors.GrayBrush : UIColors.CustomForeground;
+            for (int i = 0; i < _labelBounds.Count; i++)
+            {
+                graphics.DrawString(_labels[i], font, brush, _labelBounds[i], GH_TextRenderingConstants.FarCenter);
+                using (var box = GH_Capsule.CreateCapsule(_dropdownBounds[i], GH_Palette.White, 2, 0))
+                    box.Render(graphics, Selected, Owner.Locked, false);
+                string text = i < _selections.Count && _selections[i] != "" ? _selections[i]
+                    : _initialLabels != null && i < _initialLabels.Count ? _initialLabels[i] : "";
+                graphics.DrawString(text, font, brush, _dropdownTextBounds[i], GH_TextRenderingConstants.NearCenter);
+                var button = _dropdownButtonBounds[i];
+                DrawDropDownButton(graphics, new PointF(button.X + button.Width / 2, button.Y + button.Height / 2), UIColors.NormalText, _buttonWidth, true);
+            }
+            graphics.FillRectangle(UIColors.GrayBrush, _separatorBounds);
+            using (var background = new SolidBrush(UIColors.DimmedWhite))
+                graphics.FillRectangle(background, _lowerAreaBounds);
+            for (int i = 0; i < _lowerLabelBounds.Count; i++)
+            {
+                graphics.DrawString(_lowerLabels[i], lowerFont, brush, _lowerLabelBounds[i], GH_TextRenderingConstants.FarCenter);
+                graphics.DrawString(i < _lowerContents.Count ? _lowerContents[i] : "", lowerFont, brush, _lowerContentBounds[i], GH_TextRenderingConstants.NearCenter);
+            }
+        }
+
         public override GH_ObjectResponse RespondToMouseDown(GH_Canvas sender, GH_CanvasMouseEvent e)
         {
             // Only a left click on an unlocked component opens a menu. Anything else falls through

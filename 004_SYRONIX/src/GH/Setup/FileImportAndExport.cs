@@ -135,7 +135,7 @@ namespace SYRONIX.GH.Setup
                         // alone never writes to disk.
                         if (execute.Value)
                         {
-                            if (Directory.Exists(SYRONIXDirectory.SYRONIXDir() + @"\LICENSE"))
+                            if (Directory.Exists(SYRONIXDirectory.SYRONIXDir()))
                             {
                                 // An existing licence is replaced only after the user confirms; on
                                 // Cancel nothing is copied and no message is added.
@@ -156,9 +156,9 @@ namespace SYRONIX.GH.Setup
                             }
                             else
                             {
-                                // The LICENSE folder must exist before the copy, since File.Copy
-                                // does not create missing directories.
-                                Directory.CreateDirectory(SYRONIXDirectory.SYRONIXDir() + @"\LICENSE");
+                                // The folder that holds the licence file must exist before the
+                                // copy, since File.Copy does not create missing directories.
+                                Directory.CreateDirectory(SYRONIXDirectory.SYRONIXDir());
                                 File.Copy(path.Value, SYRONIXDirectory.SYRONIXLicDir());
                             }
 

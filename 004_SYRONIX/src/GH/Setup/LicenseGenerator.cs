@@ -138,7 +138,7 @@ namespace SYRONIX.GH.Setup
           if (!DA.GetData("Dir", ref Dir)) return;
           if (!DA.GetData("Val", ref Valid)) return;
           if (!DA.GetData("Exp", ref Exp)) return;
-          if (!DA.GetData("UUIDTP", ref Addr)) return;
+          if (!DA.GetData("* UUIDTP", ref Addr)) return;
           if (!DA.GetData("* Name", ref Name)) return;
           if (!DA.GetData("Company", ref Company)) return;
           if (!DA.GetData("E-Mail", ref EMail)) return;
@@ -211,7 +211,7 @@ namespace SYRONIX.GH.Setup
           List<string> LicInfo2Print = license.licenseInfoJustShow(licInfo);
           DA.SetDataList(0, LicInfo2Print);
           // The UID output is the raw encrypted file content, before decryption.
-          DA.SetData("UID", licInString);
+          DA.SetData("Controller UID", licInString);
 
         }
         else AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "  Required higher authority level to employ.");

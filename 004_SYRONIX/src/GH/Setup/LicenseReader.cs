@@ -102,7 +102,7 @@ namespace SYRONIX.GH.Setup
                 licReadout = SYRONIXData.licenseInfoJustShow(licJson);
 
                 DA.SetDataList(0, licReadout);
-                DA.SetData("Encrypted Key", cypheredLic);
+                DA.SetData("Encrypted key", cypheredLic);
             }
             else
             {

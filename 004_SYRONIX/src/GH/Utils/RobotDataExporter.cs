@@ -52,7 +52,7 @@ namespace SYRONIX.GH.Utils {
             );
             pManager.AddTextParameter(
                 "Mesh Names", "Names", "Mesh names in order.", GH_ParamAccess.list,
-                new[] { "Base", "Link1", "Link2", "Link3", "Link4", "Link5" }
+                new[] { "Base", "Link1", "Link2", "Link3", "Link4", "Link5", "Link6" }
             );
             pManager.AddMeshParameter("Animation Meshes", "AnimMeshes", "AnimMeshes", GH_ParamAccess.list);
             pManager.AddIntegerParameter("Frame Indices", "Frame Indices", "Robot frame indices.", GH_ParamAccess.list);
@@ -100,7 +100,7 @@ namespace SYRONIX.GH.Utils {
                 return;
 
             // Exactly seven meshes are required; any other count stops the solve before anything
-            // is written, even though the default names list has only six entries.
+            // is written.
             if (inMeshes.Count != 7) {
                 AddRuntimeMessage(
                     GH_RuntimeMessageLevel.Warning, "Must contain exactly 7 Meshes: Base, Link1...Link7."
