@@ -89,10 +89,28 @@ namespace Rhino.Geometry
             return span == 0 ? Pts[i] : Pts[i] + (Pts[i + 1] - Pts[i]) * ((t - Ts[i]) / span);
         }
 
+        /// <summary>The segment's direction; on smooth stretches blended between the vertex tangents, estimated to second order.</summary>
         public virtual Vector3d TangentAt(double t)
         {
             if (Pts.Count < 2) return Vector3d.Zero;
-            Vector3d v = Pts[SegmentIndex(t) + 1] - Pts[SegmentIndex(t)];
+            int i = SegmentIndex(t);
+            Vector3d v = Pts[i + 1] - Pts[i];
+            if (Smooth[i] || Smooth[i + 1])
+            {
+                double f = Ts[i + 1] == Ts[i] ? 0 : Math.Max(0, Math.Min(1, (t - Ts[i]) / (Ts[i + 1] - Ts[i])));
+                v = VertexTangent(i, 1) * (1 - f) + VertexTangent(i + 1, -1) * f;
+            }
+            v.Unitize();
+            return v;
+        }
+
+        /// <summary>Tangent at a vertex: central difference where smooth, else one-sided (side 1 after it, -1 before it).</summary>
+        Vector3d VertexTangent(int k, int side)
+        {
+            Vector3d v;
+            if (Smooth[k] && k > 0 && k + 1 < Pts.Count) v = Pts[k + 1] - Pts[k - 1];
+            else if (k + 2 * side >= 0 && k + 2 * side < Pts.Count && Smooth[k + side]) v = (Pts[k + side] - Pts[k]) * (4.0 * side) - (Pts[k + 2 * side] - Pts[k]) * side;
+            else v = (Pts[k + side] - Pts[k]) * side;
             v.Unitize();
             return v;
         }
@@ -407,7 +425,7 @@ namespace Rhino.Geometry
                 if (Clipper.Area(path) < 0) path.Reverse();
                 paths.Add(path);
             }
-            int digits = Math.Max(0, Math.Min(8, (int)Math.Ceiling(-Math.Log10(Math.Max(tolerance, 1e-8)))));
+            int digits = Math.Max(0, Math.Min(8, 2 + (int)Math.Ceiling(-Math.Log10(Math.Max(tolerance, 1e-8)))));
             return Clipper.Union(paths, new PathsD(), FillRule.NonZero, digits)
                 .Where(p => p.Count > 2)
                 .Select(p => (Curve)new PolylineCurve(p.Concat(new[] { p[0] }).Select(q => plane.PointAt(q.x, q.y))))

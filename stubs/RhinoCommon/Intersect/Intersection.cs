@@ -39,14 +39,20 @@ namespace Rhino.Geometry.Intersect
             return true;
         }
 
-        /// <summary>Section of the mesh's triangles (quads split along A-C); vertices on the plane count as above it,
-        /// and crossing points are chained through the (welded) mesh edges they lie on.</summary>
+        /// <summary>Section of the mesh's triangles (quads split along A-C); vertices on the plane count as above it (or,
+        /// when that finds nothing, as below it), and crossing points are chained through the (welded) mesh edges they lie on.</summary>
         internal static List<List<Point3d>> Section(Mesh mesh, Plane plane)
+        {
+            List<List<Point3d>> sections = Section(mesh, plane, true);
+            return sections.Count > 0 ? sections : Section(mesh, plane, false);
+        }
+
+        static List<List<Point3d>> Section(Mesh mesh, Plane plane, bool onPlaneIsAbove)
         {
             var points = mesh.Vertices.Points;
             var weld = new Dictionary<(long, long, long), int>();
             int[] id = points.Select(p => { var key = ((long)Math.Round(p.X * 1e8), (long)Math.Round(p.Y * 1e8), (long)Math.Round(p.Z * 1e8)); if (!weld.TryGetValue(key, out int k)) weld[key] = k = weld.Count; return k; }).ToArray();
-            bool[] above = points.Select(p => plane.DistanceTo(p) >= 0).ToArray();
+            bool[] above = points.Select(p => onPlaneIsAbove ? plane.DistanceTo(p) >= 0 : plane.DistanceTo(p) > 0).ToArray();
             var segments = new List<((int, int) keyA, Point3d a, (int, int) keyB, Point3d b)>();
             foreach (MeshFace f in mesh.Faces)
                 foreach (int[] tri in f.IsTriangle ? new[] { new[] { f.A, f.B, f.C } } : new[] { new[] { f.A, f.B, f.C }, new[] { f.A, f.C, f.D } })
