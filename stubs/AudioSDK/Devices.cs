@@ -53,7 +53,7 @@ internal abstract unsafe class FrameSource : AudioDevice
     /// <summary>Opens what the source reads from; false when there is nothing to stream.</summary>
     protected abstract bool Prepare();
 
-    /// <summary>Runs on the streaming thread once streaming has ended.</summary>
+    /// <summary>Runs on the streaming thread when streaming ends, before IsStreaming turns false.</summary>
     protected virtual void Finish()
     {
     }
@@ -103,8 +103,8 @@ internal abstract unsafe class FrameSource : AudioDevice
                 Thread.Sleep(wait);
             }
         }
-        this.streaming = false;
         this.Finish();
+        this.streaming = false;
     }
 
     private void Deliver(float[] buffer, int count, int channels, int sampleRate)
