@@ -56,8 +56,8 @@ namespace Grasshopper.Kernel.Data
         IList get_Branch(GH_Path path);
     }
 
-    /// <summary>A tree of goo: one list of items per path.</summary>
-    public class GH_Structure<T> : IGH_Structure where T : IGH_Goo
+    /// <summary>A tree of goo: one list of items per path; enumerating it gives all items, path by path.</summary>
+    public class GH_Structure<T> : IGH_Structure, IEnumerable<T> where T : IGH_Goo
     {
         private readonly SortedList<GH_Path, List<T>> branches = new SortedList<GH_Path, List<T>>();
 
@@ -111,8 +111,6 @@ namespace Grasshopper.Kernel.Data
 
         public List<T> FlattenData() => branches.Values.SelectMany(b => b).ToList();
 
-        public IEnumerable<T> AllData(bool skipNulls) => branches.Values.SelectMany(b => b).Where(x => !skipNulls || x != null);
-
         public void Flatten(GH_Path path = null)
         {
             var all = FlattenData();
@@ -157,6 +155,9 @@ namespace Grasshopper.Kernel.Data
                 AppendRange(branch.Value, simplified.Length == 0 ? new GH_Path(0) : new GH_Path(simplified));
             }
         }
+
+        public IEnumerator<T> GetEnumerator() => FlattenData().GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 
         public override string ToString() => PathCount + " branches, " + DataCount + " items";
     }

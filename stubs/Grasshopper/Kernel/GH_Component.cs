@@ -132,6 +132,7 @@ namespace Grasshopper.Kernel
             internal GH_InputParamManager(GH_Component owner) { this.owner = owner; }
 
             public IGH_Param this[int index] => owner.Params.Input[index];
+            public IGH_Param get_Param(int index) => this[index];
             public int ParamCount => owner.Params.Input.Count;
 
             public int AddParameter(IGH_Param param)

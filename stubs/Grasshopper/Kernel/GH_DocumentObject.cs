@@ -84,8 +84,8 @@ namespace Grasshopper.Kernel
         /// <summary>The canvas redraws on its own next paint; nothing is cached here.</summary>
         public void OnDisplayExpired(bool redraw) { }
 
-        /// <summary>This host keeps no undo history.</summary>
-        public void RecordUndoEvent(string name) { }
+        /// <summary>This host keeps no undo history; the id names the (unrecorded) event.</summary>
+        public Guid RecordUndoEvent(string name) => Guid.NewGuid();
 
         public virtual void AppendAdditionalMenuItems(ToolStripDropDown menu) { }
 
