@@ -8,8 +8,7 @@ namespace Rhino.Display
 {
     public class DisplayMaterial
     {
-        public DisplayMaterial() : this(Color.White) { }
-        public DisplayMaterial(Color diffuse) : this(diffuse, 0) { }
+        public DisplayMaterial() : this(Color.White, 0) { }
         public DisplayMaterial(Color diffuse, double transparency) { Diffuse = diffuse; Transparency = transparency; }
         public DisplayMaterial(DisplayMaterial other) : this(other.Diffuse, other.Transparency) { }
 
