@@ -147,7 +147,7 @@ namespace SYRONIX
                         GH_Point _pnts = new GH_Point();
                         // A failed cast leaves a default point and the frame is still added,
                         // keeping indices aligned with the file lines.
-                        var Gooflag = _pnts.CastFrom(GH_Convert.ByteArrayToCommonObject<Point>(Convert.FromBase64String(item)));
+                        var Gooflag = _pnts.CastFrom(GH_Convert.ByteArrayToCommonObject<Rhino.Geometry.Point>(Convert.FromBase64String(item)));
 
                         Pnts.Add(_pnts);
                     }

@@ -24,6 +24,15 @@ namespace SYRONIX
         }
         //Overriding the virtual methods to adjust parameters for the IRBP
 
+        /// <summary>
+        /// The IRBP A is a two-axis positioner; it has no single-axis solve.
+        /// </summary>
+        public override GH_Structure<GH_Plane> Get_Robtargets_on_Single_Axis_Positioner(string robTname,
+            GH_Structure<GH_Plane> refTargetPls, Plane sourcePln, Plane plane_for_adjustment)
+        {
+            throw new NotSupportedException("IRBP A positioners are solved with the multi-axis methods.");
+        }
+
         public override Grasshopper.Kernel.Data.GH_Structure<Grasshopper.Kernel.Types.GH_Plane> Get_Robtargets_on_Multi_Axis_Positioner_Dynamic(string robTname,
             Grasshopper.Kernel.Data.GH_Structure<Grasshopper.Kernel.Types.GH_Plane> refTargetPls, Plane sourcePln, Plane plane_for_adjustment, ref Grasshopper.DataTree<SYRONIX.ABB_DataTypes.RobTarget> first,
             ref Grasshopper.DataTree<SYRONIX.ABB_DataTypes.RobTarget> mid, ref Grasshopper.DataTree<SYRONIX.ABB_DataTypes.RobTarget> last)
@@ -190,7 +199,7 @@ namespace SYRONIX
 
                 List<GH_Plane> JPls = JPlsPerMainTp[tp_indx];
 
-                SYRONIX.ABB_DataTypes.Extjoint extJ = RefPlnExtValsPerTpl[tp_indx];
+                SYRONIX.ABB_DataTypes.Extjoint extJ = RefPlnExtValsPerTpl[tp_indx + 1];
 
                 for (int i = 0; i < refTargetPls.get_DataList(path_indx).Count; i++)
                 {

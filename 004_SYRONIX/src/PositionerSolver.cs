@@ -28,5 +28,19 @@ namespace SYRONIX
         ///</summary>
         public abstract GH_Structure<GH_Plane> Get_Robtargets_on_Single_Axis_Positioner(string robTname,
             GH_Structure<GH_Plane> refTargetPls, Plane sourcePln, Plane plane_for_adjustment);
+        ///<summary>
+        /// Targets whose positioner angles follow each target; the robtargets go to first, mid or
+        /// last by their place in their branch.
+        ///</summary>
+        public abstract GH_Structure<GH_Plane> Get_Robtargets_on_Multi_Axis_Positioner_Dynamic(string robTname,
+            GH_Structure<GH_Plane> refTargetPls, Plane sourcePln, Plane plane_for_adjustment, ref Grasshopper.DataTree<ABB_DataTypes.RobTarget> first,
+            ref Grasshopper.DataTree<ABB_DataTypes.RobTarget> mid, ref Grasshopper.DataTree<ABB_DataTypes.RobTarget> last);
+        ///<summary>
+        /// Targets whose positioner angles are fixed per main tilting plane, picked by each
+        /// branch's first path index.
+        ///</summary>
+        public abstract GH_Structure<GH_Plane> Get_Robtargets_on_Multi_Axis_Positioner_Static(string robTname,
+            GH_Structure<GH_Plane> refTargetPls, Plane sourcePln, Plane plane_for_adjustment, List<Plane> MainTiltingPl,
+            ref Grasshopper.DataTree<ABB_DataTypes.RobTarget> robTs);
     }
 }

@@ -17,6 +17,11 @@ namespace SYRONIX
     /// </summary>
     public class SYRONIXSim : Display
     {
+        // The model number and the robot and positioner logo numbers kept by Display.
+        private GH_Number tg { get => ModelNo; set => ModelNo = value; }
+        private List<GH_Integer> tn { get => BATLogoNumber; set => BATLogoNumber = value; }
+        private List<GH_Integer> tt { get => Posi_BATLogoNumber; set => Posi_BATLogoNumber = value; }
+
         public SYRONIXSim()
         {
         }
@@ -488,7 +493,7 @@ namespace SYRONIX
                 {
                     GH_Mesh _PosiBATLogoMesh = new GH_Mesh();
                     _PosiBATLogoMesh = Posi_BATLogoMeshList[i].DuplicateMesh();
-                    _PosiBATLogoMesh.Transform(Transform.PlaneToPlane(PositionerJPlsList[tn[i].Value - 1].Value, PositionerJPlsTrList[tn[i].Value - 1].Value));
+                    _PosiBATLogoMesh.Transform(Transform.PlaneToPlane(PositionerJPlsList[tt[i].Value - 1].Value, PositionerJPlsTrList[tt[i].Value - 1].Value));
                     Posi_BATLogoMeshTrList.Insert(i, _PosiBATLogoMesh);
                     _clippingBox.Union(_PosiBATLogoMesh.Value.GetBoundingBox(true));
                 }

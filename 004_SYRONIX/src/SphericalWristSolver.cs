@@ -6,7 +6,6 @@ using Grasshopper;
 using Rhino;
 using Rhino.Geometry;
 using SYRONIX.ABB_Instructions;
-using ABB.Robotics.Math;
 using Grasshopper.Kernel.Types;
 using Grasshopper.Kernel.Data;
 using SYRONIX.ABB_DataTypes;
@@ -53,7 +52,6 @@ namespace SYRONIX
                         // RobTargs[0] holds the previous target in robot base coordinates. The
                         // first target has no predecessor, so mTarg starts as WorldXY.
                         // GetAngleForSolver only reads RobTargs[0] from the second target on.
-                        curTarg.Transform(Transform.ChangeBasis(Plane.WorldXY, RobBasePl.Value));
                         RobTargs[0] = curTarg;
 
                         curTarg = new GH_Plane(m.Robtarget.TargetPl_On_World_for_Solver);
@@ -102,7 +100,6 @@ namespace SYRONIX
                 {
                     m.ToolDataName = ToolName;
                     GH_Plane curTarg = mTarg;
-                    curTarg.Transform(Transform.ChangeBasis(Plane.WorldXY, RobBasePl.Value));
                     RobTargs[0] = curTarg;
 
                     curTarg = new GH_Plane(m.Robtarget.TargetPl_On_World_for_Solver);

@@ -1,4 +1,5 @@
 using System;
+using Rhino.Geometry;
 
 namespace SYRONIX.ABB_DataTypes
 {
@@ -228,10 +229,8 @@ namespace SYRONIX.ABB_DataTypes
 
         public override string Write_ABBType_Declaration()
         {
-            // Writes double brackets and a trailing semicolon, unlike ArcData, which writes single
-            // brackets and no semicolon.
-            string rapidCode = "[[" + cf1 + ", " + cf4 + ", " +
-            cf6 + ", " + cfx + "]];";
+            string rapidCode = "[" + cf1 + ", " + cf4 + ", " +
+            cf6 + ", " + cfx + "]";
             return rapidCode;
 
         }
@@ -261,14 +260,14 @@ namespace SYRONIX.ABB_DataTypes
         /// </summary>
         public Extjoint()
         {
-            // Stored as text so markers such as 9E9, Inf and NaN can be written straight into the
+            // Stored as text so the 9E9 marker of an unused axis is written straight into the
             // declaration.
             this._eax_a = "9E9";
             this._eax_b = "9E9";
-            this._eax_c = "Inf";
-            this._eax_d = "NaN";
-            this._eax_e = "-Inf";
-            this._eax_f = "NaN";
+            this._eax_c = "9E9";
+            this._eax_d = "9E9";
+            this._eax_e = "9E9";
+            this._eax_f = "9E9";
         }
 
         /// <summary>
@@ -277,11 +276,11 @@ namespace SYRONIX.ABB_DataTypes
         public Extjoint(double eax_a, double eax_b)
         {
             // The two arguments go to the second and third axes, b and c, not to a and b.
-            this._eax_a = "NaN";
+            this._eax_a = "9E9";
             this._eax_b = eax_a.ToString();
             this._eax_c = eax_b.ToString();
-            this._eax_d = "NaN";
-            this._eax_e = "NaN";
+            this._eax_d = "9E9";
+            this._eax_e = "9E9";
             this._eax_f = "9E9";
         }
 
@@ -336,9 +335,8 @@ namespace SYRONIX.ABB_DataTypes
         }
         public override string Write_ABBType_Declaration()
         {
-            // There is no space after the third comma, and the text is prefixed with "extJoint".
-            string rapidCode = "[extJoint[" + _eax_a + ", " + _eax_b + ", " + _eax_c + "," +
-            _eax_d + ", " + _eax_e + ", " + _eax_f + "]];";
+            string rapidCode = "[" + _eax_a + ", " + _eax_b + ", " + _eax_c + ", " +
+            _eax_d + ", " + _eax_e + ", " + _eax_f + "]";
             return rapidCode;
         }
 
@@ -544,9 +542,7 @@ namespace SYRONIX.ABB_DataTypes
         /// </summary>
         public override string Write_ABBType_Declaration()
         {
-            // Unlike the other types, the orient text ends in a semicolon, and LoadData embeds it,
-            // so its output has a ";" inside the brackets.
-            string rapidCode = "[" + real + ", " + I + ", " + J + ", " + K + "];";
+            string rapidCode = "[" + real + ", " + I + ", " + J + ", " + K + "]";
             return rapidCode;
 
         }

@@ -11,5 +11,7 @@ namespace SYRONIX.ABB_DataTypes
         string Write_ABBType_Declaration();
 
         bool IsValid { get; }
+
+        int ProgramDataID { get; }
     }
 }

@@ -143,5 +143,11 @@ namespace SYRONIX.ABB_DataTypes
         public Transform transformForExtjointAngles { get; set; }
         public Confdata ConfData { get; set; }
         public Extjoint Extjoint { get; set; }
+        /// <summary>
+        /// True for targets built with external axes; the solver gives each of them the next branch
+        /// of positioner joint planes.
+        /// </summary>
+        public bool OnPositioner { get; set; }
+        public override bool IsValid => _target_On_World.IsValid;
     }
 }

@@ -5,7 +5,7 @@ using SYRONIX.Enum;
 namespace SYRONIX.ABB_DataTypes
 {
     /// <summary>
-    /// Interrupt number declared as a variable so the controller can connect it to a trigger.
+    /// Trigger data declared as a variable; TriggIO fills it and the trigg moves fire it.
     /// </summary>
     public class TriggData : ABB_DataType, IProgramData
     {
@@ -21,7 +21,7 @@ namespace SYRONIX.ABB_DataTypes
         //Functions
         public override ABB_DataType Duplicate() { return new TriggData(this); }
         public IProgramData DuplicateProgramData() { return new TriggData(this); }
-        public override string Write_ABBType_Declaration() { return "VAR intnum " + _name + ";\n"; }
+        public override string Write_ABBType_Declaration() { return "VAR triggdata " + _name + ";\n"; }
         /// <summary>
         /// Valid only when a name is present, since the declaration would otherwise have no
         /// identifier.

@@ -45,27 +45,19 @@ namespace SYRONIX.ABB_DataTypes
         public override ABB_DataType Duplicate() { return new TriggIOs(this); }
         public IProgramData DuplicateProgramData() { return new TriggIOs(this); }
         /// <summary>
-        /// The type name is lower-cased and joined to "triggdata" with no space. The count comes
-        /// first, then fixed trigger settings, then each I/O entry joined by commas; an empty list
-        /// writes a count of 0 and no entries.
+        /// Declares an array of the RAPID type named by the lower-cased type (triggios,
+        /// triggstrgo or triggiosdnum), sized by the I/O count, with each I/O entry as an element
+        /// joined by commas.
         /// </summary>
         public override string Write_ABBType_Declaration()
         {
             string decl =
-                "CONST triggdata" +
+                "CONST " +
                 _triggIOsType.ToString().ToLower() +
                 " " +
                 _name +
-                ":=[" +
-                IOList.Count +
-                "\\ID:=50" +
-                "\\DOLowTime:=2"+
-                "\\TimeFromRef:=[0,0,0]"+
-                "\\EquidistStartPoint:=TriggDistStartPoint"+
-                "\\EquidistStopPoint:=TriggDistStopPoint"+
-                "\\EquiDis\\Disable"+
-                "\\StartDistFromRef:=0"+
-                "\\StopDistFromRef:=0";
+                "{" + IOList.Count + "}" +
+                ":=[";
 
             for (int i = 0; i < IOList.Count; i++)
             {

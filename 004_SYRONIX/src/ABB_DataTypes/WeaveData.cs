@@ -100,7 +100,7 @@ namespace SYRONIX.ABB_DataTypes
             // separator would clash with the commas between fields.
             string Decl_Str = String.Concat(new string[]
               {
-                "WeaveData ",
+                "PERS weavedata ",
                 m_name,
                 " := [",
                 ((int) m_weaveShape).ToString(),

@@ -71,7 +71,7 @@ namespace SYRONIX.ABB_DataTypes
             // written inline. Speed uses culture-dependent formatting.
             string Decl_Str = String.Concat(new string[]
             {
-              "WeldData ",
+              "PERS welddata ",
               m_name,
               ":=[",
               m_weldSpeed.ToString(),

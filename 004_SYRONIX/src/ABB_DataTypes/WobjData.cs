@@ -129,7 +129,7 @@ namespace SYRONIX.ABB_DataTypes
         {
             string Decl_Str = String.Concat(new string[]
               {
-                "WobjData ",
+                "PERS wobjdata ",
                 m_name,
                 ":=[",
                 m_robhold.ToString().ToUpper(),

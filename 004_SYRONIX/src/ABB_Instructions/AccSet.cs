@@ -67,7 +67,7 @@ namespace SYRONIX.ABB_Instructions
             string _instruction = "";
 
             if (double.IsNaN(fPRamp)) _instruction = "AccSet " + acc.ToString() + "," + ramp.ToString() + ";";
-            else _instruction = "AccSet " + acc.ToString() + "," + ramp.ToString() + ", \\FPRamp:=" + fPRamp.ToString() + ";";
+            else _instruction = "AccSet " + acc.ToString() + "," + ramp.ToString() + " \\FinePointRamp:=" + fPRamp.ToString() + ";";
 
             return _instruction;
         }

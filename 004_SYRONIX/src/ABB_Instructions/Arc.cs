@@ -154,6 +154,8 @@ namespace SYRONIX.ABB_Instructions
             set { _toolDataName = value; }
         }
 
+        public override bool IsValid => _robTarget != null && _robTarget.IsValid;
+
         public override int InstructionID
         {
             get { return (int)_instructionID; }

@@ -9,5 +9,9 @@ namespace SYRONIX.ABB_Instructions
         IMotionInstruction DuplicateInstruction();
 
         bool IsValid { get; }
+
+        SYRONIX.ABB_DataTypes.RobTarget Robtarget { get; }
+
+        string ToolDataName { get; set; }
     }
 }

@@ -42,13 +42,16 @@ namespace SYRONIX.ABB_Instructions
 
         public override string Write_RAPID_Instruction()
         {
-            string _instruction = "Load \\" + mode.ToString() + ", " + path + ", \\File:= " + moduleNAme + ".mod" + ";";
+            string _instruction = "Load \\" + mode.ToString() + ", \"" + path + "\" \\File:=\"" + moduleNAme + ".mod\";";
             return _instruction;
         }
 
+        /// <summary>
+        /// Calls the routine of the loaded module, named like the module, through late binding.
+        /// </summary>
         public string Write_RAPID_Execution()
         {
-            string _instruction = "!" + moduleNAme + "_M1" + "();";
+            string _instruction = "%\"" + moduleNAme + "\"%;";
             return _instruction;
         }
         #endregion

@@ -8,7 +8,7 @@ namespace SYRONIX.ABB_Instructions
     {
         // Instance Variables ///////////////////////////////////////////////////////////////////////////////////
 
-        private static readonly InstructionID id = InstructionID.PathAccLim;
+        private static readonly InstructionID id = SYRONIX.Enum.InstructionID.PathAccLim;
         public bool AccLim { get; set; }      
         public double AccMax { get; set; }
         public bool DecelLim { get; set; }
@@ -59,16 +59,16 @@ namespace SYRONIX.ABB_Instructions
 
             //Condition 1: Both
             if (AccLim && DecelLim)
-                rapidCode = "PathAccLim" + " " + AccLim.ToString().ToUpper() + ", " + AccMax + ", " + DecelLim.ToString().ToUpper() + ", " + DecelMax + ";";
+                rapidCode = "PathAccLim" + " " + AccLim.ToString().ToUpper() + " \\AccMax:=" + AccMax + ", " + DecelLim.ToString().ToUpper() + " \\DecelMax:=" + DecelMax + ";";
 
             //Condition 2: AccLim Only
             else if (AccLim && !DecelLim)
-                rapidCode = "PathAccLim" + " " + AccLim.ToString().ToUpper() + ", " + AccMax + ", " + DecelLim.ToString().ToUpper() + ";";
+                rapidCode = "PathAccLim" + " " + AccLim.ToString().ToUpper() + " \\AccMax:=" + AccMax + ", " + DecelLim.ToString().ToUpper() + ";";
 
 
             //Condition 3: Decel Only
             else if (!AccLim && DecelLim)
-                rapidCode = "PathAccLim" + " " + AccLim.ToString().ToUpper() + ", " + DecelLim.ToString().ToUpper() + ", " + DecelMax + ";";
+                rapidCode = "PathAccLim" + " " + AccLim.ToString().ToUpper() + ", " + DecelLim.ToString().ToUpper() + " \\DecelMax:=" + DecelMax + ";";
 
 
             else

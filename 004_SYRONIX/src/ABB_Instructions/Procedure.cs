@@ -8,7 +8,7 @@ namespace SYRONIX.ABB_Instructions
 
         // Instance Variables ///////////////////////////////////////////////////////////////////////////////////
 
-        private static readonly InstructionID id = InstructionID.Procedure;
+        private static readonly InstructionID id = SYRONIX.Enum.InstructionID.Procedure;
         public string Name;
         private List<ABB_Instruction> instructions;
         
@@ -38,12 +38,11 @@ namespace SYRONIX.ABB_Instructions
             
 
         /// <summary>
-        /// Gives only the header line, with no body and no ENDPROC. Write_RAPID_PROC_Code_in_Module
-        /// gives the full block.
+        /// Gives the call of the procedure. Write_RAPID_PROC_Code_in_Module gives the full block.
         /// </summary>
         public override string Write_RAPID_Instruction()
         {
-            string rapidCode = ("PROC" + " " + Name + "()" + ";");
+            string rapidCode = (Name + ";");
 
             return rapidCode;
         }

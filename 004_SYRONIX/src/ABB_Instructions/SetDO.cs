@@ -8,7 +8,7 @@ namespace SYRONIX.ABB_Instructions
 
         // Instance Variables ///////////////////////////////////////////////////////////////////////////////
 
-        private static readonly InstructionID id = InstructionID.SetDO;
+        private static readonly InstructionID id = SYRONIX.Enum.InstructionID.SetDO;
         public string SignalName { get; set; }
         public bool Value { get; set; } = false;
 
@@ -55,9 +55,9 @@ namespace SYRONIX.ABB_Instructions
         {
 
 
-            // The signal name is inserted as given, so a null name produces "SetDO , 0);".
+            // The signal name is inserted as given, so a null name produces "SetDO , 0;".
             string rapidCode = ("SetDO" + " " + SignalName + ", " +
-                (GetSignalValue(Value)).ToString() + ");");
+                (GetSignalValue(Value)).ToString() + ";");
 
             return rapidCode;
         }

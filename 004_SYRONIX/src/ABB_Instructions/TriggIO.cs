@@ -7,7 +7,7 @@ namespace SYRONIX.ABB_Instructions
     {
         // Instance Variables ///////////////////////////////////////////////////////////////////////////////
 
-        private static readonly InstructionID id = InstructionID.TriggIO;
+        private static readonly InstructionID id = SYRONIX.Enum.InstructionID.TriggIO;
 
         /// <summary>
         /// Set trigger configuration.
@@ -112,7 +112,7 @@ namespace SYRONIX.ABB_Instructions
 
             // Value uses the current culture's ToString, so a culture with a decimal comma would
             // put a comma inside the number.
-            rapidCode = rapidCode + "Value" + ":=" + Value.ToString() + ");";
+            rapidCode = rapidCode + Value.ToString() + ";";
 
             return rapidCode;
         }

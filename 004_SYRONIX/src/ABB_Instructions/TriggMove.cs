@@ -82,5 +82,6 @@ namespace SYRONIX.ABB_Instructions
         public WobjData WorkObject { get => _robotTarget.WobjData; }
         public string ToolDataName { get => _toolDataName; set => _toolDataName = value; }
         public override int InstructionID => (int)_instructionID;
+        public override bool IsValid => _robotTarget != null && _robotTarget.IsValid;
     }
 }

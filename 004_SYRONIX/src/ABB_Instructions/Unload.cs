@@ -36,7 +36,7 @@ namespace SYRONIX.ABB_Instructions
 
         public override string Write_RAPID_Instruction()
         {
-            string rapidCode = "Unload" + " " + unload + ", " + "\\" + "Save" + " " + save + ");";
+            string rapidCode = "UnLoad \\Save, \"" + unload + "\" \\File:=\"" + save + ".mod\";";
             return rapidCode;
         }
     }

@@ -38,11 +38,10 @@ namespace SYRONIX.ABB_Instructions
         {
             string rapidCode = "";
 
-            // With InPose set, Time follows the \InPos switch. Otherwise the line also names
-            // Timer_1 as a second argument.
-            if (InPose) rapidCode = "WaitTime\\InPos" + " " + Time + ");";
+            // With InPose set, Time follows the \InPos switch.
+            if (InPose) rapidCode = "WaitTime \\InPos, " + Time + ";";
 
-            else rapidCode = ("WaitTime" + " " + Time + ", Timer_1);");
+            else rapidCode = ("WaitTime" + " " + Time + ";");
 
             return rapidCode;
 

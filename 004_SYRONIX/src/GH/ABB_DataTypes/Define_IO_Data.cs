@@ -50,7 +50,7 @@ namespace SYRONIX.GH.ABB_DataTypes
                         new Builtin_Slider_UI("Digital Output Pin I/O (ID)", 0, 10, 5, 1, true),
                         new Builtin_Slider_UI("Analog Output Pin I/O (ID)", 0, 5, 2.5, 1)
                     },
-                    openOnDefault: true)
+                    true)
             };
             m_attributes = new Builtin_UI_Attributes(this, UI_Groups);
         }

@@ -19,7 +19,6 @@ using Rhino;
 using SYRONIX.GH.Goos;
 using SYRONIX.GH.ToolPathHelper;
 using SYRONIX.GH.CustomUI.Containers;
-using ABB.Robotics.Controllers.PC;
 using ABB.Robotics.Controllers;
 
 namespace SYRONIX.GH.ABB_DataTypes
@@ -258,7 +257,7 @@ namespace SYRONIX.GH.ABB_DataTypes
             if (Hidden) return;
             if (Locked) return;
             if (PointData.DataCount == 0) return;
-            SYRONIXCustomPreview.SetTargetPlanesPreview(PointData, args, sphereradius: 1, selected: Attributes.Selected);
+            SYRONIXCustomPreview.SetTargetPlanesPreview(PointData, args, 1, Attributes.Selected);
         }
         public void DocumentObjectsDeleted(object sender, GH_DocObjectEventArgs e)
         {

@@ -157,7 +157,7 @@ namespace SYRONIX.GH.ABB_DataTypes
                     {
                         new Builtin_Slider_UI("Critical Temp At Stinger End", 0, 15, 0, 1, true)
                     },
-                    openOnDefault: true)
+                    true)
             };
             m_attributes = new Builtin_UI_Attributes(this, UI_Groups);
         }

@@ -36,9 +36,9 @@ namespace SYRONIX.GH.ABB_Instructions
             {
                 new Builtin_UI_Group(Module.el<string>(55577396),  new List<UI_Element>
                 {
-                    new Builtin_Slider_UI(Module.el<string>(-882187483), lowerBound: 0, upperBound: 100, defaultValue: 50, decimalPlaces: 0, integerSlider: true),
-                    new Builtin_Slider_UI(Module.ej<string>(1055425415), lowerBound: 0, upperBound: 100, defaultValue: 50, decimalPlaces: 0, integerSlider: true),
-                    new Builtin_Slider_UI(Module.el<string>(205628077), lowerBound: 0, upperBound: 100, defaultValue: 50, decimalPlaces: 0, integerSlider: true),
+                    new Builtin_Slider_UI(Module.el<string>(-882187483), 0, 100, 50, 0, true),
+                    new Builtin_Slider_UI(Module.ej<string>(1055425415), 0, 100, 50, 0, true),
+                    new Builtin_Slider_UI(Module.el<string>(205628077), 0, 100, 50, 0, true),
                 }, true),
             };
             m_attributes = new Builtin_UI_Attributes(this, uiGroups);

@@ -130,7 +130,7 @@ namespace SYRONIX.GH.ABB_Instructions
                                 new List<bool> {true, true}
                             )
                         },
-                        primaryGroup: true
+                        true
                     )
             };
             m_attributes = new Builtin_UI_Attributes(this, UI_containers );

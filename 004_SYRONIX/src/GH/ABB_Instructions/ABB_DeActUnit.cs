@@ -57,7 +57,7 @@ namespace SYRONIX.GH.ABB_Instructions
                         {
                             new Builtin_Switch_UI( new List<string> {"Activate" }, new List<bool> {true} ),
                         },
-                        primaryGroup: true
+                        true
                     )
             };
             m_attributes = new Builtin_UI_Attributes(this, UI_containers);

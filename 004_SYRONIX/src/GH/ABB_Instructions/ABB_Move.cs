@@ -97,7 +97,7 @@ namespace SYRONIX.GH.ABB_Instructions
                                 new List<bool> {false}
                             )
                         },
-                        primaryGroup: true
+                        true
                     ),
             };
             m_attributes = new Builtin_UI_Attributes(this, UI_containers);

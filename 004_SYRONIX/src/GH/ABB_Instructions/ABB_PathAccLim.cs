@@ -60,7 +60,7 @@ namespace SYRONIX.GH.ABB_Instructions
                             new Builtin_Slider_UI("Minimum Value", 0,1, (double) 50 / 100 , 1),
                             new Builtin_Slider_UI("Maximum Value", 0,1, (double) 50 / 100 , 1)
                         },
-                        primaryGroup: true
+                        true
                     )
             };
             m_attributes = new Builtin_UI_Attributes(this, UI_containers );

@@ -103,21 +103,19 @@ namespace SYRONIX.GH.ABB_Instructions
 						new List<UI_Element>()
 						{
 						new Builtin_Dropdown_UI(
-							component: this,
-							dropdownNames: ui_GroupNames,
-							activeOptions: new List<int> { 0, 0 },
-							selections: ui_Selections,
-							warningText: ui_GroupNames[0],
-							runAfterExpiration: true),
+							this,
+							ui_GroupNames,
+							new List<int> { 0, 0 },
+							ui_Selections,
+							ui_GroupNames[0]),
 						new Builtin_Slider_UI(
-							name: "IO Delay Time",
-							lower: 0.0,
-							upper: 10.0,
-							default_val: 5.0,
-							places: 1,
-							runAfterExpiration: true)
+							"IO Delay Time",
+							0.0,
+							10.0,
+							5.0,
+							1)
 				},
-						runAfterExpiration: true)
+						true)
 			};
 			// Replacing m_attributes makes Grasshopper draw the custom dropdown and slider in
 			// place of the default attributes.
@@ -182,12 +180,12 @@ namespace SYRONIX.GH.ABB_Instructions
 			
 
 			// Create instance and set data
-			TriggIO instance_output = new TriggIO(triggdata: triggdata,
-				IO_Delay_Time: slider.CurrentValue,
-				timingType: (TriggIO_TimingType)dropdowns.SelectionsID[0],
-				outputType: (TriggOutputType)dropdowns.SelectionsID[1],
-				io_Name: io_name.Value,
-				io_Value: io_delay
+			TriggIO instance_output = new TriggIO(triggdata,
+				slider.CurrentValue,
+				(TriggIO_TimingType)dropdowns.SelectionsID[0],
+				(TriggOutputType)dropdowns.SelectionsID[1],
+				io_name.Value,
+				io_delay
 				);
 
 			// The component puts out one TriggIO per solve, in item access.

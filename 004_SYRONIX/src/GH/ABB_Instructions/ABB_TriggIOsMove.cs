@@ -113,7 +113,7 @@ namespace SYRONIX.GH.ABB_Instructions
 							"",
 							false)
 						},
-						runAfterExpiration: true)
+						true)
 			};
 			this.m_attributes = new Builtin_UI_Attributes(this, ui_Groups);
 		}

@@ -36,7 +36,7 @@ namespace SYRONIX.GH.ABB_Instructions
                 new Builtin_UI_Group("WaitTime settings", new List<UI_Element>
                 {
                     new Builtin_Switch_UI(new List<string>{"UseRawNumber" }, new List<bool>{true }),
-                    new Builtin_Slider_UI("WaitSeconds", 0, 10, 5)
+                    new Builtin_Slider_UI("WaitSeconds", 0, 10, 5, 1)
                 }, true)
             };
             m_attributes = new Builtin_UI_Attributes(this, Groups);

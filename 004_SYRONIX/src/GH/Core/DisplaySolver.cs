@@ -48,7 +48,7 @@ namespace SYRONIX.GH.Core
             // groups and elements here must not change.
             uiGroups = new List<Builtin_UI_Group>
             {
-                new Builtin_UI_Group(Module.ej<string>(-623299658), new List<UI_Element> { new Builtin_Switch_UI(new List<string> { Module.eh<string>(-1729562879) }, new List<bool> {false}, foregroundColor:"" , null), }, true)
+                new Builtin_UI_Group(Module.ej<string>(-623299658), new List<UI_Element> { new Builtin_Switch_UI(new List<string> { Module.eh<string>(-1729562879) }, new List<bool> {false}, "" , null), }, true)
             };
             m_attributes = new Builtin_UI_Attributes(this, uiGroups);
         }

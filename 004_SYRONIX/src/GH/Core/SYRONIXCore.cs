@@ -53,7 +53,7 @@ namespace SYRONIX.GH.Core
             {
                 new Builtin_UI_Group(Module.ei<string>(-93282909),  new List<UI_Element>
                 {
-                    new Builtin_Switch_UI(new List<string> {Module.ek<string>(-1893618125)}, new List<bool> {false}, foregroundColor:"", null), new Builtin_Switch_UI (new List<string> {Module.el<string>(-394574647)}, new List<bool> {false}, foregroundColor:"", null),
+                    new Builtin_Switch_UI(new List<string> {Module.ek<string>(-1893618125)}, new List<bool> {false}, "", null), new Builtin_Switch_UI (new List<string> {Module.el<string>(-394574647)}, new List<bool> {false}, "", null),
                 }, true),
             };
             m_attributes = new Builtin_UI_Attributes(this, uiGroups);

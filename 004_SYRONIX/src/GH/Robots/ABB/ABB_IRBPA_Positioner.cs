@@ -71,7 +71,7 @@ namespace SYRONIX.GH.Robots.ABB
             {
                 new Builtin_UI_Group("Settings",new List<UI_Element>()
                 {
-                  new Builtin_Dropdown_UI(this,ModelNoKeys, new List<int>(){6},ModelNoValues,ModelNoKeys[0], whitelist:true),
+                  new Builtin_Dropdown_UI(this,ModelNoKeys, new List<int>(){6},ModelNoValues,ModelNoKeys[0], true),
                   new Builtin_ColourSwatch_UI(this,new List<string>(){ "Workbench Colour" }, new List<System.Drawing.Color>(){ System.Drawing.Color.FromArgb(175, 255, 255, 255) }, "ColorPicker"),
                 },true),
 
