@@ -123,6 +123,20 @@ namespace SYRONIX.GH.ABB_DataTypes
         /// </remarks>
         private IGH_Param[] _Options_Containers;
 
+        public Define_PositionerRobT() : base("Define Positioner RobTarget", "PosRobT", "Robot targets on an IRBP positioner, with the positioner axis values of each target.", "SYRONIX_ABB", "Motion & Path Configuration")
+        {
+            _positioner_robtargets = new GH_Structure<GH_Plane>();
+            _registered = new List<string>();
+            _toRegister = new List<string>();
+            _isUnique = true;
+            // The outputs that the two switches add: the first and the last target of each branch.
+            _Options_Containers = new IGH_Param[]
+            {
+                new Param_ABB_RobTarget { Name = "First RobT", NickName = "First", Description = "First target of each branch", Access = GH_ParamAccess.tree },
+                new Param_ABB_RobTarget { Name = "Last RobT", NickName = "Last", Description = "Last target of each branch", Access = GH_ParamAccess.tree },
+            };
+        }
+
         /// <summary>
         /// Defines the exposure level of a Grasshopper component, which determines where
         /// the component will appear within the Grasshopper user interface. 

@@ -43,6 +43,18 @@ namespace SYRONIX.GH.ABB_DataTypes
         private List<Builtin_UI_Group> Addditional_UI_Elements;
         private IGH_Param[] UI_elements;
         #endregion
+        public Define_RobTarget() : base("Define RobTarget", "RobTarget", "Creates named RobTargets from target planes, optionally re-mapped onto a work object.", "SYRONIX_ABB", "Motion & Path Configuration")
+        {
+            PointData = new GH_Structure<GH_Plane>();
+            registered = new List<string>();
+            toRegister = new List<string>();
+            // The outputs that the first and last target switches add.
+            UI_elements = new IGH_Param[]
+            {
+                new Param_ABB_RobTarget { Name = "First RobTargets", NickName = "First", Description = "First target of each branch", Access = GH_ParamAccess.tree },
+                new Param_ABB_RobTarget { Name = "Last RobTargets", NickName = "Last", Description = "Last target of each branch", Access = GH_ParamAccess.tree },
+            };
+        }
         public override GH_Exposure Exposure => GH_Exposure.primary;
         protected override Bitmap Icon => Properties.Resources.SYRONIX_RobtTarget;
         public override Guid ComponentGuid => new Guid("d1d211c2-1eb7-455e-b1e3-542123bc1a90");

@@ -40,6 +40,31 @@ namespace SYRONIX.GH.Controller
         List<List<string>> uiOptionsOutputParams;
         IGH_Param[] paramsInputs;
         IGH_Param[] paramsOutputs;
+
+        public RealTImeDisplay() : base("Realtime Display", "RTDisplay", "Shows the robot and positioner at the axis values that the controller reports", "Builtin", "ABB Robotics")
+        {
+            license = new SYRONIXLicense();
+            licDate_ = System.Text.Json.JsonSerializer.Deserialize<SYRONIXLicenseData_Json>(SYRONIXLicense.SYRONIXDecrypt(SYRONIXLicense.licenseRead(new GH_String(SYRONIXDirectory.SYRONIXLicDir()))));
+            license.licenseAvailability(licDate_);
+            // Like the other controller components: the DigitalTwin package (4) or authority 0.
+            opTrigger = new(licDate_.Authority == 0 || licDate_.Package.Contains(4));
+            uiOptions = new List<string> { "Robot", "External axes", "World zone", "Workpiece", "Tool" };
+            uiOptionsInputParams = new List<string> { "Coordinate system" };
+            uiOptionsOutputParams = new List<List<string>> { System.Enum.GetNames(typeof(ABB.Robotics.Controllers.MotionDomain.CoordinateSystemType)).ToList() };
+            paramsInputs = new IGH_Param[]
+            {
+                new Grasshopper.Kernel.Parameters.Param_Plane { Name = "Robot Base Plane", NickName = "RobBase", Description = "Robot base plane", Access = GH_ParamAccess.item },
+                new Grasshopper.Kernel.Parameters.Param_Number { Name = "Robot Transparency", NickName = "RobTr", Description = "Robot transparency", Access = GH_ParamAccess.item },
+            };
+            paramsOutputs = new IGH_Param[]
+            {
+                new Grasshopper.Kernel.Parameters.Param_Plane { Name = "External Axis Planes", NickName = "ExtPln", Description = "External axis planes", Access = GH_ParamAccess.list },
+                new Grasshopper.Kernel.Parameters.Param_Plane { Name = "World Zone", NickName = "Zone", Description = "World zone plane", Access = GH_ParamAccess.item },
+                new Grasshopper.Kernel.Parameters.Param_Plane { Name = "Workpiece Plane", NickName = "WPln", Description = "Workpiece plane", Access = GH_ParamAccess.item },
+                new Grasshopper.Kernel.Parameters.Param_Plane { Name = "Tool Plane", NickName = "TPln", Description = "Tool plane", Access = GH_ParamAccess.item },
+            };
+            workbenchMeshTrList = new List<GH_Mesh>();
+        }
         public override void CreateAttributes()
         {
             // The dropdown and checklist are built from the option lists, so those lists must be
@@ -260,15 +285,16 @@ namespace SYRONIX.GH.Controller
                 {
                     //1.Initiation
                     GH_SYRONIX_Robot rob = new();
-                    GH_Guid ctrlId = new();
                     Builtin_Dropdown_UI asd = uiData[0].UIElements[0] as Builtin_Dropdown_UI;
                     // The first dropdown selection decides which position the controller reports
                     // as the TCP plane.
                     GH_Integer operation = new(asd.SelectionsID[0]);
                     if (!DA.GetData("Robot", ref rob)) return;
-                    // The text input is read into a GH_Guid, so the IP text must convert to that
-                    // type or the solve stops here without output.
-                    if (!DA.GetData("IP Adress", ref ctrlId)) return;
+                    // The controller is the one that the network scan finds at this address.
+                    if (!DA.GetData("IP Adress", ref ipAdress_)) return;
+                    ControllerInfo found = new NetworkScanner().GetControllers(NetworkScannerSearchCriterias.Real | NetworkScannerSearchCriterias.Virtual).FirstOrDefault(c => c.IPAddress == ipAdress_.Value);
+                    if (found == null) { AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "No controller at " + ipAdress_.Value); return; }
+                    GH_Guid ctrlId = new(found.SystemId);
                     ABBController abbCtrl = new(ctrlId);
                     abbCtrl.connectController();
                     //Operation

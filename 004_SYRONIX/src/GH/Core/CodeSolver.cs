@@ -22,6 +22,21 @@ namespace SYRONIX.GH.Core
         List<string> generationModes, onlineModes;
         List<List<string>> generationModeSections, onlineModeSections;
         IGH_Param[] generationParams, onlineParams;
+
+        public CodeSolver() : base("Code Solver", "CodeSolver", "Writes the RAPID modules of a SYRONIX code into a folder, and can transfer them to a controller", "Builtin", "ABB Robotics")
+        {
+            onlineModes = new List<string> { "Online" };
+            onlineModeSections = new List<List<string>> { new List<string> { "Offline", "Transfer", "Transfer and load" } };
+            generationModes = new List<string> { "Modules" };
+            generationModeSections = new List<List<string>> { new List<string> { "Single module", "Split modules" } };
+            generationParams = new IGH_Param[] { new Grasshopper.Kernel.Parameters.Param_Integer { Name = "Split count", NickName = "Split count", Description = "Number of modules, at least 4", Access = GH_ParamAccess.item } };
+            onlineParams = new IGH_Param[]
+            {
+                new Grasshopper.Kernel.Parameters.Param_String { Name = "RemoteOut Directory", NickName = "RemoteOut Directory", Description = "Folder on the controller", Access = GH_ParamAccess.item },
+                new Grasshopper.Kernel.Parameters.Param_String { Name = "Target System Guid", NickName = "Target System Guid", Description = "Controller ID from Scan Controller", Access = GH_ParamAccess.item },
+                new Grasshopper.Kernel.Parameters.Param_String { Name = "Target System Name", NickName = "Target System Name", Description = "Folder of the system on the controller", Access = GH_ParamAccess.item },
+            };
+        }
         public override void CreateAttributes()
         {
             // The first dropdown selects the online mode and the second the generation mode;
@@ -138,6 +153,7 @@ namespace SYRONIX.GH.Core
             pManager.AddParameter(new Param_SYRONIX_Code(), "SYRONIX_Code", "SYRONIX_Code", "SYRONIX_Code", GH_ParamAccess.item);
             pManager.AddTextParameter("Directory", "Directory", "The path of RAPID files on the local computer", GH_ParamAccess.item);
             pManager.AddTextParameter("Source Code", "Source Code (optional)", "Source Code (optional)", GH_ParamAccess.item);
+            pManager[2].Optional = true;
             pManager.AddBooleanParameter("I/O Control", "I/O Control", "I/O Control", GH_ParamAccess.item, false);
         }
 
@@ -165,10 +181,11 @@ namespace SYRONIX.GH.Core
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Remark, "Note: The LoadRobTargetINS & UnloadRobTargetINS won't be generated in offline mode, you need to add them manually if you need to use them after writing the RAPID code");
             }
             // Each required input must be present, otherwise the solve stops and the outputs keep
-            // their previous values in code_mod.
+            // their previous values in code_mod; without a source code name the files are named
+            // from the empty name.
             if (!DA.GetData("SYRONIX_Code", ref code)) return;
             if (!DA.GetData("Directory", ref rapids_dir)) return;
-            if (!DA.GetData("Source Code", ref filename)) return;
+            DA.GetData("Source Code", ref filename);
             if (!DA.GetData("I/O Control", ref on)) return;
 
 
