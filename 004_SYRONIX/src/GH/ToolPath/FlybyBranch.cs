@@ -56,7 +56,7 @@ namespace SYRONIX.GH.ToolPath
             // The license is read and checked once, when the component is created. SolveInstance
             // only looks at the stored result.
             licInstance = new SYRONIXLicense();
-            gh_rawLicense = new GH_String(SYRONIXLicense.SYRONIXDecrypt(SYRONIXLicense.licenseRead(new GH_String(Utils.SYRONIXDirectory.SYRONIXLicDir()))));
+            gh_rawLicense = new GH_String(SYRONIXLicense.SYRONIXDecrypt(SYRONIXLicense.licenseRead(new GH_String(SYRONIXDirectory.SYRONIXLicDir()))));
             licConverted = JsonSerializer.Deserialize<SYRONIXLicenseData_Json>(gh_rawLicense.Value);
             licInstance.licenseAvailability(licConverted);
 

@@ -5,6 +5,7 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using Grasshopper.Kernel;
 using SYRONIX.GH.ToolPathHelper;
+using SYRONIX.GH.CustomUI;
 using SYRONIX.GH.CustomUI.Containers;
 using SYRONIX.Utils;
 
