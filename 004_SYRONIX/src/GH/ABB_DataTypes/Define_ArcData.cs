@@ -120,15 +120,15 @@ namespace SYRONIX.GH.ABB_DataTypes
 		{
 			new Builtin_UI_Group("Cartesian", new List<UI_Element>
 			{
-				new Builtin_Slider_UI("Current", -20.0, 20.0, 0.0, 1, true),
-				new Builtin_Slider_UI("Voltage", 1.0, 15.0, 3.0, 1, false),
+				new Builtin_Slider_UI("Voltage", -20.0, 20.0, 0.0, 1, true),
+				new Builtin_Slider_UI("Wirefeed", 1.0, 15.0, 3.0, 1, false),
 				new Builtin_Slider_UI("Correction", -10.0, 10.0, 0.0, 1, true),
-				new Builtin_Slider_UI("Wirefeed", 0.0, 10.0, 0.0, 1, true)
+				new Builtin_Slider_UI("Current", 0.0, 10.0, 0.0, 1, true)
 			}, true),
 			new Builtin_UI_Group("Weaving", new List<UI_Element>
 			{
-				new Builtin_Slider_UI("Length", -20.0, 20.0, 0.0, 1, true),
-				new Builtin_Slider_UI("Width", 0.0, 15.0, 0.0, 1, false),
+				new Builtin_Slider_UI("Voltage", -20.0, 20.0, 0.0, 1, true),
+				new Builtin_Slider_UI("Wirefeed", 0.0, 15.0, 0.0, 1, false),
 				new Builtin_Slider_UI("Correction", -10.0, 10.0, 0.0, 1, true)
 			}, false)
 		};
@@ -247,7 +247,7 @@ namespace SYRONIX.GH.ABB_DataTypes
 			bslider_wireFeed.MinValue = 20.0;
 			bslider_wireFeed.CurrentValue = 50.0;
 			bslider_wireFeed.EnableSnap = true;
-			bslider_wireFeed2.Name = "mPMin";
+			bslider_wireFeed2.Name = "mmPSec";
 			bslider_wireFeed2.ResetSliderFlag = true;
 			bslider_wireFeed2.MaxValue = 200.0;
 			bslider_wireFeed2.MinValue = 0.0;

@@ -131,10 +131,10 @@ namespace SYRONIX.GH.ABB_DataTypes
             pManager.AddTextParameter("WeaveData Name", "WeaveName", "Specifies and gives context to the WeaveData being built", GH_ParamAccess.item, "Define Name");
             // The integer is cast directly to ArcWeaveShape in the solver, so the numbering in
             // this description must match that enum's values.
-            pManager.AddIntegerParameter("WeaveData Shape", "WeaveData Shape", "0 = Orbital, 1 = Weave, 2 = Circular, 3 = Double look ahead, 4 = Counter-rotational, 5 = Conical", GH_ParamAccess.item);
+            pManager.AddIntegerParameter("WeaveData Shape", "WeaveData Shape", "0 = No weaving, 1 = Zigzag, 2 = V-shaped, 3 = Triangular, 4 = Circular", GH_ParamAccess.item);
             // The integer is cast directly to ArcWeaveType. Values outside the listed ones are
             // still cast, since no range check is made.
-            pManager.AddIntegerParameter("WeaveData Type", "Weave Type", "0 = None, 1 = Zigzag", GH_ParamAccess.item);
+            pManager.AddIntegerParameter("WeaveData Type", "Weave Type", "0 = Geometric, 1 = Wrist, 2 = Rapid 1, 3 = Rapid 2", GH_ParamAccess.item);
             pManager.AddNumberParameter("Amplitude", "Amplitude", "Amplitude of specified weave once projected on the mirror plane. Given in [mm]", GH_ParamAccess.item);
             pManager.AddNumberParameter("Freuency", "Freuency", "Frequency of specified weave once projected on the mirror plane. Given in [mm]", GH_ParamAccess.item);
             pManager.AddNumberParameter("Whirl Angle", "ANGLE", "Amplitude of specified weave once projected on the mirror plane. Given in degrees [°]", GH_ParamAccess.item, 0.0);

@@ -155,7 +155,7 @@ namespace SYRONIX.GH.ABB_DataTypes
                     "General",
                     new List<UI_Element> 
                     {
-                        new Builtin_Slider_UI("Critical Temp At Stinger End", 0, 15, 0, 1, true)
+                        new Builtin_Slider_UI("Weld Speed", 0, 15, 0, 1, true)
                     },
                     true)
             };

@@ -99,7 +99,8 @@ namespace SYRONIX.GH.ABB_Types
             // read, WData stays null and an empty item is output.
             if (FixedWobj)
             {
-                DA.GetData(1, ref origin);
+                // An empty input, as after switching back to fixed mode, means WorldXY.
+                if (!DA.GetData(1, ref origin)) origin = Plane.WorldXY;
                 WData = new WobjData(name, origin);
             }
             else if (MovableWobj)
@@ -163,8 +164,8 @@ namespace SYRONIX.GH.ABB_Types
             PlaneParam.Access = GH_ParamAccess.item;
             Param_Plane PlaneParamValue = PlaneParam;
 
-            // Seeds the new plane input with WorldXY, matching the default given in
-            // RegisterInputParams, so the fixed mode still solves with nothing connected.
+            // Seeds the new plane input with WorldXY for this solution; the next solution clears it
+            // and SolveInstance then takes WorldXY itself.
             PlaneParamValue.AddVolatileData(new Grasshopper.Kernel.Data.GH_Path(0), 0, new GH_Plane(Plane.WorldXY));
 
             // Toggling only when the mode changes means this input is named "Positioner", so

@@ -149,8 +149,8 @@ namespace SYRONIX.GH.Controller
                     mocData[12] = new GH_String(", " + mocData[12].Value);
                     mocData[13] = new GH_String(", " + mocData[13].Value);
                     DA.SetDataList(0, mocData);
-                    DA.SetData("TCPPlane", DP);
-                    DA.SetData("DateumPlane", TCPP);
+                    DA.SetData("TCPPlane", TCPP);
+                    DA.SetData("DateumPlane", DP);
                 }
                 else if(deviceIsAttached.Value == false && deviceIsCommercial.Value == false)
                 {

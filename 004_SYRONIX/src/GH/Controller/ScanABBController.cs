@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Drawing;
 using System.Text.Json;
 using Grasshopper.Kernel;
@@ -25,7 +26,7 @@ namespace SYRONIX.GH.Controller
 
         List<string> controllerList = new List<string>() { "VC" };
         List<List<string>> controllerPairs = new List<List<string>>()
-        {new List<string>() { "None",$"Select a Controller" }
+        {System.Enum.GetNames(typeof(SYRONIXController.ControllerType)).ToList()
         };
 
         public ScanABBController() : base($"Scan Controller", $"ScanCtrler", $"ScanCtrler", $"Builtin", $"ABB Robotics") 

@@ -42,9 +42,7 @@ namespace SYRONIX.GH.Core
 
             //procedures
             DA.SetDataList("Angle [deg]", analysis.AngleReportList);
-            // The output is looked up by its nickname, not its display name; renaming either
-            // output in RegisterOutputParams needs the matching string changed here.
-            DA.SetDataList("MaxAngleMinAnglePairs", analysis.SortedReport);
+            DA.SetDataList("MaxAngle/MinAngle pairs", analysis.SortedReport);
         }
     }
 }

@@ -38,6 +38,8 @@ namespace SYRONIX.GH.Robots
 
         public ABB_IRB_Robots() : base("ABB_IRB_Robot", "ABB_IRB_Robot", "ABB All-in-one Robot Setup", "00. SYRONIX", "2. ARC Robots")
         {
+            // Seeded so ClippingBox has a robot before the first solve.
+            robot = new ABBRobot();
         }
 
         public override void CreateAttributes()
@@ -93,7 +95,7 @@ namespace SYRONIX.GH.Robots
         protected override void RegisterOutputParams(GH_OutputParamManager pManager)
         {
             pManager.AddParameter(new Param_SYRONIX_Robot(), "Robot", "Robot", "Robot", GH_ParamAccess.item);
-            pManager.AddPlaneParameter("Current Robot Planes", "Robot Joint Planes", "Robot Joint Planes", GH_ParamAccess.item);
+            pManager.AddPlaneParameter("Current Robot Planes", "Robot Joint Planes", "Robot Joint Planes", GH_ParamAccess.list);
             pManager.AddPlaneParameter("Flange Plane", "Flange Plane", "Flange Plane", GH_ParamAccess.item);
             pManager.AddPlaneParameter("TCP Plane", "TCP Plane", "TCP Plane", GH_ParamAccess.item);
         }
@@ -123,7 +125,7 @@ namespace SYRONIX.GH.Robots
             if (DA.GetData(2, ref pos_Accel)) robot.SetPoisionerSetUp( pos_Accel);
 
             DA.SetData("Robot", new GH_SYRONIX_Robot(robot));
-            DA.SetDataList("Robot Joint Planes", robot.RobJPlsList);
+            DA.SetDataList("Current Robot Planes", robot.RobJPlsList);
             // The last joint plane is used as the flange plane.
             DA.SetData("Flange Plane", robot.RobJPlsList[robot.RobJPlsList.Count - 1]);
             DA.SetData("TCP Plane", robot.TCP_On_RobotFlange);
@@ -131,7 +133,7 @@ namespace SYRONIX.GH.Robots
         }
 
         /// <summary>
-        /// The clipping box comes from the robot of the most recent solve.
+        /// The clipping box comes from the robot of the most recent solve, empty before the first.
         /// </summary>
         public override BoundingBox ClippingBox
         {
