@@ -156,7 +156,7 @@ namespace Grasshopper.Kernel
                 int index = AddParameter(param, name, nickname, description, access);
                 if (defaults != null)
                 {
-                    param.SetPersistentData(defaults.ToArray());
+                    ((IGH_PersistentDefault)param).AssignPersistentData(defaults.ToArray());
                     param.Optional = true;
                 }
                 return index;

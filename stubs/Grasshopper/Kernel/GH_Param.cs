@@ -116,15 +116,19 @@ namespace Grasshopper.Kernel
 
         public void AddVolatileData(GH_Path path, int index, object data) => m_data.Insert(Convert(data), path, index);
 
-        /// <summary>Converts a value to this parameter's goo, or null with an error when it can't.</summary>
+        /// <summary>
+        /// Converts a value to this parameter's goo: the goo's own cast to it, then a new goo cast
+        /// from the value or from what the goo holds; null with an error when none works.
+        /// </summary>
         internal T Convert(object data)
         {
             if (data == null || data is T) return (T)data;
-            IGH_Goo goo = GH_Convert.ToGoo(data);
-            if (goo is T same) return same;
             T target = null;
-            if (GH_Convert.CastValue(goo, ref target) || GH_Convert.CastValue(goo.ScriptVariable(), ref target)) return target;
-            AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Data conversion failed from " + goo.TypeName + " to " + TypeName);
+            if (data is IGH_Goo source && source.CastTo(ref target) && target != null) return target;
+            if (GH_Convert.CastValue(data, ref target)) return target;
+            if (data is IGH_Goo goo && GH_Convert.CastValue(goo.ScriptVariable(), ref target)) return target;
+            string from = data is IGH_Goo named ? named.TypeName : data.GetType().Name;
+            AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Data conversion failed from " + from + " to " + TypeName);
             return null;
         }
 
@@ -178,8 +182,13 @@ namespace Grasshopper.Kernel
         void SetPersistentData(params object[] values);
     }
 
+    internal interface IGH_PersistentDefault
+    {
+        void AssignPersistentData(object[] values);
+    }
+
     /// <summary>A parameter whose value can be set by hand and is kept with the document.</summary>
-    public abstract class GH_PersistentParam<T> : GH_Param<T>, IGH_PersistentParam where T : class, IGH_Goo
+    public abstract class GH_PersistentParam<T> : GH_Param<T>, IGH_PersistentParam, IGH_PersistentDefault where T : class, IGH_Goo
     {
         private readonly GH_Structure<T> persistent = new GH_Structure<T>();
 
@@ -191,9 +200,17 @@ namespace Grasshopper.Kernel
         /// <summary>Replaces the persistent data with the values, each converted to this parameter's goo.</summary>
         public void SetPersistentData(params object[] values)
         {
+            AssignPersistentData(values);
+            ExpireSolution(false);
+        }
+
+        /// <summary>Sets the data without expiring anything, as a default given while registering.</summary>
+        void IGH_PersistentDefault.AssignPersistentData(object[] values) => AssignPersistentData(values);
+
+        private void AssignPersistentData(object[] values)
+        {
             persistent.Clear();
             foreach (var value in values) persistent.Append(Convert(value), new GH_Path(0));
-            ExpireSolution(false);
         }
 
         public void ClearPersistentData()
