@@ -76,7 +76,7 @@ namespace Grasshopper.Kernel
             if (obj == null || objects.Contains(obj)) return false;
             objects.Add(obj);
             if (obj is GH_DocumentObject documentObject) documentObject.document = this;
-            obj.CreateAttributes();
+            if (obj.Attributes == null) obj.CreateAttributes();
             if (update) NewSolution(false);
             return true;
         }
