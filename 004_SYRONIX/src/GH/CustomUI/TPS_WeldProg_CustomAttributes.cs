@@ -1,3 +1,4 @@
+using Grasshopper;
 using Grasshopper.GUI.Canvas;
 using Grasshopper.GUI;
 using Grasshopper.Kernel.Attributes;
