@@ -123,7 +123,8 @@ namespace GrasshopperHost
             var chosen = int.TryParse(item, out int index) && index >= 0 && index < items.Count
                 ? items[index]
                 : items.FirstOrDefault(i => i.Text == item);
-            (chosen ?? throw new ArgumentException("no menu item '" + item + "'")).PerformClick();
+            if (chosen == null) throw new ArgumentException("no menu item '" + item + "'; items: " + string.Join(", ", items.Select(i => i.Text)));
+            chosen.PerformClick();
         }
     }
 }
