@@ -15,6 +15,9 @@ namespace SYRONIX.ABB_DataTypes
         /// </summary>
         public abstract ABB_DataType Duplicate();
         public abstract string Write_ABBType_Declaration();
+
+        /// <summary>The RAPID declaration, as the parameters show it.</summary>
+        public override string ToString() => Write_ABBType_Declaration().Trim();
     }
 
 

@@ -16,5 +16,8 @@ namespace SYRONIX.ABB_Instructions
         public abstract String Write_RAPID_Instruction();
 
         public abstract int InstructionID { get; }
+
+        /// <summary>The RAPID line, as the parameters show it.</summary>
+        public override string ToString() => Write_RAPID_Instruction().Trim();
     }
 }
