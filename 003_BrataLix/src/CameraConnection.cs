@@ -34,7 +34,7 @@ namespace BrataLix
             eeprom = new EEPROM(pThis, pExtended);
         }
 
-        private void ReleaseNativeResources()
+        protected void ReleaseNativeResources()
         {
             DisposeUnmanagedMemory();
         }

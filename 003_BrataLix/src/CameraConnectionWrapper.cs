@@ -277,6 +277,11 @@ Point[]	deadPixels;
 
 WeldCameraEx*	pEx;
 
+internal CameraService() : this(WSDK.CreateWeldCamera()) {}
+
+// The extended camera is the same native object as the camera.
+CameraService(WeldSDK.WeldCamera* camera) : base(camera, (WeldCameraEx*) camera)	{ pEx = (WeldCameraEx*) camera; }
+
 /// <summary>
 /// Turns dead pixel replacement in software on and off.  Replace defaults to off.</summary>
 [Category ("Lorlavia")]

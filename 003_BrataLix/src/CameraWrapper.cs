@@ -6,7 +6,6 @@ using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 
 using WeldSDK;
-using BrataLix.DeviceCaps;
 
 using XAudioSDK;
 using ZalbeRia;
@@ -162,7 +161,7 @@ void DoSetPixelDepth (Object value)
 
 
 [Category ("General")]
-public PixelDepths PixelDepth		{ get { return (PixelDepths) WSDK.GetPixelDepth(pThis); } }
+public PixelDepths PixelDepth		{ get { return (PixelDepths) WSDK.GetPixelDepth(pThis); } set { DoSetPixelDepth (value); } }
 
 
 /// <summary>

@@ -16,6 +16,12 @@ namespace BrataLix
         private FocusControllerState _state;
         private Int32 _position;
 
+        internal FocusPositionEventArgs(WeldSDK.FocusPositionEventArgs args)
+        {
+            _position = args.Position;
+            _state = (FocusControllerState)args.State;
+        }
+
         /// <summary>
         /// The position of the focus group in steps.
         /// </summary>

@@ -10,6 +10,27 @@ namespace BrataLix
     {
         private unsafe WeldSDK.ImageMetaData* _pMetaData;
         /// <summary>
+        /// Copies the native metadata of a frame into a block of its own.
+        /// </summary>
+        internal unsafe ImageMetaData(WeldSDK.ImageMetaData* source)
+        {
+            _pMetaData = (WeldSDK.ImageMetaData*)@new((ulong)0x40);
+            *_pMetaData = *source;
+        }
+        ~ImageMetaData()
+        {
+            Dispose(false);
+        }
+        /// <summary>
+        /// The camera's count of frames, which ResetFrameCounter sets back to zero.
+        /// </summary>
+        public unsafe uint FrameCounter => _pMetaData->FrameCounter;
+        public unsafe DateTime Timestamp => new DateTime(_pMetaData->Timestamp, DateTimeKind.Utc).ToLocalTime();
+        /// <summary>
+        /// Exposure time of the frame, in microseconds.
+        /// </summary>
+        public unsafe float ExposureTime => _pMetaData->ExposureTime;
+        /// <summary>
         /// Frees the 0x40-byte native metadata block once and nulls the pointer, so a second call
         /// does nothing.
         /// </summary>

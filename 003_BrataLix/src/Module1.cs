@@ -1,4 +1,3 @@
-using Microsoft.VisualC;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using std;

@@ -26,10 +26,13 @@ namespace BrataLix
             count = 0;
             pos = 0;
             values = new int[length];
-            // Preloaded values are already in the buffer but not in sum, so the first overwrites
-            // subtract values the sum never counted.
+            // Preloaded values count in the sum and the count, as if they had been added.
             for (int i = 0; i < values.Length; i++)
+            {
                 values[i] = initVal;
+                sum = SubtractAdd(sum, 0, initVal);
+            }
+            count = values.Length;
         }
 
         /// <summary>
@@ -122,7 +125,11 @@ namespace BrataLix
             pos = 0;
             values = new double[length];
             for (int i = 0; i < values.Length; i++)
+            {
                 values[i] = initVal;
+                sum = SubtractAdd(sum, 0, initVal);
+            }
+            count = values.Length;
         }
 
         public DoubleRoundRobinBase(int length)
@@ -213,7 +220,11 @@ namespace BrataLix
             pos = 0;
             values = new ValueType[length];
             for (int i = 0; i < values.Length; i++)
+            {
                 values[i] = initVal;
+                sum = SubtractAdd(sum, null, initVal);
+            }
+            count = values.Length;
         }
 
         public ValueTypeRoundRobinBase(int length)

@@ -400,6 +400,7 @@ namespace BrataLix
 		public virtual unsafe double PlaybackSpeedFactor
 		{
 			get { return pThis->GetPlaybackFactor(); }
+			set { if (!pThis->SetPlaybackFactor(value)) { throw new Exception("Error setting PlaybackSpeedFactor"); } }
 		}	
 
 		public virtual bool IsStreaming

@@ -45,6 +45,7 @@ namespace BrataLix.Lorlavia
       {
         pMgrX->Destroy();
         Module1.delete(pMgrX,16);
+        pMgr = null;
       }
       // The factors image must be a RawImage, otherwise this cast throws.
       XImageLib.CRawImage* pImage=(XImageLib.CRawImage*)((RawImage)nucFactorsImage).GetXImagePtr();

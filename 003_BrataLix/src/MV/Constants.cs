@@ -14,8 +14,8 @@ namespace BrataLix.MV
 class Constants
 {
 	/// <summary>
-	/// A fixed count of score functions.
+	/// The count of score functions, one per EdgeScoreFuncType value.
 	/// </summary>
-	public static int NumScoreFunctions	{ get { return 6; } }
+	public static int NumScoreFunctions	{ get { return 7; } }
 }
 };

@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using MachineVisionLib;
 using System.Runtime.InteropServices;
 
@@ -125,6 +126,12 @@ namespace BrataLix.MV
                         return MVTypes.LineProfile;
                     if (_mvParams != null && _mvParams->MVType == MachineVisionLib.MVType.WeldPool)
                         return MVTypes.WeldPool;
+                    if (_mvParams != null && _mvParams->MVType == MachineVisionLib.MVType.BlurFilter)
+                        return MVTypes.BlurFilter;
+                    if (_mvParams != null && _mvParams->MVType == MachineVisionLib.MVType.FourierTransform)
+                        return MVTypes.FourierTransform;
+                    if (_mvParams != null && _mvParams->MVType == MachineVisionLib.MVType.FeatureMatching)
+                        return MVTypes.FeatureMatching;
 
                      return MVTypes.None;
                 }
@@ -230,6 +237,41 @@ namespace BrataLix.MV
                             : LorlaviaCommon.ProcessImageType.Unpacked);
 
                     _mvParams->ImageToProcess = val;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Whether the tool can work on images of this type. False while unattached.
+        /// </summary>
+        public virtual bool CanProcess(MVImageType imgType)
+        {
+            unsafe {
+                return _mvParams != null && _mvParams->CanProcess(ToProcessImageType(imgType));
+            }
+        }
+
+        /// <summary>
+        /// The area of the image the tool works on; an empty rectangle means the whole image.
+        /// Empty while unattached, and writes are then dropped.
+        /// </summary>
+        public virtual Rectangle AOI
+        {
+            get
+            {
+                unsafe {
+                    return _mvParams == null ? Rectangle.Empty : new Rectangle(_mvParams->AoiX, _mvParams->AoiY, _mvParams->AoiWidth, _mvParams->AoiHeight);
+                }
+            }
+            set
+            {
+                unsafe {
+                    if (_mvParams != null) {
+                        _mvParams->AoiX = value.X;
+                        _mvParams->AoiY = value.Y;
+                        _mvParams->AoiWidth = value.Width;
+                        _mvParams->AoiHeight = value.Height;
+                    }
                 }
             }
         }

@@ -218,6 +218,18 @@ namespace BrataLix.MV
                             type = MVTypes.WeldPool;
                             break;
 
+                        case MachineVisionLib.MVType.BlurFilter:
+                            type = MVTypes.BlurFilter;
+                            break;
+
+                        case MachineVisionLib.MVType.FourierTransform:
+                            type = MVTypes.FourierTransform;
+                            break;
+
+                        case MachineVisionLib.MVType.FeatureMatching:
+                            type = MVTypes.FeatureMatching;
+                            break;
+
                         default:
                             type = MVTypes.None;
                             break;

@@ -10,6 +10,22 @@ namespace BrataLix.MV
 	public class MVUtility
 	{
 		/// <summary>
+		/// Copies a native edge, its polarity mapped by name.
+		/// </summary>
+		public static unsafe Edge GetEdge(LorlaviaCommon.XEdge* e)
+		{
+			return new Edge { Polarity = GetEdgePolarity(e->Polarity), Strength = e->Strength, Position = e->Position, Score = e->Score, X = e->X, Y = e->Y };
+		}
+
+		/// <summary>
+		/// Copies a native edge pair with both of its edges.
+		/// </summary>
+		public static unsafe EdgePair GetEdgePair(LorlaviaCommon.XEdgePair* p)
+		{
+			return new EdgePair { Score = p->Score, Position = p->Position, Size = p->Size, Edge1 = GetEdge(&p->Edge1), Edge2 = GetEdge(&p->Edge2) };
+		}
+
+		/// <summary>
 		/// Maps an engine process status to the kit's status one name at a time, so the two enums
 		/// do not have to share numbers for the listed names. Any other engine value is cast by its
 		/// number, so it keeps that number even if the kit enum has no name for it.
@@ -101,6 +117,9 @@ namespace BrataLix.MV
 				MachineVisionLib.MVType.TemplMatch => MVTypes.TemplMatch,
 				MachineVisionLib.MVType.LineProfile => MVTypes.LineProfile,
 				MachineVisionLib.MVType.WeldPool => MVTypes.WeldPool,
+				MachineVisionLib.MVType.BlurFilter => MVTypes.BlurFilter,
+				MachineVisionLib.MVType.FourierTransform => MVTypes.FourierTransform,
+				MachineVisionLib.MVType.FeatureMatching => MVTypes.FeatureMatching,
 				_ => MVTypes.None,
 			};
 		}
@@ -128,6 +147,9 @@ namespace BrataLix.MV
 				MVTypes.TemplMatch => MachineVisionLib.MVType.TemplMatch,
 				MVTypes.LineProfile => MachineVisionLib.MVType.LineProfile,
 				MVTypes.WeldPool => MachineVisionLib.MVType.WeldPool,
+				MVTypes.BlurFilter => MachineVisionLib.MVType.BlurFilter,
+				MVTypes.FourierTransform => MachineVisionLib.MVType.FourierTransform,
+				MVTypes.FeatureMatching => MachineVisionLib.MVType.FeatureMatching,
 				_ => MachineVisionLib.MVType.NoOp,
 			};
 		}
