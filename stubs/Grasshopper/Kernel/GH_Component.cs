@@ -125,20 +125,21 @@ namespace Grasshopper.Kernel
             return tree.get_Branch(tree.Paths[Math.Min(b, tree.PathCount - 1)]);
         }
 
-        public class GH_InputParamManager
+        /// <summary>Adds parameters to one side of a component; each call returns the new parameter's index.</summary>
+        public abstract class GH_ParamManager
         {
-            private readonly GH_Component owner;
+            private readonly List<IGH_Param> side;
 
-            internal GH_InputParamManager(GH_Component owner) { this.owner = owner; }
+            internal GH_ParamManager(List<IGH_Param> side) { this.side = side; }
 
-            public IGH_Param this[int index] => owner.Params.Input[index];
+            public IGH_Param this[int index] => side[index];
             public IGH_Param get_Param(int index) => this[index];
-            public int ParamCount => owner.Params.Input.Count;
+            public int ParamCount => side.Count;
 
             public int AddParameter(IGH_Param param)
             {
-                owner.Params.RegisterInputParam(param);
-                return owner.Params.Input.Count - 1;
+                Register(param);
+                return side.Count - 1;
             }
 
             public int AddParameter(IGH_Param param, string name, string nickname, string description, GH_ParamAccess access)
@@ -149,6 +150,17 @@ namespace Grasshopper.Kernel
                 param.Access = access;
                 return AddParameter(param);
             }
+
+            private protected abstract void Register(IGH_Param param);
+        }
+
+        public class GH_InputParamManager : GH_ParamManager
+        {
+            private readonly GH_Component owner;
+
+            internal GH_InputParamManager(GH_Component owner) : base(owner.Params.Input) { this.owner = owner; }
+
+            private protected override void Register(IGH_Param param) => owner.Params.RegisterInputParam(param);
 
             private int Add<P>(P param, string name, string nickname, string description, GH_ParamAccess access, IEnumerable<object> defaults)
                 where P : IGH_PersistentParam
@@ -204,29 +216,13 @@ namespace Grasshopper.Kernel
             public int AddGenericParameter(string name, string nickname, string description, GH_ParamAccess access) => Add(new Param_GenericObject(), name, nickname, description, access, null);
         }
 
-        public class GH_OutputParamManager
+        public class GH_OutputParamManager : GH_ParamManager
         {
             private readonly GH_Component owner;
 
-            internal GH_OutputParamManager(GH_Component owner) { this.owner = owner; }
+            internal GH_OutputParamManager(GH_Component owner) : base(owner.Params.Output) { this.owner = owner; }
 
-            public IGH_Param this[int index] => owner.Params.Output[index];
-            public int ParamCount => owner.Params.Output.Count;
-
-            public int AddParameter(IGH_Param param)
-            {
-                owner.Params.RegisterOutputParam(param);
-                return owner.Params.Output.Count - 1;
-            }
-
-            public int AddParameter(IGH_Param param, string name, string nickname, string description, GH_ParamAccess access)
-            {
-                param.Name = name;
-                param.NickName = nickname;
-                param.Description = description;
-                param.Access = access;
-                return AddParameter(param);
-            }
+            private protected override void Register(IGH_Param param) => owner.Params.RegisterOutputParam(param);
 
             public int AddNumberParameter(string name, string nickname, string description, GH_ParamAccess access) => AddParameter(new Param_Number(), name, nickname, description, access);
             public int AddIntegerParameter(string name, string nickname, string description, GH_ParamAccess access) => AddParameter(new Param_Integer(), name, nickname, description, access);

@@ -59,6 +59,14 @@ namespace Grasshopper.Kernel
         private IGH_Param Input(int index) =>
             index >= 0 && index < component.Params.Input.Count ? component.Params.Input[index] : null;
 
+        /// <summary>This iteration's branch of an input (all its items for tree access); none for no input.</summary>
+        private IList Items(IGH_Param param)
+        {
+            if (param == null) return new List<IGH_Goo>();
+            if (param.Access == GH_ParamAccess.tree) return param.VolatileData.AllGoo.ToList();
+            return GH_Component.Branch(param, branch);
+        }
+
         /// <summary>Converts goo to what the component asks for; a failed cast is reported.</summary>
         private bool Cast<T>(IGH_Goo goo, ref T destination)
         {
@@ -81,10 +89,7 @@ namespace Grasshopper.Kernel
         public bool GetData<T>(int index, ref T destination)
         {
             var param = Input(index);
-            if (param == null) return false;
-            IList items = param.Access == GH_ParamAccess.tree
-                ? (IList)param.VolatileData.AllGoo.ToList()
-                : GH_Component.Branch(param, branch);
+            IList items = Items(param);
             if (items.Count == 0) return false;
             int at = param.Access == GH_ParamAccess.item ? Math.Min(item, items.Count - 1) : 0;
             return Cast(items[at] as IGH_Goo, ref destination);
@@ -94,11 +99,7 @@ namespace Grasshopper.Kernel
 
         public bool GetDataList<T>(int index, List<T> list)
         {
-            var param = Input(index);
-            if (param == null) return false;
-            IList items = param.Access == GH_ParamAccess.tree
-                ? (IList)param.VolatileData.AllGoo.ToList()
-                : GH_Component.Branch(param, branch);
+            IList items = Items(Input(index));
             if (items.Count == 0) return false;
             list.Clear();
             foreach (IGH_Goo goo in items)
