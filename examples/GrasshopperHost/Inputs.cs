@@ -21,7 +21,8 @@ namespace GrasshopperHost
         /// <summary>
         /// "set id.port TYPE VALUE...": number, integer, boolean, point (x,y,z), plane (x,y,z or
         /// 9 numbers: origin, x axis, y axis) take one item per value; text takes the rest of the
-        /// line; polyline takes its points; box brep|mesh takes x0,y0,z0,x1,y1,z1.
+        /// line; polyline takes the points of each curve, curves split by '|'; box brep|mesh
+        /// takes one x0,y0,z0,x1,y1,z1 per box.
         /// </summary>
         public static void Set(IGH_Param param, string type, string[] values, string line)
         {
@@ -35,8 +36,8 @@ namespace GrasshopperHost
                 case "text": items = new object[] { line.Substring(line.IndexOf(" text ", StringComparison.Ordinal) + 6) }; break;
                 case "point": items = values.Select(v => (object)Point(Numbers(v, 3))).ToArray(); break;
                 case "plane": items = values.Select(v => (object)Plane(Numbers(v, 3, 9))).ToArray(); break;
-                case "polyline": items = new object[] { new PolylineCurve(values.Select(v => Point(Numbers(v, 3)))) }; break;
-                case "box": items = new object[] { Box(values[0], Numbers(values[1], 6)) }; break;
+                case "polyline": items = string.Join(" ", values).Split('|').Select(Polyline).ToArray(); break;
+                case "box": items = values.Skip(1).Select(v => Box(values[0], Numbers(v, 6))).ToArray(); break;
                 default: throw new FormatException("unknown value type '" + type + "'");
             }
             persistent.SetPersistentData(items);
@@ -50,6 +51,9 @@ namespace GrasshopperHost
         }
 
         private static Point3d Point(double[] n) => new Point3d(n[0], n[1], n[2]);
+
+        private static object Polyline(string points) =>
+            new PolylineCurve(points.Split((char[])null, StringSplitOptions.RemoveEmptyEntries).Select(v => Point(Numbers(v, 3))));
 
         private static Plane Plane(double[] n) => n.Length == 3
             ? new Plane(Point(n), Vector3d.XAxis, Vector3d.YAxis)
