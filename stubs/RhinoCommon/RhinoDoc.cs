@@ -10,7 +10,6 @@ namespace Rhino
 
         public double ModelAbsoluteTolerance { get; set; } = 0.001;
         public double ModelAngleToleranceRadians { get; set; } = RhinoMath.DefaultAngleTolerance;
-        public double ModelAngleToleranceDegrees => RhinoMath.ToDegrees(ModelAngleToleranceRadians);
         public ObjectTable Objects { get; } = new ObjectTable();
         public LayerTable Layers { get; } = new LayerTable();
     }

@@ -13,8 +13,5 @@ namespace Rhino
         public static double ToRadians(double degrees) => degrees * Math.PI / 180.0;
         public static double ToDegrees(double radians) => radians * 180.0 / Math.PI;
         public static bool IsValidDouble(double x) => x != UnsetValue && !double.IsNaN(x) && !double.IsInfinity(x);
-        public static bool EpsilonEquals(double a, double b, double epsilon) => Math.Abs(a - b) <= epsilon;
-        public static double Clamp(double value, double bound1, double bound2) =>
-            Math.Max(Math.Min(bound1, bound2), Math.Min(Math.Max(bound1, bound2), value));
     }
 }

@@ -20,13 +20,9 @@ namespace Rhino.Geometry
         public Point3d Min { get; set; }
         public Point3d Max { get; set; }
         public static BoundingBox Empty => new BoundingBox(new Point3d(1, 0, 0), new Point3d(-1, 0, 0));
-        public static BoundingBox Unset => new BoundingBox(Point3d.Unset, Point3d.Unset);
 
         public bool IsValid => Min.IsValid && Max.IsValid && Min.X <= Max.X && Min.Y <= Max.Y && Min.Z <= Max.Z;
         public Point3d Center => 0.5 * (Min + Max);
-        public Vector3d Diagonal => Max - Min;
-        public double Volume => IsValid ? Diagonal.X * Diagonal.Y * Diagonal.Z : 0;
-        public double Area => IsValid ? 2 * (Diagonal.X * Diagonal.Y + Diagonal.Y * Diagonal.Z + Diagonal.Z * Diagonal.X) : 0;
 
         /// <summary>Corners: the four at Min.Z counter-clockwise from Min, then the four at Max.Z.</summary>
         public Point3d[] GetCorners()
@@ -38,17 +34,6 @@ namespace Rhino.Geometry
                 new Point3d(Min.X, Min.Y, Max.Z), new Point3d(Max.X, Min.Y, Max.Z), new Point3d(Max.X, Max.Y, Max.Z), new Point3d(Min.X, Max.Y, Max.Z),
             };
         }
-
-        public Point3d PointAt(double tx, double ty, double tz) =>
-            new Point3d(Min.X + tx * (Max.X - Min.X), Min.Y + ty * (Max.Y - Min.Y), Min.Z + tz * (Max.Z - Min.Z));
-
-        public Point3d ClosestPoint(Point3d point) =>
-            new Point3d(Math.Max(Min.X, Math.Min(Max.X, point.X)), Math.Max(Min.Y, Math.Min(Max.Y, point.Y)), Math.Max(Min.Z, Math.Min(Max.Z, point.Z)));
-
-        public bool Contains(Point3d point) => Contains(point, false);
-        public bool Contains(Point3d point, bool strict) => IsValid && (strict
-            ? point.X > Min.X && point.X < Max.X && point.Y > Min.Y && point.Y < Max.Y && point.Z > Min.Z && point.Z < Max.Z
-            : point.X >= Min.X && point.X <= Max.X && point.Y >= Min.Y && point.Y <= Max.Y && point.Z >= Min.Z && point.Z <= Max.Z);
 
         public void Union(Point3d point)
         {
@@ -66,15 +51,6 @@ namespace Rhino.Geometry
         }
 
         public static BoundingBox Union(BoundingBox a, BoundingBox b) { a.Union(b); return a; }
-        public static BoundingBox Union(BoundingBox box, Point3d point) { box.Union(point); return box; }
-
-        public void Inflate(double amount) => Inflate(amount, amount, amount);
-        public void Inflate(double xAmount, double yAmount, double zAmount)
-        {
-            if (!IsValid) return;
-            Min -= new Vector3d(xAmount, yAmount, zAmount);
-            Max += new Vector3d(xAmount, yAmount, zAmount);
-        }
 
         /// <summary>Becomes the box around the eight transformed corners.</summary>
         public bool Transform(Transform xform)
@@ -86,7 +62,6 @@ namespace Rhino.Geometry
             return IsValid;
         }
 
-        public Brep ToBrep() => IsValid ? Brep.CreateFromBox(new Box(this)) : null;
         public override string ToString() => Min + " - " + Max;
     }
 
@@ -110,17 +85,11 @@ namespace Rhino.Geometry
         public Interval X { get; set; }
         public Interval Y { get; set; }
         public Interval Z { get; set; }
-        public static Box Empty => new Box(Plane.WorldXY, new Interval(0, 0), new Interval(0, 0), new Interval(0, 0));
         public static Box Unset => new Box(Plane.Unset, Interval.Unset, Interval.Unset, Interval.Unset);
 
         public bool IsValid => Plane.IsValid && X.IsValid && Y.IsValid && Z.IsValid && X.Length >= 0 && Y.Length >= 0 && Z.Length >= 0;
         public Point3d Center => Plane.PointAt(X.Mid, Y.Mid, Z.Mid);
-        public double Volume => Math.Abs(X.Length * Y.Length * Z.Length);
-        public double Area => 2 * (Math.Abs(X.Length * Y.Length) + Math.Abs(Y.Length * Z.Length) + Math.Abs(Z.Length * X.Length));
         public BoundingBox BoundingBox => new BoundingBox(GetCorners());
-
-        /// <summary>Point at normalized coordinates along the box's three intervals.</summary>
-        public Point3d PointAt(double x, double y, double z) => Plane.PointAt(X.ParameterAt(x), Y.ParameterAt(y), Z.ParameterAt(z));
 
         /// <summary>Corners in the order of BoundingBox.GetCorners, in the box's plane.</summary>
         public Point3d[] GetCorners()
@@ -134,24 +103,6 @@ namespace Rhino.Geometry
             return corners;
         }
 
-        public Point3d ClosestPoint(Point3d point)
-        {
-            Plane.RemapToPlaneSpace(point, out Point3d q);
-            var local = new BoundingBox(new Point3d(X.Min, Y.Min, Z.Min), new Point3d(X.Max, Y.Max, Z.Max)).ClosestPoint(q);
-            return Plane.PointAt(local.X, local.Y, local.Z);
-        }
-
-        public bool Contains(Point3d point)
-        {
-            Plane.RemapToPlaneSpace(point, out Point3d q);
-            return X.IncludesParameter(q.X) && Y.IncludesParameter(q.Y) && Z.IncludesParameter(q.Z);
-        }
-
-        public void Inflate(double amount)
-        {
-            X = new Interval(X.Min - amount, X.Max + amount); Y = new Interval(Y.Min - amount, Y.Max + amount); Z = new Interval(Z.Min - amount, Z.Max + amount);
-        }
-
         /// <summary>Moves the frame; a scaling of the axes scales the intervals.</summary>
         public bool Transform(Transform xform)
         {
@@ -163,6 +114,5 @@ namespace Rhino.Geometry
             return true;
         }
 
-        public Brep ToBrep() => Brep.CreateFromBox(this);
     }
 }

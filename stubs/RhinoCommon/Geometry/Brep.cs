@@ -14,16 +14,14 @@ namespace Rhino.Geometry
         internal readonly List<BrepFace> FaceItems = new List<BrepFace>();
         internal readonly List<BrepEdge> EdgeItems = new List<BrepEdge>();
 
-        public Brep() { }
 
         public BrepFaceList Faces => new BrepFaceList(this);
         public BrepEdgeList Edges => new BrepEdgeList(this);
         public override bool IsValid => FaceItems.Count > 0;
-        public bool IsSolid => EdgeItems.Count > 0 && EdgeItems.All(e => e.FaceIndices.Count == 2);
         internal override IEnumerable<Point3d> SpanPoints => FaceItems.SelectMany(f => f.Grid.Cast<Point3d>());
 
         internal void AddFace(Point3d[,] grid, Interval[] domains) =>
-            FaceItems.Add(new BrepFace(this, FaceItems.Count, grid) { Domains = (Interval[])domains.Clone() });
+            FaceItems.Add(new BrepFace(FaceItems.Count, grid) { Domains = (Interval[])domains.Clone() });
 
         /// <summary>Edges: each face's four grid borders, merged where two faces share one.</summary>
         internal void BuildEdges()
@@ -44,7 +42,7 @@ namespace Rhino.Geometry
                     if (pts.Zip(pts.Skip(1), (a, b) => a.DistanceTo(b)).Sum() <= RhinoMath.ZeroTolerance) continue;
                     BrepEdge shared = EdgeItems.FirstOrDefault(e => e.SameShape(pts));
                     if (shared != null) shared.FaceIndices.Add(face.FaceIndex);
-                    else EdgeItems.Add(new BrepEdge(this, EdgeItems.Count, pts, face.FaceIndex));
+                    else EdgeItems.Add(new BrepEdge(EdgeItems.Count, pts, face.FaceIndex));
                 }
             }
         }
@@ -71,12 +69,11 @@ namespace Rhino.Geometry
         {
             if (!box.IsValid) return null;
             var brep = new Brep();
-            foreach (var (corner, u, v) in Mesh.BoxSides(box)) brep.FaceItems.Add(new BrepFace(brep, brep.FaceItems.Count, Mesh.SideGrid(corner, u, v, 1, 1)));
+            foreach (var (corner, u, v) in Mesh.BoxSides(box)) brep.FaceItems.Add(new BrepFace(brep.FaceItems.Count, Mesh.SideGrid(corner, u, v, 1, 1)));
             brep.BuildEdges();
             return brep;
         }
 
-        public static Brep CreateFromBox(BoundingBox box) => CreateFromBox(new Box(box));
 
         /// <summary>The faces' grids as one quad mesh.</summary>
         internal Mesh ToMesh()
@@ -91,16 +88,8 @@ namespace Rhino.Geometry
     [Serializable]
     public class BrepFace : Surface
     {
-        internal BrepFace(Brep brep, int index, Point3d[,] grid) : base(grid) { Brep = brep; FaceIndex = index; }
-        public Brep Brep { get; }
+        internal BrepFace(int index, Point3d[,] grid) : base(grid) { FaceIndex = index; }
         public int FaceIndex { get; }
-        public Brep DuplicateFace(bool duplicateMeshes)
-        {
-            var b = new Brep();
-            b.AddFace((Point3d[,])Grid.Clone(), Domains);
-            b.BuildEdges();
-            return b;
-        }
     }
 
     [Serializable]
@@ -108,14 +97,13 @@ namespace Rhino.Geometry
     {
         internal readonly List<int> FaceIndices = new List<int>();
 
-        internal BrepEdge(Brep brep, int index, IEnumerable<Point3d> points, int faceIndex)
+        internal BrepEdge(int index, IEnumerable<Point3d> points, int faceIndex)
         {
-            Brep = brep; EdgeIndex = index;
+            EdgeIndex = index;
             SetPoints(points);
             FaceIndices.Add(faceIndex);
         }
 
-        public Brep Brep { get; }
         public int EdgeIndex { get; }
         public int[] AdjacentFaces() => FaceIndices.ToArray();
 

@@ -23,14 +23,13 @@ namespace Rhino.Geometry
     public class Silhouette
     {
         public Curve Curve { get; private set; }
-        public SilhouetteType SilhouetteType { get; private set; }
 
         /// <summary>Boundary silhouettes: a Brep's naked edges, joined (they do not depend on the view direction).</summary>
         public static Silhouette[] Compute(GeometryBase geometry, SilhouetteType silhouetteType, Vector3d parallelCameraDirection, double tolerance, double angleToleranceRadians)
         {
             if (!(geometry is Brep brep)) return new Silhouette[0];
             return Curve.JoinCurves(brep.DuplicateNakedEdgeCurves(true, false), tolerance)
-                .Select(c => new Silhouette { Curve = c, SilhouetteType = silhouetteType }).ToArray();
+                .Select(c => new Silhouette { Curve = c }).ToArray();
         }
     }
 

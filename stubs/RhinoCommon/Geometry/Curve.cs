@@ -168,12 +168,6 @@ namespace Rhino.Geometry
             return result.ToArray();
         }
 
-        public double[] DivideByCount(int segmentCount, bool includeEnds, out Point3d[] points)
-        {
-            double[] t = DivideByCount(segmentCount, includeEnds);
-            points = t?.Select(PointAt).ToArray();
-            return t;
-        }
 
         /// <summary>Parameters of points every segment length along the curve.</summary>
         public double[] DivideByLength(double segmentLength, bool includeEnds)
@@ -203,7 +197,6 @@ namespace Rhino.Geometry
             return polyline != null;
         }
 
-        public bool TryGetPlane(out Plane plane) => TryGetPlane(out plane, RhinoMath.ZeroTolerance);
 
         /// <summary>The plane of the vertices (Newell's normal), or a plane through a straight curve.</summary>
         public bool TryGetPlane(out Plane plane, double tolerance)
@@ -445,9 +438,6 @@ namespace Rhino.Geometry
     {
         public PolylineCurve() { }
         public PolylineCurve(IEnumerable<Point3d> points) { SetPoints(points); }
-        public int PointCount => Pts.Count;
-        public Point3d Point(int index) => Pts[index];
-        public Polyline ToPolyline() => new Polyline(Pts);
     }
 
     [Serializable]
@@ -455,7 +445,6 @@ namespace Rhino.Geometry
     {
         public LineCurve(Line line) : this(line.From, line.To) { }
         public LineCurve(Point3d from, Point3d to) { Set(new[] { from, to }, new[] { 0, from.DistanceTo(to) }, null); }
-        public Line Line => new Line(Pts[0], Pts[1]);
     }
 
     /// <summary>A free-form curve, held as its sampled points.</summary>
@@ -479,11 +468,7 @@ namespace Rhino.Geometry
                 Enumerable.Range(0, n + 1).Select(i => i > 0 && i < n));
         }
 
-        public ArcCurve(Circle circle) : this(new Arc(circle, 2 * Math.PI)) { }
-
         public Arc Arc { get; private set; }
-        public double Radius => Arc.Radius;
-        public bool IsCompleteCircle => Arc.IsCircle;
 
         double AngleAt(double t) => Arc.AngleDomain.ParameterAt(Domain.NormalizedParameterAt(t));
         public override Point3d PointAt(double t) => Arc.PointAt(AngleAt(t));

@@ -15,11 +15,6 @@ namespace Rhino.Geometry
         public abstract bool Transform(Transform xform);
         public abstract GeometryBase Duplicate();
 
-        public bool Translate(Vector3d translationVector) => Transform(Geometry.Transform.Translation(translationVector));
-        public bool Translate(double x, double y, double z) => Translate(new Vector3d(x, y, z));
-        public bool Rotate(double angleRadians, Vector3d rotationAxis, Point3d rotationCenter) =>
-            Transform(Geometry.Transform.Rotation(angleRadians, rotationAxis, rotationCenter));
-        public bool Scale(double scaleFactor) => Transform(Geometry.Transform.Scale(Point3d.Origin, scaleFactor));
 
         public BoundingBox GetBoundingBox(bool accurate) => new BoundingBox(SpanPoints);
         public BoundingBox GetBoundingBox(Transform xform) => new BoundingBox(SpanPoints.Select(p => xform * p));
@@ -49,6 +44,5 @@ namespace Rhino.Geometry
     /// <summary>A deformation of space, point by point.</summary>
     public abstract class SpaceMorph
     {
-        public abstract Point3d MorphPoint(Point3d point);
     }
 }

@@ -7,7 +7,6 @@ namespace Rhino.Geometry
     public struct Interval : IEquatable<Interval>
     {
         public Interval(double t0, double t1) { T0 = t0; T1 = t1; }
-        public Interval(Interval other) : this(other.T0, other.T1) { }
 
         public double T0 { get; set; }
         public double T1 { get; set; }
@@ -19,17 +18,10 @@ namespace Rhino.Geometry
         public double Mid => 0.5 * (T0 + T1);
         public double Length => T1 - T0;
         public bool IsValid => RhinoMath.IsValidDouble(T0) && RhinoMath.IsValidDouble(T1);
-        public bool IsIncreasing => T0 < T1;
-        public bool IsDecreasing => T0 > T1;
-        public bool IsSingleton => T0 == T1;
 
         public double ParameterAt(double normalizedParameter) => T0 + normalizedParameter * (T1 - T0);
         public double NormalizedParameterAt(double parameter) => T1 == T0 ? 0 : (parameter - T0) / (T1 - T0);
         public bool IncludesParameter(double t) => t >= Min && t <= Max;
-        public bool IncludesParameter(double t, bool strict) => strict ? t > Min && t < Max : IncludesParameter(t);
-        public void Swap() { double t = T0; T0 = T1; T1 = t; }
-        public void Reverse() { double t = T0; T0 = -T1; T1 = -t; }
-        public void MakeIncreasing() { if (T0 > T1) Swap(); }
 
         public static bool operator ==(Interval a, Interval b) => a.T0 == b.T0 && a.T1 == b.T1;
         public static bool operator !=(Interval a, Interval b) => !(a == b);

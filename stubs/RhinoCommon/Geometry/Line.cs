@@ -1,6 +1,7 @@
 // Stand-in for RhinoCommon (Rhino.Geometry.Line and Polyline): straight segments and point chains, with real maths.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Rhino.Collections;
 
 namespace Rhino.Geometry
@@ -11,17 +12,14 @@ namespace Rhino.Geometry
         public Line(Point3d from, Point3d to) { From = from; To = to; }
         public Line(Point3d start, Vector3d span) : this(start, start + span) { }
         public Line(Point3d start, Vector3d direction, double length) : this(start, start + UnitOf(direction) * length) { }
-        public Line(double x0, double y0, double z0, double x1, double y1, double z1) : this(new Point3d(x0, y0, z0), new Point3d(x1, y1, z1)) { }
 
         public Point3d From { get; set; }
         public Point3d To { get; set; }
         public static Line Unset => new Line(Point3d.Unset, Point3d.Unset);
 
         public Vector3d Direction => To - From;
-        public Vector3d UnitTangent => UnitOf(Direction);
         public double Length => From.DistanceTo(To);
         public bool IsValid => From.IsValid && To.IsValid && From != To;
-        public BoundingBox BoundingBox => new BoundingBox(new[] { From, To });
 
         static Vector3d UnitOf(Vector3d v) { v.Unitize(); return v; }
 
@@ -43,18 +41,7 @@ namespace Rhino.Geometry
 
         public double DistanceTo(Point3d testPoint, bool limitToFiniteSegment) => ClosestPoint(testPoint, limitToFiniteSegment).DistanceTo(testPoint);
 
-        public void Flip() { Point3d p = From; From = To; To = p; }
-
         public bool Transform(Transform xform) { From = xform * From; To = xform * To; return true; }
-
-        public bool Extend(double startLength, double endLength)
-        {
-            Vector3d u = UnitTangent;
-            if (u.IsZero) return false;
-            From -= u * startLength; To += u * endLength;
-            return true;
-        }
-
         public NurbsCurve ToNurbsCurve() => new NurbsCurve(new[] { From, To });
 
         public static bool operator ==(Line a, Line b) => a.From == b.From && a.To == b.To;
@@ -68,10 +55,10 @@ namespace Rhino.Geometry
     public class Polyline : Point3dList
     {
         public Polyline() { }
-        public Polyline(int initialCapacity) : base(initialCapacity) { }
         public Polyline(IEnumerable<Point3d> collection) : base(collection) { }
 
-        public bool IsValid => Count >= 2;
+        /// <summary>At least one segment, and no segment of zero length.</summary>
+        public bool IsValid => Count >= 2 && this.Zip(this.Skip(1), (a, b) => a != b).All(distinct => distinct);
         public bool IsClosed => Count > 2 && First.DistanceTo(Last) <= RhinoMath.ZeroTolerance;
         public int SegmentCount => Math.Max(0, Count - 1);
 
@@ -82,13 +69,6 @@ namespace Rhino.Geometry
 
         public Line SegmentAt(int index) => new Line(this[index], this[index + 1]);
 
-        public Line[] GetSegments()
-        {
-            var lines = new Line[SegmentCount];
-            for (int i = 0; i < lines.Length; i++) lines[i] = SegmentAt(i);
-            return lines;
-        }
-
         /// <summary>Point at a parameter where vertex i sits at parameter i.</summary>
         public Point3d PointAt(double t)
         {
@@ -97,20 +77,12 @@ namespace Rhino.Geometry
             return SegmentAt(i).PointAt(t - i);
         }
 
-        public double ClosestParameter(Point3d testPoint)
+        public Line[] GetSegments()
         {
-            double best = 0, bestDistance = double.MaxValue;
-            for (int i = 0; i + 1 < Count; i++)
-            {
-                Line segment = SegmentAt(i);
-                double t = Math.Max(0, Math.Min(1, segment.ClosestParameter(testPoint)));
-                double d = segment.PointAt(t).DistanceToSquared(testPoint);
-                if (d < bestDistance) { bestDistance = d; best = i + t; }
-            }
-            return best;
+            var lines = new Line[SegmentCount];
+            for (int i = 0; i < lines.Length; i++) lines[i] = SegmentAt(i);
+            return lines;
         }
-
-        public Point3d ClosestPoint(Point3d testPoint) => PointAt(ClosestParameter(testPoint));
 
         /// <summary>Removes points that lie within the tolerance of the point before them; returns how many.</summary>
         public int RemoveNearlyEqualSubsequentPoints(double tolerance)
@@ -120,8 +92,6 @@ namespace Rhino.Geometry
             return before - Count;
         }
 
-        public Polyline Duplicate() => new Polyline(this);
         public PolylineCurve ToPolylineCurve() => new PolylineCurve(this);
-        public NurbsCurve ToNurbsCurve() => new NurbsCurve(this);
     }
 }

@@ -10,14 +10,12 @@ namespace Rhino.Geometry
     [Serializable]
     public struct MeshFace
     {
-        public MeshFace(int a, int b, int c) : this(a, b, c, c) { }
         public MeshFace(int a, int b, int c, int d) { A = a; B = b; C = c; D = d; }
         public int A { get; set; }
         public int B { get; set; }
         public int C { get; set; }
         public int D { get; set; }
         public bool IsTriangle => C == D;
-        public bool IsQuad => C != D;
         public int this[int index] => index == 0 ? A : index == 1 ? B : index == 2 ? C : D;
     }
 
@@ -38,13 +36,11 @@ namespace Rhino.Geometry
             Vertices = new MeshVertexList();
             Faces = new MeshFaceList();
             Normals = new MeshVertexNormalList(this);
-            FaceNormals = new MeshFaceNormalList(this);
         }
 
         public MeshVertexList Vertices { get; }
         public MeshFaceList Faces { get; }
         public MeshVertexNormalList Normals { get; }
-        public MeshFaceNormalList FaceNormals { get; }
 
         public override bool IsValid => Vertices.Count > 0 && Faces.Count > 0
             && Faces.All(f => new[] { f.A, f.B, f.C, f.D }.All(i => i >= 0 && i < Vertices.Count));
@@ -55,7 +51,6 @@ namespace Rhino.Geometry
         {
             for (int i = 0; i < Vertices.Count; i++) Vertices.Points[i] = xform * Vertices.Points[i];
             if (Normals.Count > 0) Normals.ComputeNormals();
-            if (FaceNormals.Count > 0) FaceNormals.ComputeFaceNormals();
             return true;
         }
 
@@ -75,18 +70,6 @@ namespace Rhino.Geometry
             foreach (MeshFace f in other.Faces) Faces.AddFace(f.A + offset, f.B + offset, f.C + offset, f.D + offset);
             if (Normals.Count == offset && other.Normals.Count == other.Vertices.Count) Normals.Items.AddRange(other.Normals.Items);
             else if (Normals.Count > 0) Normals.ComputeNormals();
-            if (FaceNormals.Count > 0 || other.FaceNormals.Count > 0) FaceNormals.ComputeFaceNormals();
-        }
-
-        public void Append(IEnumerable<Mesh> meshes) { foreach (Mesh m in meshes) Append(m); }
-
-        public bool Flip(bool vertexNormals, bool faceNormals, bool faceOrientation)
-        {
-            if (faceOrientation)
-                for (int i = 0; i < Faces.Count; i++) { MeshFace f = Faces[i]; Faces[i] = f.IsTriangle ? new MeshFace(f.A, f.C, f.B) : new MeshFace(f.A, f.D, f.C, f.B); }
-            if (vertexNormals) for (int i = 0; i < Normals.Count; i++) Normals[i] = new Vector3f(-Normals[i].X, -Normals[i].Y, -Normals[i].Z);
-            if (faceNormals) for (int i = 0; i < FaceNormals.Count; i++) FaceNormals[i] = new Vector3f(-FaceNormals[i].X, -FaceNormals[i].Y, -FaceNormals[i].Z);
-            return true;
         }
 
         /// <summary>Area-weighted normal of a face (not unitized).</summary>
@@ -121,8 +104,6 @@ namespace Rhino.Geometry
             return grid;
         }
 
-        public static Mesh CreateFromBox(BoundingBox box, int xCount, int yCount, int zCount) => CreateFromBox(new Box(box), xCount, yCount, zCount);
-
         /// <summary>The box's six sides as quad grids with the given counts along the box's axes.</summary>
         public static Mesh CreateFromBox(Box box, int xCount, int yCount, int zCount)
         {
@@ -136,7 +117,6 @@ namespace Rhino.Geometry
             return mesh;
         }
 
-        public Point3d ClosestPoint(Point3d testPoint) => ClosestMeshPoint(testPoint, 0.0)?.Point ?? Point3d.Unset;
 
         /// <summary>Closest point on the faces (quads as two triangles); null when farther than a positive maximum distance.</summary>
         public MeshPoint ClosestMeshPoint(Point3d testPoint, double maximumDistance)
@@ -160,8 +140,6 @@ namespace Rhino.Geometry
             }
             return maximumDistance > 0 && bestDistance > maximumDistance ? null : best;
         }
-
-        public Point3d PointAt(MeshPoint meshPoint) => meshPoint.Point;
 
         /// <summary>Vertex normals blended with the mesh point's corner weights.</summary>
         public Vector3d NormalAt(MeshPoint meshPoint)
@@ -217,15 +195,7 @@ namespace Rhino.Geometry.Collections
         public int Count => Points.Count;
         public Point3f this[int index] { get => (Point3f)Points[index]; set => Points[index] = value; }
         public int Add(float x, float y, float z) => Add(new Point3d(x, y, z));
-        public int Add(double x, double y, double z) => Add(new Point3d(x, y, z));
-        public int Add(Point3f vertex) => Add((Point3d)vertex);
         public int Add(Point3d vertex) { Points.Add(vertex); return Points.Count - 1; }
-        public void AddVertices(IEnumerable<Point3d> vertices) => Points.AddRange(vertices);
-        public bool SetVertex(int index, Point3d vertex) { Points[index] = vertex; return true; }
-        public bool SetVertex(int index, double x, double y, double z) => SetVertex(index, new Point3d(x, y, z));
-        public Point3d Point3dAt(int index) => Points[index];
-        public Point3d[] ToPoint3dArray() => Points.ToArray();
-        public void Clear() => Points.Clear();
         public IEnumerator<Point3f> GetEnumerator() => Points.Select(p => (Point3f)p).GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
@@ -235,11 +205,7 @@ namespace Rhino.Geometry.Collections
         readonly List<MeshFace> faces = new List<MeshFace>();
         public int Count => faces.Count;
         public MeshFace this[int index] { get => faces[index]; set => faces[index] = value; }
-        public int AddFace(MeshFace face) { faces.Add(face); return faces.Count - 1; }
-        public int AddFace(int vertex1, int vertex2, int vertex3) => AddFace(new MeshFace(vertex1, vertex2, vertex3));
-        public int AddFace(int vertex1, int vertex2, int vertex3, int vertex4) => AddFace(new MeshFace(vertex1, vertex2, vertex3, vertex4));
-        public MeshFace GetFace(int index) => faces[index];
-        public void Clear() => faces.Clear();
+        public int AddFace(int vertex1, int vertex2, int vertex3, int vertex4) { faces.Add(new MeshFace(vertex1, vertex2, vertex3, vertex4)); return faces.Count - 1; }
         public IEnumerator<MeshFace> GetEnumerator() => faces.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
@@ -252,8 +218,6 @@ namespace Rhino.Geometry.Collections
         public int Count => Items.Count;
         public Vector3f this[int index] { get => Items[index]; set => Items[index] = value; }
         public int Add(Vector3f normal) { Items.Add(normal); return Items.Count - 1; }
-        public int Add(Vector3d normal) => Add((Vector3f)normal);
-        public void Clear() => Items.Clear();
 
         /// <summary>Each vertex gets the unitized sum of its faces' area-weighted normals.</summary>
         public bool ComputeNormals()
@@ -264,7 +228,7 @@ namespace Rhino.Geometry.Collections
             {
                 Vector3d n = mesh.FaceNormalVector(f);
                 sums[f.A] += n; sums[f.B] += n; sums[f.C] += n;
-                if (f.IsQuad) sums[f.D] += n;
+                if (!f.IsTriangle) sums[f.D] += n;
             }
             Items.Clear();
             foreach (Vector3d s in sums) { Vector3d n = s; n.Unitize(); Items.Add((Vector3f)n); }
@@ -272,26 +236,6 @@ namespace Rhino.Geometry.Collections
         }
 
         public IEnumerator<Vector3f> GetEnumerator() => Items.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
-    }
-
-    public class MeshFaceNormalList : IEnumerable<Vector3f>
-    {
-        readonly List<Vector3f> items = new List<Vector3f>();
-        readonly Mesh owner;
-        internal MeshFaceNormalList(Mesh mesh) { owner = mesh; }
-        public int Count => items.Count;
-        public Vector3f this[int index] { get => items[index]; set => items[index] = value; }
-
-        public bool ComputeFaceNormals()
-        {
-            Mesh mesh = owner;
-            items.Clear();
-            foreach (MeshFace f in mesh.Faces) { Vector3d n = mesh.FaceNormalVector(f); n.Unitize(); items.Add((Vector3f)n); }
-            return true;
-        }
-
-        public IEnumerator<Vector3f> GetEnumerator() => items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 }

@@ -22,12 +22,8 @@ namespace Rhino.Geometry
             XAxis = x; ZAxis = z; YAxis = Vector3d.CrossProduct(z, x);
         }
 
-        public Plane(Point3d origin, Point3d xPoint, Point3d yPoint) : this(origin, xPoint - origin, yPoint - origin) { }
         public Plane(Plane other) : this() { this = other; }
 
-        /// <summary>Plane of the equation a*x + b*y + c*z + d = 0.</summary>
-        public Plane(double a, double b, double c, double d)
-            : this(new Point3d(a, b, c) * (-d / (a * a + b * b + c * c)), new Vector3d(a, b, c)) { }
 
         public Point3d Origin { get; set; }
         public Vector3d XAxis { get; set; }
@@ -39,8 +35,6 @@ namespace Rhino.Geometry
         public double OriginZ { get => Origin.Z; set => Origin = new Point3d(Origin.X, Origin.Y, value); }
 
         public static Plane WorldXY => new Plane { Origin = Point3d.Origin, XAxis = Vector3d.XAxis, YAxis = Vector3d.YAxis, ZAxis = Vector3d.ZAxis };
-        public static Plane WorldYZ => new Plane { Origin = Point3d.Origin, XAxis = Vector3d.YAxis, YAxis = Vector3d.ZAxis, ZAxis = Vector3d.XAxis };
-        public static Plane WorldZX => new Plane { Origin = Point3d.Origin, XAxis = Vector3d.ZAxis, YAxis = Vector3d.XAxis, ZAxis = Vector3d.YAxis };
         public static Plane Unset => new Plane { Origin = Point3d.Unset, XAxis = Vector3d.Unset, YAxis = Vector3d.Unset, ZAxis = Vector3d.Unset };
 
         public bool IsValid
@@ -95,10 +89,6 @@ namespace Rhino.Geometry
         }
 
         public Plane Clone() => this;
-
-        public bool EpsilonEquals(Plane other, double epsilon) =>
-            Origin.EpsilonEquals(other.Origin, epsilon) && XAxis.EpsilonEquals(other.XAxis, epsilon)
-            && YAxis.EpsilonEquals(other.YAxis, epsilon) && ZAxis.EpsilonEquals(other.ZAxis, epsilon);
 
         public static bool operator ==(Plane a, Plane b) => a.Origin == b.Origin && a.XAxis == b.XAxis && a.YAxis == b.YAxis && a.ZAxis == b.ZAxis;
         public static bool operator !=(Plane a, Plane b) => !(a == b);

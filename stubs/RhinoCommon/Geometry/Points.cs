@@ -10,7 +10,6 @@ namespace Rhino.Geometry
         public Point3d(double x, double y, double z) { X = x; Y = y; Z = z; }
         public Point3d(Point3d point) : this(point.X, point.Y, point.Z) { }
         public Point3d(Vector3d vector) : this(vector.X, vector.Y, vector.Z) { }
-        public Point3d(Point3f point) : this(point.X, point.Y, point.Z) { }
 
         public double X { get; set; }
         public double Y { get; set; }
@@ -29,21 +28,16 @@ namespace Rhino.Geometry
         public double DistanceTo(Point3d other) => (this - other).Length;
         public double DistanceToSquared(Point3d other) => (this - other).SquareLength;
         public void Transform(Transform xform) => this = xform * this;
-        public bool EpsilonEquals(Point3d other, double epsilon) =>
-            Math.Abs(X - other.X) <= epsilon && Math.Abs(Y - other.Y) <= epsilon && Math.Abs(Z - other.Z) <= epsilon;
 
         public static Point3d operator +(Point3d a, Point3d b) => new Point3d(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
         public static Point3d operator +(Point3d a, Vector3d b) => new Point3d(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
         public static Point3d operator -(Point3d a, Vector3d b) => new Point3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
         public static Vector3d operator -(Point3d a, Point3d b) => new Vector3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
-        public static Point3d operator -(Point3d a) => new Point3d(-a.X, -a.Y, -a.Z);
         public static Point3d operator *(Point3d a, double t) => new Point3d(a.X * t, a.Y * t, a.Z * t);
         public static Point3d operator *(double t, Point3d a) => a * t;
-        public static Point3d operator /(Point3d a, double t) => new Point3d(a.X / t, a.Y / t, a.Z / t);
         public static bool operator ==(Point3d a, Point3d b) => a.X == b.X && a.Y == b.Y && a.Z == b.Z;
         public static bool operator !=(Point3d a, Point3d b) => !(a == b);
         public static explicit operator Vector3d(Point3d p) => new Vector3d(p.X, p.Y, p.Z);
-        public static explicit operator Point3d(Vector3d v) => new Point3d(v.X, v.Y, v.Z);
         public static implicit operator Point3d(Point3f p) => new Point3d(p.X, p.Y, p.Z);
 
         public bool Equals(Point3d other) => this == other;
@@ -58,7 +52,6 @@ namespace Rhino.Geometry
         public Vector3d(double x, double y, double z) { X = x; Y = y; Z = z; }
         public Vector3d(Vector3d vector) : this(vector.X, vector.Y, vector.Z) { }
         public Vector3d(Point3d point) : this(point.X, point.Y, point.Z) { }
-        public Vector3d(Vector3f vector) : this(vector.X, vector.Y, vector.Z) { }
 
         public double X { get; set; }
         public double Y { get; set; }
@@ -81,7 +74,6 @@ namespace Rhino.Geometry
         public bool IsValid => RhinoMath.IsValidDouble(X) && RhinoMath.IsValidDouble(Y) && RhinoMath.IsValidDouble(Z);
         public bool IsZero => X == 0 && Y == 0 && Z == 0;
         public bool IsTiny(double tolerance) => Math.Abs(X) <= tolerance && Math.Abs(Y) <= tolerance && Math.Abs(Z) <= tolerance;
-        public bool IsTiny() => IsTiny(RhinoMath.ZeroTolerance);
         public bool IsUnitVector => Math.Abs(Length - 1.0) <= RhinoMath.SqrtEpsilon;
 
         public bool Unitize()
@@ -128,17 +120,10 @@ namespace Rhino.Geometry
             return l > 0 && Math.Abs((this * other) / l) <= Math.Sin(angleTolerance);
         }
 
-        public bool EpsilonEquals(Vector3d other, double epsilon) =>
-            Math.Abs(X - other.X) <= epsilon && Math.Abs(Y - other.Y) <= epsilon && Math.Abs(Z - other.Z) <= epsilon;
-
         public static Vector3d CrossProduct(Vector3d a, Vector3d b) =>
             new Vector3d(a.Y * b.Z - a.Z * b.Y, a.Z * b.X - a.X * b.Z, a.X * b.Y - a.Y * b.X);
 
         public static double Multiply(Vector3d a, Vector3d b) => a * b;
-        public static Vector3d Multiply(Vector3d a, double t) => a * t;
-        public static Vector3d Add(Vector3d a, Vector3d b) => a + b;
-        public static Vector3d Subtract(Vector3d a, Vector3d b) => a - b;
-        public static Vector3d Negate(Vector3d a) => -a;
 
         /// <summary>Angle between two vectors in [0, pi], or RhinoMath.UnsetValue when one is zero.</summary>
         public static double VectorAngle(Vector3d a, Vector3d b)
@@ -181,8 +166,6 @@ namespace Rhino.Geometry
         public float X { get; set; }
         public float Y { get; set; }
         public float Z { get; set; }
-        public static Point3f Origin => new Point3f(0, 0, 0);
-        public double DistanceTo(Point3f other) => ((Point3d)this).DistanceTo(other);
         public static explicit operator Point3f(Point3d p) => new Point3f((float)p.X, (float)p.Y, (float)p.Z);
         public static bool operator ==(Point3f a, Point3f b) => a.X == b.X && a.Y == b.Y && a.Z == b.Z;
         public static bool operator !=(Point3f a, Point3f b) => !(a == b);
@@ -199,7 +182,6 @@ namespace Rhino.Geometry
         public float X { get; set; }
         public float Y { get; set; }
         public float Z { get; set; }
-        public double Length => ((Vector3d)this).Length;
         public static explicit operator Vector3f(Vector3d v) => new Vector3f((float)v.X, (float)v.Y, (float)v.Z);
         public static bool operator ==(Vector3f a, Vector3f b) => a.X == b.X && a.Y == b.Y && a.Z == b.Z;
         public static bool operator !=(Vector3f a, Vector3f b) => !(a == b);
@@ -215,7 +197,6 @@ namespace Rhino.Geometry
         public Point2d(double x, double y) { X = x; Y = y; }
         public double X { get; set; }
         public double Y { get; set; }
-        public double DistanceTo(Point2d other) => Math.Sqrt((X - other.X) * (X - other.X) + (Y - other.Y) * (Y - other.Y));
         public static bool operator ==(Point2d a, Point2d b) => a.X == b.X && a.Y == b.Y;
         public static bool operator !=(Point2d a, Point2d b) => !(a == b);
         public bool Equals(Point2d other) => this == other;

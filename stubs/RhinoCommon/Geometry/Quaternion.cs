@@ -13,18 +13,9 @@ namespace Rhino.Geometry
         public double C { get; set; }
         public double D { get; set; }
 
-        public static Quaternion Identity => new Quaternion(1, 0, 0, 0);
-        public static Quaternion Zero => new Quaternion(0, 0, 0, 0);
         public Quaternion Conjugate => new Quaternion(A, -B, -C, -D);
         public Vector3d Vector => new Vector3d(B, C, D);
-        public double Scalar => A;
         public double Length => Math.Sqrt(A * A + B * B + C * C + D * D);
-        public bool IsValid => RhinoMath.IsValidDouble(A) && RhinoMath.IsValidDouble(B) && RhinoMath.IsValidDouble(C) && RhinoMath.IsValidDouble(D);
-
-        public Quaternion Inverse
-        {
-            get { double l2 = A * A + B * B + C * C + D * D; return l2 > 0 ? Conjugate * (1.0 / l2) : Zero; }
-        }
 
         public bool Unitize()
         {
@@ -34,13 +25,6 @@ namespace Rhino.Geometry
             return true;
         }
 
-        /// <summary>Rotation by an angle around an axis.</summary>
-        public static Quaternion Rotation(double angle, Vector3d axisOfRotation)
-        {
-            if (!axisOfRotation.Unitize()) return Identity;
-            double s = Math.Sin(0.5 * angle);
-            return new Quaternion(Math.Cos(0.5 * angle), s * axisOfRotation.X, s * axisOfRotation.Y, s * axisOfRotation.Z);
-        }
 
         /// <summary>Rotation that turns plane0's axes into plane1's axes (origins ignored).</summary>
         public static Quaternion Rotation(Plane plane0, Plane plane1)
@@ -98,25 +82,6 @@ namespace Rhino.Geometry
             return true;
         }
 
-        public bool GetRotation(out double angle, out Vector3d axis)
-        {
-            Quaternion q = this;
-            angle = 0; axis = Vector3d.ZAxis;
-            if (!q.Unitize()) return false;
-            Vector3d v = q.Vector;
-            double s = v.Length;
-            angle = 2 * Math.Atan2(s, q.A);
-            if (s > 0) axis = v / s;
-            return true;
-        }
-
-        public bool GetRotation(out Transform xform)
-        {
-            xform = Transform.Identity;
-            if (!GetRotation(out Plane plane)) return false;
-            xform = Transform.PlaneToPlane(Plane.WorldXY, plane);
-            return true;
-        }
 
         public static Quaternion operator *(Quaternion p, Quaternion q) => new Quaternion(
             p.A * q.A - p.B * q.B - p.C * q.C - p.D * q.D,
@@ -124,9 +89,6 @@ namespace Rhino.Geometry
             p.A * q.C - p.B * q.D + p.C * q.A + p.D * q.B,
             p.A * q.D + p.B * q.C - p.C * q.B + p.D * q.A);
 
-        public static Quaternion operator *(Quaternion q, double t) => new Quaternion(q.A * t, q.B * t, q.C * t, q.D * t);
-        public static Quaternion operator +(Quaternion p, Quaternion q) => new Quaternion(p.A + q.A, p.B + q.B, p.C + q.C, p.D + q.D);
-        public static Quaternion operator -(Quaternion p, Quaternion q) => new Quaternion(p.A - q.A, p.B - q.B, p.C - q.C, p.D - q.D);
         public static bool operator ==(Quaternion p, Quaternion q) => p.A == q.A && p.B == q.B && p.C == q.C && p.D == q.D;
         public static bool operator !=(Quaternion p, Quaternion q) => !(p == q);
         public bool Equals(Quaternion other) => this == other;

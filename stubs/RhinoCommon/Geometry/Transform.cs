@@ -16,10 +16,6 @@ namespace Rhino.Geometry
 
         public static Transform Identity => new Transform(1);
         public static Transform ZeroTransformation => new Transform();
-        public static Transform Unset
-        {
-            get { var t = new Transform(); for (int i = 0; i < 16; i++) t[i / 4, i % 4] = RhinoMath.UnsetValue; return t; }
-        }
 
         public double this[int row, int column]
         {
@@ -47,32 +43,18 @@ namespace Rhino.Geometry
             }
         }
 
-        public bool IsValid
-        {
-            get { for (int i = 0; i < 16; i++) if (!RhinoMath.IsValidDouble(this[i / 4, i % 4])) return false; return true; }
-        }
 
-        public bool IsIdentity => this == Identity;
-
-        public static Transform Translation(Vector3d motion) => Translation(motion.X, motion.Y, motion.Z);
-        public static Transform Translation(double dx, double dy, double dz)
+        public static Transform Translation(Vector3d motion)
         {
             var t = Identity;
-            t.M03 = dx; t.M13 = dy; t.M23 = dz;
+            t.M03 = motion.X; t.M13 = motion.Y; t.M23 = motion.Z;
             return t;
-        }
-
-        public static Transform Scale(Point3d anchor, double scaleFactor) => Scale(new Plane(anchor, Vector3d.XAxis, Vector3d.YAxis), scaleFactor, scaleFactor, scaleFactor);
-        public static Transform Scale(Plane plane, double xScaleFactor, double yScaleFactor, double zScaleFactor)
-        {
-            var s = Identity;
-            s.M00 = xScaleFactor; s.M11 = yScaleFactor; s.M22 = zScaleFactor;
-            return FromFrame(plane) * s * ToFrame(plane);
         }
 
         /// <summary>Rotation by an angle around an axis through a centre (right-hand rule).</summary>
         public static Transform Rotation(double angleRadians, Vector3d rotationAxis, Point3d rotationCenter) =>
             Rotation(Math.Sin(angleRadians), Math.Cos(angleRadians), rotationAxis, rotationCenter);
+
 
         public static Transform Rotation(double angleRadians, Point3d rotationCenter) => Rotation(angleRadians, Vector3d.ZAxis, rotationCenter);
 
@@ -132,7 +114,6 @@ namespace Rhino.Geometry
             return p;
         }
 
-        public static Transform Mirror(Plane mirrorPlane) => Scale(mirrorPlane, 1, 1, -1);
 
         // Plane-local coordinates to world, and world to plane-local (the frame is orthonormal).
         static Transform FromFrame(Plane p)
@@ -204,13 +185,6 @@ namespace Rhino.Geometry
                 }
             }
             return true;
-        }
-
-        public Transform Transpose()
-        {
-            var t = new Transform();
-            for (int i = 0; i < 16; i++) t[i % 4, i / 4] = this[i / 4, i % 4];
-            return t;
         }
 
         public static bool operator ==(Transform a, Transform b)

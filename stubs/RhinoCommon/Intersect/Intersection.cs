@@ -1,30 +1,24 @@
 // Stand-in for RhinoCommon (Rhino.Geometry.Intersect): plane sections of meshes and Breps (through their meshes),
 // curve/curve intersections between the curves' polylines, and curve/face intersections on the face's triangles.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace Rhino.Geometry.Intersect
 {
-    public class IntersectionEvent
+    /// <summary>One crossing or overlap between two curves.</summary>
+    internal class IntersectionEvent
     {
-        public bool IsPoint => !IsOverlap;
-        public bool IsOverlap { get; internal set; }
-        public Point3d PointA { get; internal set; }
-        public Point3d PointB { get; internal set; }
-        public double ParameterA { get; internal set; }
-        public double ParameterB { get; internal set; }
+        internal bool IsOverlap;
+        internal Point3d PointA, PointB;
+        internal double ParameterA;
     }
 
-    public class CurveIntersections : IEnumerable<IntersectionEvent>
+    public class CurveIntersections
     {
         readonly List<IntersectionEvent> events;
         internal CurveIntersections(List<IntersectionEvent> events) { this.events = events; }
         public int Count => events.Count;
-        public IntersectionEvent this[int index] => events[index];
-        public IEnumerator<IntersectionEvent> GetEnumerator() => events.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     public static class Intersection
@@ -140,7 +134,6 @@ namespace Rhino.Geometry.Intersect
         {
             IsOverlap = overlap,
             ParameterA = a.Ts[i] + (a.Ts[i + 1] - a.Ts[i]) * sa,
-            ParameterB = b.Ts[j] + (b.Ts[j + 1] - b.Ts[j]) * Math.Max(0, Math.Min(1, sb)),
             PointA = a.Pts[i] + (a.Pts[i + 1] - a.Pts[i]) * sa,
             PointB = b.Pts[j] + (b.Pts[j + 1] - b.Pts[j]) * Math.Max(0, Math.Min(1, sb)),
         };

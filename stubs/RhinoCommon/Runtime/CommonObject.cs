@@ -14,7 +14,6 @@ namespace Rhino.Runtime
     public abstract class CommonObject : IDisposable
     {
         public virtual bool IsValid => true;
-        public bool IsDocumentControlled => false;
         public void Dispose() { }
 
         /// <summary>The object in the stand-in's binary form, or null for a kind it does not write.</summary>
