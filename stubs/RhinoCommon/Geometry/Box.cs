@@ -113,6 +113,5 @@ namespace Rhino.Geometry
             X = new Interval(X.T0 * sx, X.T1 * sx); Y = new Interval(Y.T0 * sy, Y.T1 * sy); Z = new Interval(Z.T0 * sz, Z.T1 * sz);
             return true;
         }
-
     }
 }

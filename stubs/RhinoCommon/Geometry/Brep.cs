@@ -14,7 +14,6 @@ namespace Rhino.Geometry
         internal readonly List<BrepFace> FaceItems = new List<BrepFace>();
         internal readonly List<BrepEdge> EdgeItems = new List<BrepEdge>();
 
-
         public BrepFaceList Faces => new BrepFaceList(this);
         public BrepEdgeList Edges => new BrepEdgeList(this);
         public override bool IsValid => FaceItems.Count > 0;
@@ -73,7 +72,6 @@ namespace Rhino.Geometry
             brep.BuildEdges();
             return brep;
         }
-
 
         /// <summary>The faces' grids as one quad mesh.</summary>
         internal Mesh ToMesh()

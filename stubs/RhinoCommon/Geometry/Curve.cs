@@ -168,7 +168,6 @@ namespace Rhino.Geometry
             return result.ToArray();
         }
 
-
         /// <summary>Parameters of points every segment length along the curve.</summary>
         public double[] DivideByLength(double segmentLength, bool includeEnds)
         {
@@ -196,7 +195,6 @@ namespace Rhino.Geometry
             polyline = Smooth.Any(s => s) ? null : new Polyline(Pts);
             return polyline != null;
         }
-
 
         /// <summary>The plane of the vertices (Newell's normal), or a plane through a straight curve.</summary>
         public bool TryGetPlane(out Plane plane, double tolerance)

@@ -15,7 +15,6 @@ namespace Rhino.Geometry
         public abstract bool Transform(Transform xform);
         public abstract GeometryBase Duplicate();
 
-
         public BoundingBox GetBoundingBox(bool accurate) => new BoundingBox(SpanPoints);
         public BoundingBox GetBoundingBox(Transform xform) => new BoundingBox(SpanPoints.Select(p => xform * p));
 

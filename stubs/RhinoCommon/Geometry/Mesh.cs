@@ -117,7 +117,6 @@ namespace Rhino.Geometry
             return mesh;
         }
 
-
         /// <summary>Closest point on the faces (quads as two triangles); null when farther than a positive maximum distance.</summary>
         public MeshPoint ClosestMeshPoint(Point3d testPoint, double maximumDistance)
         {

@@ -24,7 +24,6 @@ namespace Rhino.Geometry
 
         public Plane(Plane other) : this() { this = other; }
 
-
         public Point3d Origin { get; set; }
         public Vector3d XAxis { get; set; }
         public Vector3d YAxis { get; set; }

@@ -25,7 +25,6 @@ namespace Rhino.Geometry
             return true;
         }
 
-
         /// <summary>Rotation that turns plane0's axes into plane1's axes (origins ignored).</summary>
         public static Quaternion Rotation(Plane plane0, Plane plane1)
         {
@@ -81,7 +80,6 @@ namespace Rhino.Geometry
             plane = new Plane(Point3d.Origin, Rotate(Vector3d.XAxis), Rotate(Vector3d.YAxis));
             return true;
         }
-
 
         public static Quaternion operator *(Quaternion p, Quaternion q) => new Quaternion(
             p.A * q.A - p.B * q.B - p.C * q.C - p.D * q.D,

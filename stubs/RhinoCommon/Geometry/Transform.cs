@@ -43,7 +43,6 @@ namespace Rhino.Geometry
             }
         }
 
-
         public static Transform Translation(Vector3d motion)
         {
             var t = Identity;
@@ -54,7 +53,6 @@ namespace Rhino.Geometry
         /// <summary>Rotation by an angle around an axis through a centre (right-hand rule).</summary>
         public static Transform Rotation(double angleRadians, Vector3d rotationAxis, Point3d rotationCenter) =>
             Rotation(Math.Sin(angleRadians), Math.Cos(angleRadians), rotationAxis, rotationCenter);
-
 
         public static Transform Rotation(double angleRadians, Point3d rotationCenter) => Rotation(angleRadians, Vector3d.ZAxis, rotationCenter);
 
@@ -113,7 +111,6 @@ namespace Rhino.Geometry
             p.M20 = -n.Z * n.X; p.M21 = -n.Z * n.Y; p.M22 = 1 - n.Z * n.Z; p.M23 = d * n.Z;
             return p;
         }
-
 
         // Plane-local coordinates to world, and world to plane-local (the frame is orthonormal).
         static Transform FromFrame(Plane p)
