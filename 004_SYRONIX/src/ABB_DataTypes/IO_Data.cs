@@ -30,6 +30,5 @@ namespace SYRONIX.ABB_DataTypes
         public override string Write_ABBType_Declaration() => string.Format(CultureInfo.InvariantCulture,
             "[{0},{1},{2},{3},\"{4}\",{5},0]", Used.ToString().ToUpper(), Distance, Start.ToString().ToUpper(), EquipLag, SignalName, SetValue);
         public override bool IsValid => !string.IsNullOrEmpty(SignalName);
-        public override string ToString() => "IO_Data " + SignalName;
     }
 }
