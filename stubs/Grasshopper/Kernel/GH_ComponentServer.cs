@@ -53,17 +53,25 @@ namespace Grasshopper.Kernel
         public IList<GH_AssemblyInfo> Libraries => assemblies.AsReadOnly();
         public IList<GH_ObjectProxy> ObjectProxies => proxies.AsReadOnly();
 
-        /// <summary>Loads the plug-in at the path and returns its assembly info.</summary>
+        /// <summary>Loads the plug-in at the path and returns its assembly info; a plug-in loads once.</summary>
         public GH_AssemblyInfo LoadPlugin(string assemblyPath)
         {
-            string location = Path.GetFullPath(assemblyPath);
+            lock (assemblies)
+            {
+                string location = Path.GetFullPath(assemblyPath);
+                return assemblies.FirstOrDefault(a => a.Location == location) ?? Load(location);
+            }
+        }
+
+        private GH_AssemblyInfo Load(string location)
+        {
             Assembly assembly = Assembly.LoadFrom(location);
             Type[] types;
             try { types = assembly.GetTypes(); }
             catch (ReflectionTypeLoadException exception) { types = exception.Types.Where(t => t != null).ToArray(); }
 
             Type infoType = types.FirstOrDefault(t => typeof(GH_AssemblyInfo).IsAssignableFrom(t) && !t.IsAbstract);
-            if (infoType == null) throw new InvalidOperationException(assemblyPath + " holds no GH_AssemblyInfo");
+            if (infoType == null) throw new InvalidOperationException(location + " holds no GH_AssemblyInfo");
             var info = (GH_AssemblyInfo)Activator.CreateInstance(infoType);
             info.Location = location;
             assemblies.Add(info);
