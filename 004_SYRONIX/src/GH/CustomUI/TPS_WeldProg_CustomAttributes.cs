@@ -126,16 +126,21 @@ namespace SYRONIX.GH.CustomUI
             var font = new Font(valueFont.FontFamily, valueFont.Size / GH_GraphicsUtil.UiScale, FontStyle.Regular);
             Brush brush = Owner.Locked ? UIColors.GrayBrush : UIColors.CustomForeground;
             for (int i = 0; i < label_rects.Count; ++i)
-            {
-                graphics.DrawString(labels[i], font, brush, label_rects[i], GH_TextRenderingConstants.FarCenter);
-                using (var box = GH_Capsule.CreateCapsule(content_rects[i], GH_Palette.White, 2, 0))
-                    box.Render(graphics, Selected, Owner.Locked, false);
-                string text = i < selected_Labels.Count && selected_Labels[i] != "" ? selected_Labels[i]
-                    : initial_show != null && i < initial_show.Count ? initial_show[i] : "";
-                graphics.DrawString(text, font, brush, icon_rects[i], GH_TextRenderingConstants.NearCenter);
-                var button = dropdown_rects[i];
-                DrawDropDownButton(graphics, new PointF(button.X + button.Width / 2, button.Y + button.Height / 2), UIColors.NormalText, valueWidth, true);
-            }
+                RenderRow(graphics, font, brush, Selected, Owner.Locked, labels[i], label_rects[i], content_rects[i], icon_rects[i], dropdown_rects[i], valueWidth,
+                    i < selected_Labels.Count && selected_Labels[i] != "" ? selected_Labels[i] : initial_show != null && i < initial_show.Count ? initial_show[i] : "");
+        }
+
+        /// <summary>
+        /// Draws one drop-down row: label, box, the shown text and the arrow button.
+        /// </summary>
+        internal static void RenderRow(Graphics graphics, Font font, Brush brush, bool selected, bool locked, string label, RectangleF labelBounds,
+            RectangleF boxBounds, RectangleF textBounds, RectangleF buttonBounds, int buttonWidth, string text)
+        {
+            graphics.DrawString(label, font, brush, labelBounds, GH_TextRenderingConstants.FarCenter);
+            using (var box = GH_Capsule.CreateCapsule(boxBounds, GH_Palette.White, 2, 0))
+                box.Render(graphics, selected, locked, false);
+            graphics.DrawString(text, font, brush, textBounds, GH_TextRenderingConstants.NearCenter);
+            DrawDropDownButton(graphics, new PointF(buttonBounds.X + buttonBounds.Width / 2, buttonBounds.Y + buttonBounds.Height / 2), UIColors.NormalText, buttonWidth, true);
         }
 
         public override GH_ObjectResponse RespondToMouseDown(Grasshopper.GUI.Canvas.GH_Canvas sender, GH_CanvasMouseEvent e)

@@ -243,16 +243,8 @@ namespace SYRONIX.GH.CustomUI
             var lowerFont = new Font(_lowerFont.FontFamily, _lowerFont.Size / GH_GraphicsUtil.UiScale, FontStyle.Regular);
             Brush brush = Owner.Locked ? UIColors.GrayBrush : UIColors.CustomForeground;
             for (int i = 0; i < _labelBounds.Count; i++)
-            {
-                graphics.DrawString(_labels[i], font, brush, _labelBounds[i], GH_TextRenderingConstants.FarCenter);
-                using (var box = GH_Capsule.CreateCapsule(_dropdownBounds[i], GH_Palette.White, 2, 0))
-                    box.Render(graphics, Selected, Owner.Locked, false);
-                string text = i < _selections.Count && _selections[i] != "" ? _selections[i]
-                    : _initialLabels != null && i < _initialLabels.Count ? _initialLabels[i] : "";
-                graphics.DrawString(text, font, brush, _dropdownTextBounds[i], GH_TextRenderingConstants.NearCenter);
-                var button = _dropdownButtonBounds[i];
-                DrawDropDownButton(graphics, new PointF(button.X + button.Width / 2, button.Y + button.Height / 2), UIColors.NormalText, _buttonWidth, true);
-            }
+                TPS_WeldProg_CustomAttributes.RenderRow(graphics, font, brush, Selected, Owner.Locked, _labels[i], _labelBounds[i], _dropdownBounds[i], _dropdownTextBounds[i], _dropdownButtonBounds[i], _buttonWidth,
+                    i < _selections.Count && _selections[i] != "" ? _selections[i] : _initialLabels != null && i < _initialLabels.Count ? _initialLabels[i] : "");
             graphics.FillRectangle(UIColors.GrayBrush, _separatorBounds);
             using (var background = new SolidBrush(UIColors.DimmedWhite))
                 graphics.FillRectangle(background, _lowerAreaBounds);
