@@ -68,7 +68,7 @@ namespace BrataLix
 
         public void Disconnect() => Stop();
 
-        /// <summary>Makes the frame with this index the next to play.</summary>
+        /// <summary>Moves to the frame with this index: shows it, or while streaming plays on from it.</summary>
         public unsafe bool Seek(double location) => pThis->Seek(location);
 
         /// <summary>Shows the next frame while not streaming.</summary>

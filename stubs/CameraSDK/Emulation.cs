@@ -238,8 +238,8 @@ namespace WeldSDK.Emulation
             lock (sync)
             {
                 if (!stopping) SetState(StreamingMode.Stopping);
-                pump = null;
                 SetState(StreamingMode.Stopped);
+                pump = null;
             }
         }
 
@@ -461,10 +461,11 @@ namespace WeldSDK.Emulation
             return true;
         }
 
-        /// <summary>Sets the frame that plays next; the location is a frame index.</summary>
+        /// <summary>Moves to a frame (the location is its index): shows it, or while streaming plays on from it.</summary>
         internal bool Seek(double location)
         {
             if (location < 0 || location >= FrameCount) return false;
+            if (State != StreamingMode.Streaming) return Show((int)location);
             Current = (int)location - 1;
             return true;
         }

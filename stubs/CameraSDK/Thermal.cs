@@ -120,7 +120,8 @@ namespace BrataLixLib
             int h = Factors->Height / Planes;
             for (int y = 0; y < Math.Min(h, source->Height); y++)
                 for (int x = 0; x < Math.Min(Factors->Width, source->Width); x++)
-                    Img.Set(destination, x, y, 0, Img.Grey(source, x, y) * Img.Get(Factors, x, y, 0) + Img.Get(Factors, x, y + h, 0));
+                    for (int c = 0; c < Math.Min(3, destination->Channels); c++)
+                        Img.Set(destination, x, y, c, Img.Grey(source, x, y) * Img.Get(Factors, x, y, 0) + Img.Get(Factors, x, y + h, 0));
         }
     }
 }
