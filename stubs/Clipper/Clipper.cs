@@ -37,7 +37,8 @@ namespace SYRONIX
         public bool IsOpen { get; internal set; }
         public bool IsHole { get; internal set; }
 
-        /// <summary>Copies the children of a Clipper2 tree node below this node.</summary>
+        /// <summary>Copies the children of a Clipper2 tree node below this node, outer contours
+        /// counter-clockwise (positive area) and holes clockwise, whatever the input's winding.</summary>
         internal void AddChildren(PolyPath64 source)
         {
             for (int i = 0; i < source.Count; i++)
@@ -45,6 +46,7 @@ namespace SYRONIX
                 PolyPath64 child = source.Child(i);
                 var node = new PolyNode { IsHole = child.IsHole };
                 node.Contour.AddRange(Clipper.FromPath64(child.Polygon));
+                if (child.IsHole == Clipper2Lib.Clipper.Area(child.Polygon) > 0) node.Contour.Reverse();
                 node.AddChildren(child);
                 Childs.Add(node);
             }
