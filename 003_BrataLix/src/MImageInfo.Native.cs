@@ -30,8 +30,12 @@ namespace BrataLix
             }
         }
 
+        /// <summary>
+        /// A bitmap still locked is left alone here: it may have been finalized already.
+        /// </summary>
         ~MImageInfo()
         {
+            _isLocked = false;
             Dispose(false);
         }
 
