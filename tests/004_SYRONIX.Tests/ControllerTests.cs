@@ -1,0 +1,77 @@
+// 004 controller link: the controller components sit behind the licence gate, so their work is
+// done by calling ABBController as they call it, against a virtual controller of the ABB SDK
+// stand-in kept in a temporary folder.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Grasshopper.Kernel.Data;
+using Grasshopper.Kernel.Types;
+using SYRONIX.Utils;
+using Xunit;
+
+namespace SYRONIX.Tests
+{
+    public class ControllerTests : IDisposable
+    {
+        private readonly string root = Path.Combine(Path.GetTempPath(), "syronix-controllers-" + Guid.NewGuid().ToString("N"));
+        private readonly Guid id = Guid.NewGuid();
+
+        public ControllerTests()
+        {
+            Plugin.Load();
+            string vc = Path.Combine(root, "VC1");
+            Directory.CreateDirectory(vc);
+            File.WriteAllText(Path.Combine(vc, "system.txt"), $"Name=VC1\nSystemId={id}\nVirtual=true\nIPAddress=127.0.0.1\n");
+            File.WriteAllText(Path.Combine(vc, "io.txt"), "Local doGun DO\nLocal diReady DI\nD652 doWire DO\nD652 aoFeed AO\nLocal soMotorOn DO system\n");
+            File.WriteAllText(Path.Combine(vc, "motion.txt"), "ROB_1 rax=10,20,30,0,45,90 trans=900,0,1000 rot=0.5,0,0.866025,0\n");
+            Environment.SetEnvironmentVariable("ABB_CONTROLLERS_DIR", root);
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("ABB_CONTROLLERS_DIR", null);
+            Directory.Delete(root, true);
+        }
+
+        // signalsInUnit leaves empty slots for the signals of other units; they are skipped here.
+        private static List<string> Branch(GH_Structure<GH_String> tree, int path) => tree.get_DataList(tree.Paths.IndexOf(new GH_Path(path))).Where(s => s != null).Select(s => s.Value).ToList();
+
+        [Fact]
+        public void ScanFindsTheVirtualControllerAndListsItsSignals()
+        {
+            var scanner = new ABBController();
+            scanner.scanningController(SYRONIXController.ControllerType.Virtual);
+            Assert.Equal(new[] { "Controller Name : VC1", "Controller ID : " + id }, Branch(scanner.systemInfo_ghStr, 1));
+            Assert.Equal(id.ToString(), scanner.systemID_list.Single().Value);
+            Assert.Throws<Exception>(() => new ABBController().scanningController(SYRONIXController.ControllerType.Real));
+
+            var controller = new ABBController(new GH_Guid(new Guid(scanner.systemID_list[0].Value)));
+            controller.connectController();
+            // Digital outputs (2 | 32), as SearchingIOSystem passes the checked filters.
+            GH_Structure<GH_String> io = controller.GetIOSystem(new[] { 2, 32 });
+            Assert.Equal(new[] { "ControllerUnit", "Local", "D652" }, Branch(io, 0));
+            Assert.Equal(new[] { "ControllerSignal", "doGun", "doWire", "soMotorOn" }, Branch(io, 1));
+            Assert.Equal(new[] { "ControllerSignal", "soMotorOn" }, Branch(controller.GetIOSystem(new[] { 1 }), 1));
+            controller.GetIOSystem(new int[0]);
+            Assert.Equal(new[] { "Signal of Unit : D652", "doWire", "aoFeed" }, Branch(controller.signalsInUnit(new List<GH_String> { new GH_String("D652") }), 0));
+
+            controller.realtimeDisplay(SYRONIXController.ExternalAxisConnection.NotConnected);
+            Assert.Equal(new double[] { 10, 20, 30, 0, 45, 90 }, controller.robAx.Select(a => a.Value));
+            Assert.Equal(new Rhino.Geometry.Point3d(900, 0, 1000), controller.getPosition(new GH_Integer(0)).Origin);
+        }
+
+        [Fact]
+        public void RapidFolderIsTransferredToTheController()
+        {
+            string pc = Path.Combine(root, "pc");
+            Directory.CreateDirectory(Path.Combine(pc, "weld_240101"));
+            File.WriteAllText(Path.Combine(pc, "weld_240101", "weld_main.mod"), "MODULE Module_From_SYRONIX\nENDMODULE\n");
+            var controller = new ABBController(new GH_Guid(id));
+            controller.connectController();
+            controller.trasnferRAPIDFiles(controller, new GH_String(pc), new GH_String("/"), new GH_String("SYS1"), new GH_String("weld_240101"));
+
+            Assert.True(File.Exists(Path.Combine(root, "VC1", "HOME", "SYS1", "weld_240101", "weld_main.mod")));
+        }
+    }
+}
