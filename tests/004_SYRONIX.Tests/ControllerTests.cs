@@ -59,6 +59,13 @@ namespace SYRONIX.Tests
             controller.realtimeDisplay(SYRONIXController.ExternalAxisConnection.NotConnected);
             Assert.Equal(new double[] { 10, 20, 30, 0, 45, 90 }, controller.robAx.Select(a => a.Value));
             Assert.Equal(new Rhino.Geometry.Point3d(900, 0, 1000), controller.getPosition(new GH_Integer(0)).Origin);
+            // RealTImeDisplay poses the robot at the axis values read.
+            var robot = new ABBRobot(new GH_Plane(Rhino.Geometry.Plane.WorldXY), Enum.Robot_Manufacturer.ABB, Enum.ABBRobots_ModelNo.IRB1600_6kg_1450mm,
+                new GH_Colour(System.Drawing.Color.White), new GH_Number(0), new ABB_DataTypes.ToolData());
+            var sim = new SYRONIXSim(robot);
+            sim.realtimeSimulate(controller.robAx, new GH_Number[0]);
+            Assert.Equal(7, sim.RobMeshesTrList.Count);
+            Assert.Equal(10, Rhino.RhinoMath.ToDegrees(Rhino.Geometry.Vector3d.VectorAngle(Rhino.Geometry.Vector3d.XAxis, sim.RobJPlsTrList[0].Value.XAxis)), 6);
         }
 
         [Fact]

@@ -1,6 +1,8 @@
 // 004 IRBP A positioner: the positioner and positioner-target components in a Grasshopper
 // stand-in document, and the static solve that gives each branch its tilting plane's axis values.
+using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Linq;
 using Grasshopper;
 using Grasshopper.Kernel.Data;
@@ -27,8 +29,11 @@ namespace SYRONIX.Tests
         public void PositionerTurnsEachGoalTowardsTheRobot()
         {
             var positioner = new ABB_IRBPA_Positioner();
+            // A movable work object: the user frame follows the positioner (its menu item).
             var wobj = new Define_WobjData();
             Set(wobj, 0, "wobjStn");
+            typeof(Define_WobjData).GetMethod("Movable", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(wobj, new object[] { null, EventArgs.Empty });
+            wobj.Params.Input[1].AddSource(positioner.Params.Output[0]);
             var targets = new Define_PositionerRobT();
             targets.Params.Input[0].AddSource(positioner.Params.Output[0]);
             Set(targets, 1, "q");
@@ -49,6 +54,7 @@ namespace SYRONIX.Tests
                 Assert.True(robTargets[i].TargetPl_On_World_for_Solver.Origin.DistanceTo(new Point3d(0, radius[i], 100)) < 1e-6);
             }
             Assert.Equal(new[] { "90", "180", "270" }, robTargets.Select(t => t.Extjoint._eax_c));
+            Assert.StartsWith("PERS wobjdata wobjStn:=[FALSE,FALSE,\"EAX_f_sys_pos\",[[0,0,0],", Out(wobj, 0)[0].ToString());
         }
 
         [Fact]
