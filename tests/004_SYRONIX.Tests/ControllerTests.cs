@@ -1,12 +1,20 @@
-// 004 controller link: the controller components sit behind the licence gate, so their work is
-// done by calling ABBController as they call it, against a virtual controller of the ABB SDK
-// stand-in kept in a temporary folder.
+// 004 controller link, against a virtual controller of the ABB SDK stand-in kept in a temporary
+// folder: the controller components sit behind the licence gate, so their work is done by calling
+// ABBController as they call it; CodeSolver's transfer runs through the component.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Grasshopper.Kernel.Data;
 using Grasshopper.Kernel.Types;
+using Rhino.Geometry;
+using SYRONIX.ABB_DataTypes;
+using SYRONIX.ABB_Instructions;
+using SYRONIX.Enum;
+using SYRONIX.GH.Core;
+using SYRONIX.GH.CustomUI.Containers;
+using SYRONIX.GH.Goos;
 using SYRONIX.Utils;
 using Xunit;
 
@@ -58,7 +66,7 @@ namespace SYRONIX.Tests
 
             controller.realtimeDisplay(SYRONIXController.ExternalAxisConnection.NotConnected);
             Assert.Equal(new double[] { 10, 20, 30, 0, 45, 90 }, controller.robAx.Select(a => a.Value));
-            Assert.Equal(new Rhino.Geometry.Point3d(900, 0, 1000), controller.getPosition(new GH_Integer(0)).Origin);
+            Assert.Equal(new Point3d(900, 0, 1000), controller.getPosition(new GH_Integer(0)).Origin);
             // RealTImeDisplay poses the robot at the axis values read.
             var robot = new ABBRobot(new GH_Plane(Rhino.Geometry.Plane.WorldXY), Enum.Robot_Manufacturer.ABB, Enum.ABBRobots_ModelNo.IRB1600_6kg_1450mm,
                 new GH_Colour(System.Drawing.Color.White), new GH_Number(0), new ABB_DataTypes.ToolData());
@@ -69,16 +77,22 @@ namespace SYRONIX.Tests
         }
 
         [Fact]
-        public void RapidFolderIsTransferredToTheController()
+        public void CodeSolverTransfersTheRapidFolderToTheController()
         {
+            var code = new CodeSolver();
+            var groups = (System.Collections.IList)code.Attributes.GetType().GetField("uiGroups", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(code.Attributes);
+            var online = (Builtin_Dropdown_UI)((Builtin_UI_Group)groups[0]).UIElements[0];
+            online.SelectionsID[0] = 1; // Transfer
+            code.UpdateOnlineParams(online, EventArgs.Empty);
+            var move = new Move(new RobTarget("p0", Plane.WorldXY, new WobjData()), MoveType.MoveL, new SpeedData(100), new ZoneData(5));
             string pc = Path.Combine(root, "pc");
-            Directory.CreateDirectory(Path.Combine(pc, "weld_240101"));
-            File.WriteAllText(Path.Combine(pc, "weld_240101", "weld_main.mod"), "MODULE Module_From_SYRONIX\nENDMODULE\n");
-            var controller = new ABBController(new GH_Guid(id));
-            controller.connectController();
-            controller.trasnferRAPIDFiles(controller, new GH_String(pc), new GH_String("/"), new GH_String("SYS1"), new GH_String("weld_240101"));
+            object[] inputs = { new GH_SYRONIX_Code(new Code(new List<ABB_Instruction> { move })), pc, "weld", true, "/", id.ToString(), "SYS1" };
+            for (int i = 0; i < inputs.Length; i++) RobotProgramTests.Set(code, i, inputs[i]);
+            RobotProgramTests.Solve(code);
 
-            Assert.True(File.Exists(Path.Combine(root, "VC1", "HOME", "SYS1", "weld_240101", "weld_main.mod")));
+            string folder = Path.GetFileName(Directory.GetDirectories(pc).Single());
+            Assert.True(File.Exists(Path.Combine(root, "VC1", "HOME", "SYS1", folder, "weld_main.mod")));
+            Assert.True(File.Exists(Path.Combine(root, "VC1", "HOME", "SYS1", folder, "weld_01.mod")));
         }
     }
 }
