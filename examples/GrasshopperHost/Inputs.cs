@@ -111,6 +111,14 @@ namespace GrasshopperHost
             }
         }
 
+        /// <summary>"menu ID TEXT": clicks the item TEXT among the component's own context-menu items.</summary>
+        public static void Menu(GH_Component component, string text)
+        {
+            var menu = new ToolStripDropDownMenu();
+            component.AppendAdditionalMenuItems(menu);
+            Pick(menu, text);
+        }
+
         /// <summary>A left click (press and release) at the middle of the box.</summary>
         private static void Click(IGH_Attributes attributes, RectangleF box)
         {

@@ -59,6 +59,7 @@ namespace GrasshopperHost
                         case "component": Create(words[1], words[2]); break;
                         case "set": Values.Set(Port(words[1], true), words[2], words.Skip(3).ToArray(), line); break;
                         case "ui": UserInterface.Apply(Component(words[1]), words.Skip(2).ToArray()); break;
+                        case "menu": UserInterface.Menu(Component(words[1]), string.Join(" ", words.Skip(2))); break;
                         case "wire": Port(words[2], true).AddSource(Port(words[1], false)); break;
                         default: throw new FormatException("unknown command '" + words[0] + "'");
                     }
