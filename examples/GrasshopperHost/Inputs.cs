@@ -2,6 +2,7 @@
 // controls (sliders, switches, dropdowns, checklists) on the canvas.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
 using System.Linq;
@@ -10,6 +11,8 @@ using System.Windows.Forms;
 using Grasshopper.GUI;
 using Grasshopper.GUI.Canvas;
 using Grasshopper.Kernel;
+using Grasshopper.Kernel.Data;
+using Grasshopper.Kernel.Types;
 using Rhino.Geometry;
 
 namespace GrasshopperHost
@@ -21,12 +24,26 @@ namespace GrasshopperHost
         /// <summary>
         /// "set id.port TYPE VALUE...": number, integer, boolean, point (x,y,z), plane (x,y,z or
         /// 9 numbers: origin, x axis, y axis) take one item per value; text takes the rest of the
-        /// line; polyline takes the points of each curve, curves split by '|'; box brep|mesh
-        /// takes one x0,y0,z0,x1,y1,z1 per box.
+        /// line; folder too, made a full path against the current folder, as a folder picker gives
+        /// it (Mono maps a component's '\' only in full paths); polyline takes the points of each
+        /// curve, curves split by '|'; box brep|mesh takes one x0,y0,z0,x1,y1,z1 per box. Among
+        /// the values of the types with one item per value, a branch path such as {0;1} puts the
+        /// items after it on that branch of the tree (a path with no items after it gives an empty
+        /// branch); without one all are on {0}.
         /// </summary>
         public static void Set(IGH_Param param, string type, string[] values, string line)
         {
             if (!(param is IGH_PersistentParam persistent)) throw new ArgumentException(param.NickName + " takes no typed values");
+            // Branch paths and the index of the first item each one takes.
+            var branches = new List<KeyValuePair<int, GH_Path>>();
+            int skipped = type == "box" ? 1 : 0;
+            for (int i = 0; i < values.Length; i++)
+            {
+                if (!values[i].StartsWith("{")) continue;
+                int[] indices = values[i].Trim('{', '}').Split(';').Select(v => int.Parse(v, Invariant)).ToArray();
+                branches.Add(new KeyValuePair<int, GH_Path>(i - branches.Count - skipped, new GH_Path(indices)));
+            }
+            values = values.Where(v => !v.StartsWith("{")).ToArray();
             object[] items;
             switch (type)
             {
@@ -34,6 +51,7 @@ namespace GrasshopperHost
                 case "integer": items = values.Select(v => (object)int.Parse(v, Invariant)).ToArray(); break;
                 case "boolean": items = values.Select(v => (object)bool.Parse(v)).ToArray(); break;
                 case "text": items = new object[] { line.Substring(line.IndexOf(" text ", StringComparison.Ordinal) + 6) }; break;
+                case "folder": items = new object[] { System.IO.Path.GetFullPath(line.Substring(line.IndexOf(" folder ", StringComparison.Ordinal) + 8)) }; break;
                 case "point": items = values.Select(v => (object)Point(Numbers(v, 3))).ToArray(); break;
                 case "plane": items = values.Select(v => (object)Plane(Numbers(v, 3, 9))).ToArray(); break;
                 case "polyline": items = string.Join(" ", values).Split('|').Select(Polyline).ToArray(); break;
@@ -41,6 +59,20 @@ namespace GrasshopperHost
                 default: throw new FormatException("unknown value type '" + type + "'");
             }
             persistent.SetPersistentData(items);
+            if (branches.Count > 0) Branch((dynamic)persistent, branches);
+        }
+
+        /// <summary>Moves the items, converted to the parameter's goo, from {0} to their branches.</summary>
+        private static void Branch<T>(GH_PersistentParam<T> param, List<KeyValuePair<int, GH_Path>> branches) where T : class, IGH_Goo
+        {
+            var items = param.PersistentData.FlattenData();
+            param.PersistentData.Clear();
+            if (branches[0].Key > 0) param.PersistentData.AppendRange(items.Take(branches[0].Key), new GH_Path(0));
+            for (int k = 0; k < branches.Count; k++)
+            {
+                int end = k + 1 < branches.Count ? branches[k + 1].Key : items.Count;
+                param.PersistentData.AppendRange(items.Skip(branches[k].Key).Take(end - branches[k].Key), branches[k].Value);
+            }
         }
 
         private static double[] Numbers(string text, params int[] counts)
