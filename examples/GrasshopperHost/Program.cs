@@ -3,6 +3,9 @@
 // definition file: components, input values, built-in UI values, wires; then it solves the
 // document and prints every output and every runtime message.
 // Usage: GrasshopperHost.exe [plugin.dll] [definition.txt]   (the plug-in defaults to 004_SYRONIX.dll beside the exe)
+// Definition lines: component ID CLASS; set ID.PORT TYPE VALUE... (Values.Set: a value {0;1}
+// starts that branch of a tree input; 'folder' gives a full path); ui ID GROUP ELEMENT ...;
+// menu ID TEXT; wire ID.OUT ID.IN.
 using System;
 using System.Collections.Generic;
 using System.IO;
