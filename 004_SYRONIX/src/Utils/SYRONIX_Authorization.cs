@@ -215,7 +215,7 @@ namespace SYRONIX.Utils
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void licenseAvailability(SYRONIXLicenseData_Json syronixLicData_Json)
         {            
-            DateTime dateAndTimeBegining = DateTime.Parse(syronixLicData_Json.LicenseBeginningUTC);
+            DateTime dateAndTimeBegining = DateTime.Parse(syronixLicData_Json.LicenseBeginningUTC, CultureInfo.InvariantCulture);
             DateTime dateAndTimeToday = DateTime.Now.ToUniversalTime();
             DateTime dateAndTimeExpired;
 
@@ -269,10 +269,10 @@ namespace SYRONIX.Utils
             {
                 // USB ID check to use
                 List<string> USBIDList = new List<string>();
-                ManagementObjectSearcher searcher = new ManagementObjectSearcher("Select * From Win32_PhysicalMedia");
+                ManagementObjectSearcher searcher = new ManagementObjectSearcher("Select * From Win32_USBHub");
                 foreach (ManagementObject wmi_HD in searcher.Get())
                 {
-                    PropertyData Pd = wmi_HD.Properties["SerialNumber"];
+                    PropertyData Pd = wmi_HD.Properties["DeviceID"];
                     if (Pd.Value == null) continue;
                     string[] split = Pd.Value.ToString().Split('\\');
                     if (split.Length < 3) continue;

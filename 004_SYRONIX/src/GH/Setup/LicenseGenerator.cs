@@ -154,7 +154,7 @@ namespace SYRONIX.GH.Setup
           {
             SYRONIXVer = SYRONIXVersion.SYRONIXVersionNumbering(),
             SYRONIXVerAsInt = SYRONIXVersion.SYRONIXVersionNumberingAsInt(),
-            LicenseBeginningUTC = licBegUTC.ToString(),
+            LicenseBeginningUTC = licBegUTC.ToString(System.Globalization.CultureInfo.InvariantCulture),
             LicensePeriod = Period.Value,
             LicensebelongingType = BelongID.Value,
             MACAddressOrUSBID = Addr.Value,
