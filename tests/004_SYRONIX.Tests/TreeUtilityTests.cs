@@ -6,6 +6,7 @@ using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Windows.Forms;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Data;
 using Grasshopper.Kernel.Types;
@@ -49,9 +50,13 @@ namespace SYRONIX.Tests
             ((Builtin_Slider_UI)((Builtin_UI_Group)groups[0]).UIElements[element]).ChangeCurrentValue(value);
         }
 
-        /// <summary>Runs what a context-menu item of the remapper runs when clicked.</summary>
-        private static void ClickMenu(BranchPathRemapper remapper, string callback) =>
-            typeof(BranchPathRemapper).GetMethod(callback, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(remapper, new object[] { null, EventArgs.Empty });
+        /// <summary>Clicks an item of the component's own context menu.</summary>
+        private static void ClickMenu(GH_Component component, int item)
+        {
+            var menu = new ToolStripDropDownMenu();
+            component.AppendAdditionalMenuItems(menu);
+            menu.Items[item].PerformClick();
+        }
 
         [Fact]
         public void RemapDispatchAndSplitRenumberOrPartTheBranchesInOrder()
@@ -59,8 +64,8 @@ namespace SYRONIX.Tests
             var sequential = new BranchPathRemapper();
             var odd = new BranchPathRemapper();
             var even = new BranchPathRemapper();
-            ClickMenu(odd, "OddCallBack");
-            ClickMenu(even, "EvenCallBack");
+            ClickMenu(odd, 1);
+            ClickMenu(even, 2);
             foreach (var remap in new[] { sequential, odd, even }) SetTree(remap, 0, FourBranches);
             var dispatch = new DispatchBranch();
             dispatch.Params.Input[0].AddSource(sequential.Params.Output[0]);
