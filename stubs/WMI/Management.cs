@@ -1,7 +1,7 @@
 // Stand-in for WMI (System.Management), which Windows serves and Mono does not implement.
-// It answers the three classes the product queries from this machine's own state:
-// Win32_NetworkAdapterConfiguration from System.Net.NetworkInformation, Win32_PhysicalMedia
-// and Win32_USBHub from what Linux exposes under /sys, or nothing.
+// It answers the two classes the product queries from this machine's own state:
+// Win32_NetworkAdapterConfiguration from System.Net.NetworkInformation and Win32_USBHub from
+// what Linux exposes under /sys, or nothing.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -80,7 +80,6 @@ namespace System.Management
             switch (className.ToLowerInvariant())
             {
                 case "win32_networkadapterconfiguration": rows = Adapters(); break;
-                case "win32_physicalmedia": rows = Disks(); break;
                 case "win32_usbhub": rows = UsbDevices(); break;
                 default: throw new ManagementException("Invalid class " + className);
             }
@@ -107,19 +106,6 @@ namespace System.Management
         }
 
         private static string ReadTrimmed(string path) => File.Exists(path) ? File.ReadAllText(path).Trim() : null;
-
-        private static IEnumerable<Dictionary<string, object>> Disks()
-        {
-            if (!Directory.Exists("/sys/block")) yield break;
-            foreach (string dir in Directory.GetDirectories("/sys/block"))
-            {
-                string serial = ReadTrimmed(Path.Combine(dir, "device/serial"));
-                Dictionary<string, object> row = Row();
-                row["Tag"] = "/dev/" + Path.GetFileName(dir);
-                row["SerialNumber"] = serial;
-                yield return row;
-            }
-        }
 
         private static IEnumerable<Dictionary<string, object>> UsbDevices()
         {
