@@ -123,6 +123,9 @@ namespace Grasshopper.Kernel
         {
             var host = new ToolStripControlHost(control);
             menu.Items.Add(host);
+            // WinForms on Windows makes a hosted control a child of its menu (plug-ins find a
+            // picker's menu by menu.Contains(picker)); Mono's does not, so it is done here.
+            menu.Controls.Add(control);
             return host;
         }
 
