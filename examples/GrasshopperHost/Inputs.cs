@@ -105,7 +105,7 @@ namespace GrasshopperHost
     /// built-in controls as a user would. A closed group is opened by clicking its header.
     /// slider: VALUE (typed into the slider); switch: K true|false (clicks switch K when it
     /// differs); dropdown: K ITEM (picks item ITEM, an index or its text, from list K);
-    /// checklist: ITEM (clicks that item of the list).
+    /// checklist: ITEM (clicks that item of the list). The component is then redrawn.
     /// </summary>
     internal static class UserInterface
     {
@@ -140,6 +140,20 @@ namespace GrasshopperHost
                     break;
                 default:
                     throw new ArgumentException(kind + " is not worked by this host");
+            }
+            Draw(attributes);
+        }
+
+        /// <summary>Redraws the component with its controls after a change, as the canvas does, on a bitmap of its size.</summary>
+        private static void Draw(IGH_Attributes attributes)
+        {
+            attributes.PerformLayout();
+            RectangleF bounds = attributes.Bounds;
+            using (var bitmap = new Bitmap((int)Math.Ceiling(bounds.Width) + 1, (int)Math.Ceiling(bounds.Height) + 1))
+            using (var graphics = Graphics.FromImage(bitmap))
+            {
+                graphics.TranslateTransform(-bounds.X, -bounds.Y);
+                attributes.RenderToCanvas(new GH_Canvas(graphics), GH_CanvasChannel.Objects);
             }
         }
 
