@@ -123,9 +123,11 @@ namespace SYRONIX.Tests
         }
 
         [Fact]
-        public void TpsDropdownCascadesOverTheShippedFile()
+        public void TpsDropdownCascadesOverTheShippedFileAndComesBackFromTheArchive()
         {
-            var tps = new TPS_XML_Dropdown_UI(new ABB_WaitTime(), new List<string> { "Arc", "LIFTarc_Start", "FastArc", "LIFTarc_Motion" });
+            var owner = new ABB_WaitTime();
+            var labels = new List<string> { "Arc", "LIFTarc_Start", "FastArc", "LIFTarc_Motion" };
+            var tps = new TPS_XML_Dropdown_UI(owner, labels);
             Assert.Equal(new[] { "TPS 1", "TPS 2" }, tps.Contents[0]);
             // Until a method is chosen the schedule list holds a placeholder that clicks ignore.
             Pick(tps.ContextMenus[2], SYRONIXLang.NotFound);
@@ -140,6 +142,14 @@ namespace SYRONIX.Tests
             Pick(tps.ContextMenus[3], "Pulse");
             Assert.Equal(new[] { "TPS 1", "MIG", "Sch 1", "Pulse" }, tps.Selections);
             Assert.Equal(new[] { 0, 0, 0, 0 }, tps.SelectionsID);
+
+            var archive = new GH_Archive();
+            new TPS_WeldProg_CustomAttributes(owner, tps).Write(archive.CreateTopLevelNode("tps"));
+            var tps2 = new TPS_XML_Dropdown_UI(owner, labels);
+            new TPS_WeldProg_CustomAttributes(owner, tps2).Read(archive.GetRootNode);
+            Assert.Equal(tps.Selections, tps2.Selections);
+            Assert.Equal(tps.Contents, tps2.Contents);
+            Assert.True(((ToolStripMenuItem)tps2.ContextMenus[3].Items[0]).Checked);
 
             // Another device clears every choice below it.
             Pick(tps.ContextMenus[0], "TPS 2");
