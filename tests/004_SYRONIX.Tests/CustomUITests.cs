@@ -51,6 +51,16 @@ namespace SYRONIX.Tests
             return bitmap;
         }
 
+        /// <summary>Presses the slider's grab, moves the mouse by dx, lets the canvas lay it out, releases.</summary>
+        private static void Drag(IGH_Attributes attributes, Builtin_Slider_UI slider, float dx)
+        {
+            PointF grab = Middle(slider.SliderGrabBounds);
+            Assert.Equal(GH_ObjectResponse.Capture, attributes.RespondToMouseDown(Canvas, At(grab.X, grab.Y)));
+            attributes.RespondToMouseMove(Canvas, At(grab.X + dx, grab.Y));
+            attributes.PerformLayout();
+            attributes.RespondToMouseUp(Canvas, At(grab.X + dx, grab.Y));
+        }
+
         /// <summary>Clicks the menu item with that text, as the user does in an opened dropdown.</summary>
         private static void Pick(ToolStripDropDown menu, string text) =>
             menu.Items.OfType<ToolStripMenuItem>().First(item => item.Text == text).PerformClick();
@@ -75,11 +85,7 @@ namespace SYRONIX.Tests
 
             // A drag of the grab past the rail's right end pins the slider at its maximum.
             var slider = (Builtin_Slider_UI)Element(wait, 0, 1);
-            PointF grab = Middle(slider.SliderGrabBounds);
-            Assert.Equal(GH_ObjectResponse.Capture, attributes.RespondToMouseDown(Canvas, At(grab.X, grab.Y)));
-            attributes.RespondToMouseMove(Canvas, At(grab.X + 500, grab.Y));
-            attributes.PerformLayout();
-            attributes.RespondToMouseUp(Canvas, At(grab.X + 500, grab.Y));
+            Drag(attributes, slider, 500);
             Assert.Equal(10, slider.CurrentValue);
             Assert.Equal("WaitTime 10;", Out(wait, 0)[0].ToString());
 
@@ -99,6 +105,7 @@ namespace SYRONIX.Tests
             ((GH_ColourPicker)((ToolStripControlHost)swatch.ContextMenus[0].Items[0]).Control).Colour = Color.FromArgb(255, 200, 30, 30);
             Assert.Equal(Color.FromArgb(255, 200, 30, 30), swatch.Colours[0]);
 
+            wait.Attributes.PerformLayout();
             var archive = new GH_Archive();
             GH_IWriter root = archive.CreateTopLevelNode("Definition");
             wait.Write(root.CreateChunk("wait"));
@@ -108,6 +115,9 @@ namespace SYRONIX.Tests
             wait2.Read(archive.GetRootNode.FindChunk("wait"));
             robot2.Read(archive.GetRootNode.FindChunk("robot"));
 
+            // A press on the restored grab without moving keeps the value.
+            wait2.Attributes.PerformLayout();
+            Drag(wait2.Attributes, (Builtin_Slider_UI)Element(wait2, 0, 1), 0);
             Solve(wait2);
             Assert.Equal("WaitTime 2.5;", Out(wait2, 0)[0].ToString());
             var dropdown2 = (Builtin_Dropdown_UI)Element(robot2, 0, 0);
