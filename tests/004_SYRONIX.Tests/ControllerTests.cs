@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Grasshopper.Kernel.Data;
 using Grasshopper.Kernel.Types;
 using Rhino.Geometry;
@@ -80,8 +79,7 @@ namespace SYRONIX.Tests
         public void CodeSolverTransfersTheRapidFolderToTheController()
         {
             var code = new CodeSolver();
-            var groups = (System.Collections.IList)code.Attributes.GetType().GetField("uiGroups", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(code.Attributes);
-            var online = (Builtin_Dropdown_UI)((Builtin_UI_Group)groups[0]).UIElements[0];
+            var online = (Builtin_Dropdown_UI)RobotProgramTests.Element(code, 0, 0);
             online.SelectionsID[0] = 1; // Transfer
             code.UpdateOnlineParams(online, EventArgs.Empty);
             var move = new Move(new RobTarget("p0", Plane.WorldXY, new WobjData()), MoveType.MoveL, new SpeedData(100), new ZoneData(5));

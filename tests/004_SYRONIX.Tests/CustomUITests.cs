@@ -1,11 +1,9 @@
 // 004 custom UI: the built-in controls under a component, worked with the mouse through the
 // Grasshopper stand-in's canvas, drawn with System.Drawing, kept in the document archive; the TPS
 // and TPSi weld-program dropdowns cascading over the XML files shipped beside the plug-in.
-using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using GH_IO.Serialization;
 using Grasshopper.GUI;
@@ -26,10 +24,6 @@ namespace SYRONIX.Tests
         public CustomUITests() => Plugin.Load();
 
         private static readonly GH_Canvas Canvas = new GH_Canvas();
-
-        private static UI_Element Element(GH_Component component, int group, int element) =>
-            ((Builtin_UI_Group)((IList)component.Attributes.GetType().GetField("uiGroups", BindingFlags.Instance | BindingFlags.NonPublic)
-                .GetValue(component.Attributes))[group]).UIElements[element];
 
         private static GH_CanvasMouseEvent At(float x, float y) =>
             new GH_CanvasMouseEvent(Canvas.Viewport, new MouseEventArgs(MouseButtons.Left, 1, (int)System.Math.Round(x), (int)System.Math.Round(y), 0));

@@ -3,7 +3,6 @@
 // Grasshopper stand-in document, the licence gate of the others, and the rules of the Clipper,
 // zig-zag and toolpath-model helpers.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -113,8 +112,7 @@ namespace SYRONIX.Tests
             var drawing = new Drawing();
             Set(drawing, 0, new PolylineCurve(new[] { new Point3d(0, -5, 2), new Point3d(10, -5, 5), new Point3d(20, -5, 8) }));
             Set(drawing, 2, Brep.CreateFromBox(new Box(new BoundingBox(-5, -5, 0, 25, 15, 10))));
-            var groups = (IList)drawing.Attributes.GetType().GetField("uiGroups", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(drawing.Attributes);
-            ((Builtin_Slider_UI)((Builtin_UI_Group)groups[0]).UIElements[3]).CurrentValue = 0.5;
+            ((Builtin_Slider_UI)Element(drawing, 0, 3)).CurrentValue = 0.5;
             Solve(drawing);
 
             var planes = Out(drawing, 0).Cast<GH_Plane>().Select(p => p.Value).ToList();

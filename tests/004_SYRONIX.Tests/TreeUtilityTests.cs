@@ -2,10 +2,8 @@
 // at normalized U,V of a surface and the robot data export, each run in a Grasshopper stand-in
 // document as the host runs them.
 using System;
-using System.Collections;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Data;
@@ -45,10 +43,7 @@ namespace SYRONIX.Tests
 
         /// <summary>Types a value into a slider of the component's first control group.</summary>
         private static void Slide(GH_Component component, int element, double value)
-        {
-            var groups = (IList)component.Attributes.GetType().GetField("uiGroups", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(component.Attributes);
-            ((Builtin_Slider_UI)((Builtin_UI_Group)groups[0]).UIElements[element]).ChangeCurrentValue(value);
-        }
+            => ((Builtin_Slider_UI)Element(component, 0, element)).ChangeCurrentValue(value);
 
         /// <summary>Clicks an item of the component's own context menu.</summary>
         private static void ClickMenu(GH_Component component, int item)
