@@ -8,9 +8,6 @@ using System.Linq;
 using Grasshopper.Kernel.Data;
 using Grasshopper.Kernel.Types;
 using Rhino.Geometry;
-using SYRONIX.ABB_DataTypes;
-using SYRONIX.ABB_Instructions;
-using SYRONIX.Enum;
 using SYRONIX.GH.Core;
 using SYRONIX.GH.CustomUI.Containers;
 using SYRONIX.GH.Goos;
@@ -67,9 +64,7 @@ namespace SYRONIX.Tests
             Assert.Equal(new double[] { 10, 20, 30, 0, 45, 90 }, controller.robAx.Select(a => a.Value));
             Assert.Equal(new Point3d(900, 0, 1000), controller.getPosition(new GH_Integer(0)).Origin);
             // RealTImeDisplay poses the robot at the axis values read.
-            var robot = new ABBRobot(new GH_Plane(Rhino.Geometry.Plane.WorldXY), Enum.Robot_Manufacturer.ABB, Enum.ABBRobots_ModelNo.IRB1600_6kg_1450mm,
-                new GH_Colour(System.Drawing.Color.White), new GH_Number(0), new ABB_DataTypes.ToolData());
-            var sim = new SYRONIXSim(robot);
+            var sim = new SYRONIXSim(RobotProgramTests.Robot(Plane.WorldXY));
             sim.realtimeSimulate(controller.robAx, new GH_Number[0]);
             Assert.Equal(7, sim.RobMeshesTrList.Count);
             Assert.Equal(10, Rhino.RhinoMath.ToDegrees(Rhino.Geometry.Vector3d.VectorAngle(Rhino.Geometry.Vector3d.XAxis, sim.RobJPlsTrList[0].Value.XAxis)), 6);
@@ -82,9 +77,8 @@ namespace SYRONIX.Tests
             var online = (Builtin_Dropdown_UI)RobotProgramTests.Element(code, 0, 0);
             online.SelectionsID[0] = 1; // Transfer
             code.UpdateOnlineParams(online, EventArgs.Empty);
-            var move = new Move(new RobTarget("p0", Plane.WorldXY, new WobjData()), MoveType.MoveL, new SpeedData(100), new ZoneData(5));
             string pc = Path.Combine(root, "pc");
-            object[] inputs = { new GH_SYRONIX_Code(new Code(new List<ABB_Instruction> { move })), pc, "weld", true, "/", id.ToString(), "SYS1" };
+            object[] inputs = { new GH_SYRONIX_Code(new Code(RobotProgramTests.Moves(Plane.WorldXY))), pc, "weld", true, "/", id.ToString(), "SYS1" };
             for (int i = 0; i < inputs.Length; i++) RobotProgramTests.Set(code, i, inputs[i]);
             RobotProgramTests.Solve(code);
 
