@@ -237,8 +237,9 @@ internal sealed unsafe class PlaybackOutput : AudioDevice
 
     internal bool Connect(uint outputIndex)
     {
-        this.path = Environment.GetEnvironmentVariable(FileVariable);
-        return outputIndex == 0 && !string.IsNullOrEmpty(this.path);
+        string file = Environment.GetEnvironmentVariable(FileVariable);
+        this.path = outputIndex == 0 && !string.IsNullOrEmpty(file) ? file : null;
+        return this.path != null;
     }
 
     internal void InitCutoff(float lowFreq, float lowGainDB, float highFreq, float highGainDB)
