@@ -157,12 +157,14 @@ internal sealed unsafe class WeldMicrophone : FrameSource
 
     protected override bool Prepare()
     {
-        string path = Environment.GetEnvironmentVariable(FileVariable);
-        if (string.IsNullOrEmpty(path) || !System.IO.File.Exists(path))
+        try
+        {
+            this.reader = new WaveFileReader(Environment.GetEnvironmentVariable(FileVariable));
+        }
+        catch (Exception)
         {
             return false;
         }
-        this.reader = new WaveFileReader(path);
         this.FrameIndex = 0;
         if (this.deviceSink != null)
         {
