@@ -73,6 +73,9 @@ namespace WeldSDK.Emulation
             *(IntPtr*)block = IntPtr.Zero;
         }
 
+        /// <summary>Releases the block's handle and frees the block.</summary>
+        internal static void Drop(void* block) { Release(block); Free(block); }
+
         internal static XPixelType TypeOf(int depth, int channels)
         {
             switch (depth * 10 + channels)

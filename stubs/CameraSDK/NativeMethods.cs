@@ -168,10 +168,8 @@ namespace BrataLix
         internal static void DestroyCameraDetector(WeldSDK.CameraDetector* p, DetectorEventsHandler* handler)
         {
             Img.Get<Detector>(p)?.Stop();
-            Img.Release(p);
-            Img.Free(p);
-            Img.Release(handler);
-            Img.Free(handler);
+            Img.Drop(p);
+            Img.Drop(handler);
         }
 
         internal static string CameraEventAddress(WeldSDK.CameraEventArgs* a) => new string(a->CameraIPAddress);
@@ -195,10 +193,8 @@ namespace BrataLix
 
         internal static void DestroyFirmwareManager(WeldSDK.Lorlavia.FirmwareManager* p, FirmwareManagerEventHandler* handler)
         {
-            Img.Release(p);
-            Img.Free(p);
-            Img.Release(handler);
-            Img.Free(handler);
+            Img.Drop(p);
+            Img.Drop(handler);
         }
 
         internal static bool FirmwareManagerIsUpdateable(WeldSDK.Lorlavia.FirmwareManager* p) => Img.Get<Firmware>(p).Updateable;

@@ -28,8 +28,7 @@ namespace WeldSDK
         internal static void DestroyWeldCamera(void* p)
         {
             D(p)?.Disconnect();
-            Img.Release(p);
-            Img.Free(p);
+            Img.Drop(p);
         }
 
         internal static CameraConnectionEventsHandler* CreateConnectionEventsHandler(CameraConnection* p, CameraReadyDelegate ready, TraceMessageDelegate trace)
@@ -45,8 +44,7 @@ namespace WeldSDK
         {
             var sink = Img.Get<EventSink>(handler);
             D(p)?.Sinks.Remove(sink);
-            Img.Release(handler);
-            Img.Free(handler);
+            Img.Drop(handler);
         }
 
         internal static void SetEventSink(StreamingSource* p, CameraEventHandler* handler)
@@ -65,8 +63,7 @@ namespace WeldSDK
         internal static void DestroyVirtualCamera(VirtualCamera* p)
         {
             Img.Get<Playback>(p)?.Stop();
-            Img.Release(p);
-            Img.Free(p);
+            Img.Drop(p);
         }
 
         internal static bool Connect(CameraConnection* p, string address, CameraClass cameraClass) => D(p).Connect(address, cameraClass);
@@ -96,11 +93,7 @@ namespace WeldSDK
         internal static PseudoColorOpModes GetPseudoColorOpMode(WeldCamera* p, PseudoColorSources s) => D(p).PseudoColor.OpMode[(int)s];
         internal static bool SetPseudoColorOpMode(WeldCamera* p, PseudoColorSources s, PseudoColorOpModes v) { D(p).PseudoColor.OpMode[(int)s] = v; return true; }
 
-        internal static void DestroyCameraEventHandler(CameraEventHandler* handler)
-        {
-            Img.Release(handler);
-            Img.Free(handler);
-        }
+        internal static void DestroyCameraEventHandler(CameraEventHandler* handler) => Img.Drop(handler);
         internal static void ProcessRawImage(StreamingSource* p, XImage* image, DateTime timestamp)
         {
             FrameSource s = Img.Get<FrameSource>(p);
