@@ -13,8 +13,7 @@ namespace System.Management
 {
     public class PropertyData
     {
-        internal PropertyData(string name, object value) { Name = name; Value = value; }
-        public string Name { get; }
+        internal PropertyData(object value) { Value = value; }
         public object Value { get; }
     }
 
@@ -27,7 +26,7 @@ namespace System.Management
             get
             {
                 if (!values.TryGetValue(name, out object value)) throw new ManagementException("Not found");
-                return new PropertyData(name, value);
+                return new PropertyData(value);
             }
         }
     }
@@ -48,7 +47,6 @@ namespace System.Management
     {
         private readonly List<ManagementObject> items;
         internal ManagementObjectCollection(List<ManagementObject> items) { this.items = items; }
-        public int Count => items.Count;
         public IEnumerator GetEnumerator() => items.GetEnumerator();
     }
 
@@ -97,7 +95,6 @@ namespace System.Management
                 bool dhcp = false;
                 try { dhcp = props.GetIPv4Properties()?.IsDhcpEnabled ?? false; } catch (Exception) { }
                 Dictionary<string, object> row = Row();
-                row["Description"] = nic.Description;
                 row["IPEnabled"] = nic.OperationalStatus == OperationalStatus.Up && addresses.Length > 0;
                 row["IPAddress"] = addresses.Length > 0 ? addresses : null;
                 row["DHCPEnabled"] = dhcp;
