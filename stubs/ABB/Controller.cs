@@ -31,8 +31,7 @@ namespace ABB.Robotics.Controllers
         {
             Folder = folder;
             var system = Controller.ReadPairs(Path.Combine(folder, "system.txt"));
-            SystemName = Path.GetFileName(folder);
-            Name = system.TryGetValue("Name", out string name) ? name : SystemName;
+            Name = system.TryGetValue("Name", out string name) ? name : Path.GetFileName(folder);
             SystemId = Guid.Parse(system["SystemId"]);
             IsVirtual = !system.TryGetValue("Virtual", out string v) || bool.Parse(v);
             IPAddress = system.TryGetValue("IPAddress", out string ip) ? ip : "";
@@ -40,7 +39,6 @@ namespace ABB.Robotics.Controllers
 
         internal string Folder { get; }
         public string Name { get; }
-        public string SystemName { get; }
         public Guid SystemId { get; }
         public bool IsVirtual { get; }
         public string IPAddress { get; }
@@ -55,13 +53,11 @@ namespace ABB.Robotics.Controllers
         }
     }
 
-    public class Controller : IDisposable
+    public class Controller
     {
         private Controller(ControllerInfo info)
         {
             Folder = info.Folder;
-            SystemId = info.SystemId;
-            SystemName = info.SystemName;
             var system = ReadPairs(Path.Combine(Folder, "system.txt"));
             OperatingMode = system.TryGetValue("OperatingMode", out string mode)
                 ? (ControllerOperatingMode)System.Enum.Parse(typeof(ControllerOperatingMode), mode) : ControllerOperatingMode.Auto;
@@ -74,8 +70,6 @@ namespace ABB.Robotics.Controllers
         }
 
         internal string Folder { get; }
-        public Guid SystemId { get; }
-        public string SystemName { get; }
         public ControllerOperatingMode OperatingMode { get; }
         public MotionSystem MotionSystem { get; }
         public ConfigurationDatabase Configuration { get; }
@@ -90,8 +84,6 @@ namespace ABB.Robotics.Controllers
             if (info == null) throw new InvalidOperationException("No controller with system id " + systemId);
             return new Controller(info);
         }
-
-        public void Dispose() { }
 
         /// <summary>The lines of a state file, blank when the file is missing.</summary>
         internal string[] ReadLines(string file)

@@ -29,12 +29,9 @@ namespace ABB.Robotics.Controllers.MotionDomain
         internal MechanicalUnit(string line)
         {
             string[] parts = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-            Name = parts[0];
             values = parts.Skip(1).ToDictionary(p => p.Substring(0, p.IndexOf('=')),
                 p => p.Substring(p.IndexOf('=') + 1).Split(',').Select(v => double.Parse(v, CultureInfo.InvariantCulture)).ToArray());
         }
-
-        public string Name { get; }
 
         private double[] Get(string key, int count) => values.TryGetValue(key, out double[] v) ? v : Enumerable.Repeat(9E9, count).ToArray();
 
@@ -184,7 +181,6 @@ namespace ABB.Robotics.Controllers.IOSystemDomain
     {
         private readonly List<Unit> units;
         internal UnitCollection(IEnumerable<Unit> units) => this.units = units.ToList();
-        public int Count => units.Count;
         public IEnumerator<Unit> GetEnumerator() => units.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
@@ -193,7 +189,6 @@ namespace ABB.Robotics.Controllers.IOSystemDomain
     {
         private readonly List<Signal> signals;
         internal SignalCollection(IEnumerable<Signal> signals) => this.signals = signals.ToList();
-        public int Count => signals.Count;
         public IEnumerator<Signal> GetEnumerator() => signals.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
