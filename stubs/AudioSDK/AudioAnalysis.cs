@@ -141,7 +141,7 @@ internal sealed unsafe class AudioAnalyser
         }
         AudioResultsReadyEventArgs args;
         args.timestamp = this.firstTimestamp;
-        args.frame = NativeMemory.NewFrame(samples, samples.Length, 1, this.sampleRate, this.firstTimestamp);
+        args.frame = NativeMemory.NewFrame(samples, 1, this.sampleRate, this.firstTimestamp);
         args.results = NewResults(series, ++this.handle,
             enabled ? MAProcessStatus.ProcessOk : MAProcessStatus.Disabled,
             windows > 0 ? MAResultStatus.Valid : MAResultStatus.NotValid);

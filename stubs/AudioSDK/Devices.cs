@@ -117,7 +117,7 @@ internal abstract unsafe class FrameSource : AudioDevice
         }
         AudioFrameReadyEventArgs args;
         args.frameIndex = this.FrameIndex;
-        args.frame = NativeMemory.NewFrame(data, count, channels, sampleRate, DateTime.UtcNow.Ticks);
+        args.frame = NativeMemory.NewFrame(data, channels, sampleRate, DateTime.UtcNow.Ticks);
         IntPtr[] current;
         lock (this.sinks)
         {

@@ -44,15 +44,15 @@ internal static unsafe class NativeMemory
         *(IntPtr*)p = IntPtr.Zero;
     }
 
-    internal static XAudioFrame* NewFrame(float[] samples, int count, int channels, int sampleRate, long timestamp)
+    internal static XAudioFrame* NewFrame(float[] samples, int channels, int sampleRate, long timestamp)
     {
         XAudioFrame* f = (XAudioFrame*)Alloc(sizeof(XAudioFrame));
         f->timestamp = timestamp;
         f->channels = channels;
         f->sampleRate = sampleRate;
-        f->sampleCount = count / channels;
-        f->samples = (float*)Alloc(count * sizeof(float));
-        Marshal.Copy(samples, 0, (IntPtr)f->samples, count);
+        f->sampleCount = samples.Length / channels;
+        f->samples = (float*)Alloc(samples.Length * sizeof(float));
+        Marshal.Copy(samples, 0, (IntPtr)f->samples, samples.Length);
         return f;
     }
 

@@ -107,7 +107,7 @@ internal static unsafe class NativeMethods
     internal static XAudioFrame* CopyAudioFrame(XAudioFrame* frame)
     {
         float[] samples = NativeMemory.Samples(frame);
-        return NativeMemory.NewFrame(samples, samples.Length, frame->channels, frame->sampleRate, frame->timestamp);
+        return NativeMemory.NewFrame(samples, frame->channels, frame->sampleRate, frame->timestamp);
     }
 
     internal static void DestroyAudioFrame(XAudioFrame* frame) { NativeMemory.DestroyFrame(frame); }
