@@ -27,7 +27,6 @@ namespace Grasshopper
         public List<T> Branch(GH_Path path) => branches.TryGetValue(path, out List<T> branch) ? branch : null;
         public List<T> Branch(params int[] path) => Branch(new GH_Path(path));
         IList IGH_DataTree.get_Branch(GH_Path path) => Branch(path);
-        public bool PathExists(GH_Path path) => branches.ContainsKey(path);
 
         public List<T> EnsurePath(GH_Path path)
         {

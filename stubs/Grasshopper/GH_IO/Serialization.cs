@@ -20,7 +20,6 @@ namespace GH_IO.Serialization
     public interface GH_IReader
     {
         GH_IReader FindChunk(string name);
-        bool ItemExists(string name);
         bool GetBoolean(string name);
         int GetInt32(string name);
         double GetDouble(string name);
@@ -48,8 +47,6 @@ namespace GH_IO.Serialization
         }
 
         public GH_IReader FindChunk(string name) => chunks.TryGetValue(name, out GH_Chunk chunk) ? chunk : null;
-
-        public bool ItemExists(string name) => items.ContainsKey(name);
 
         public void SetBoolean(string name, bool value) => items[name] = value;
         public void SetInt32(string name, int value) => items[name] = value;

@@ -31,16 +31,9 @@ namespace Grasshopper.Kernel
 
     public class GH_PreviewWireArgs
     {
-        public GH_PreviewWireArgs(DisplayPipeline pipeline, Color colour, int thickness)
-        {
-            Pipeline = pipeline;
-            Color = colour;
-            Thickness = thickness;
-        }
+        public GH_PreviewWireArgs(DisplayPipeline pipeline) { Pipeline = pipeline; }
 
         public DisplayPipeline Pipeline { get; }
-        public Color Color { get; }
-        public int Thickness { get; }
     }
 }
 

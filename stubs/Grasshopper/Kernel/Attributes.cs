@@ -10,8 +10,6 @@ namespace Grasshopper.Kernel
 {
     public interface IGH_Attributes
     {
-        IGH_DocumentObject DocObject { get; }
-        IGH_Attributes Parent { get; }
         RectangleF Bounds { get; set; }
         PointF Pivot { get; set; }
         bool Selected { get; set; }
@@ -34,8 +32,6 @@ namespace Grasshopper.Kernel
         protected GH_Attributes(T owner) { Owner = owner; }
 
         public T Owner { get; }
-        public IGH_DocumentObject DocObject => Owner;
-        public virtual IGH_Attributes Parent => null;
         public RectangleF Bounds { get; set; }
         public PointF Pivot { get; set; }
         public bool Selected { get; set; }
@@ -135,11 +131,7 @@ namespace Grasshopper.Kernel.Attributes
     /// <summary>A parameter of a component; the component lays it out.</summary>
     public class GH_LinkedParamAttributes : GH_Attributes<IGH_Param>
     {
-        private readonly IGH_Attributes parent;
-
-        public GH_LinkedParamAttributes(IGH_Param owner, IGH_Attributes parent) : base(owner) { this.parent = parent; }
-
-        public override IGH_Attributes Parent => parent;
+        public GH_LinkedParamAttributes(IGH_Param owner) : base(owner) { }
 
         protected override void Layout() { }
     }

@@ -92,7 +92,6 @@ namespace Grasshopper.Kernel.Data
         public List<T> get_DataList(GH_Path path) => branches.TryGetValue(path, out List<T> branch) ? branch : null;
         public List<T> get_Branch(GH_Path path) => get_DataList(path);
         IList IGH_Structure.get_Branch(GH_Path path) => get_DataList(path);
-        public bool PathExists(GH_Path path) => branches.ContainsKey(path);
 
         public void Append(T data) => Append(data, new GH_Path(0));
         public void Append(T data, GH_Path path) => EnsurePath(path).Add(data);

@@ -46,7 +46,6 @@ namespace Grasshopper.Kernel
         protected abstract void RegisterOutputParams(GH_OutputParamManager pManager);
         protected abstract void SolveInstance(IGH_DataAccess DA);
         protected virtual void BeforeSolveInstance() { }
-        protected virtual void AfterSolveInstance() { }
 
         public override void CreateAttributes() => m_attributes = new GH_ComponentAttributes(this);
 
@@ -84,7 +83,6 @@ namespace Grasshopper.Kernel
             {
                 BeforeSolveInstance();
                 SolveIterations();
-                AfterSolveInstance();
             }
             catch (Exception exception)
             {
@@ -134,7 +132,6 @@ namespace Grasshopper.Kernel
 
             public IGH_Param this[int index] => side[index];
             public IGH_Param get_Param(int index) => this[index];
-            public int ParamCount => side.Count;
 
             public int AddParameter(IGH_Param param)
             {

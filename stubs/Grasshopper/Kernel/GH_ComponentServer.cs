@@ -13,11 +13,6 @@ namespace Grasshopper.Kernel
     public abstract class GH_AssemblyInfo
     {
         public virtual string Name => GetType().Assembly.GetName().Name;
-        public virtual string Description => string.Empty;
-        public virtual string Version => GetType().Assembly.GetName().Version.ToString();
-        public virtual string AuthorName => string.Empty;
-        public virtual string AuthorContact => string.Empty;
-        public virtual System.Drawing.Bitmap Icon => null;
         public abstract Guid Id { get; }
 
         /// <summary>The full path of the plug-in assembly, set when the server loads it.</summary>
@@ -32,8 +27,6 @@ namespace Grasshopper.Kernel
         public Type Type { get; }
         public Guid Guid { get; internal set; }
         public string Name { get; internal set; }
-        public string NickName { get; internal set; }
-        public string Description { get; internal set; }
         public string Category { get; internal set; }
         public string SubCategory { get; internal set; }
         public GH_Exposure Exposure { get; internal set; }
@@ -50,7 +43,6 @@ namespace Grasshopper.Kernel
         private readonly List<GH_AssemblyInfo> assemblies = new List<GH_AssemblyInfo>();
         private readonly List<GH_ObjectProxy> proxies = new List<GH_ObjectProxy>();
 
-        public IList<GH_AssemblyInfo> Libraries => assemblies.AsReadOnly();
         public IList<GH_ObjectProxy> ObjectProxies => proxies.AsReadOnly();
 
         /// <summary>Loads the plug-in at the path and returns its assembly info; a plug-in loads once.</summary>
@@ -95,8 +87,6 @@ namespace Grasshopper.Kernel
                 var obj = proxy.CreateInstance();
                 proxy.Guid = obj.ComponentGuid;
                 proxy.Name = obj.Name;
-                proxy.NickName = obj.NickName;
-                proxy.Description = obj.Description;
                 proxy.Category = obj.Category;
                 proxy.SubCategory = obj.SubCategory;
                 proxy.Exposure = obj.Exposure;
@@ -110,8 +100,5 @@ namespace Grasshopper.Kernel
         }
 
         public GH_AssemblyInfo FindAssembly(Guid id) => assemblies.FirstOrDefault(a => a.Id == id);
-
-        /// <summary>A new instance of the class registered under the component guid, or null.</summary>
-        public IGH_DocumentObject EmitObject(Guid id) => proxies.FirstOrDefault(p => p.LoadError == null && p.Guid == id)?.CreateInstance();
     }
 }

@@ -18,7 +18,6 @@ namespace Grasshopper.Kernel
         bool GetDataList<T>(int index, List<T> list);
         bool GetDataList<T>(string name, List<T> list);
         bool GetDataTree<T>(int index, out GH_Structure<T> tree) where T : IGH_Goo;
-        bool GetDataTree<T>(string name, out GH_Structure<T> tree) where T : IGH_Goo;
         bool SetData(int index, object data);
         bool SetData(string name, object data);
         bool SetDataList(int index, IEnumerable data);
@@ -130,8 +129,6 @@ namespace Grasshopper.Kernel
             }
             return true;
         }
-
-        public bool GetDataTree<T>(string name, out GH_Structure<T> tree) where T : IGH_Goo => GetDataTree(InputIndex(name), out tree);
 
         private IGH_Param Output(int index) =>
             index >= 0 && index < component.Params.Output.Count ? component.Params.Output[index] : null;

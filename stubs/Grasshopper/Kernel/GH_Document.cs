@@ -32,16 +32,14 @@ namespace Grasshopper.Kernel
 
     public class GH_DocFilePathEventArgs : EventArgs
     {
-        internal GH_DocFilePathEventArgs(GH_Document document, string oldFilePath, string newFilePath)
+        internal GH_DocFilePathEventArgs(GH_Document document, string oldFilePath)
         {
             Document = document;
             OldFilePath = oldFilePath;
-            NewFilePath = newFilePath;
         }
 
         public GH_Document Document { get; }
         public string OldFilePath { get; }
-        public string NewFilePath { get; }
     }
 
     public class GH_Document
@@ -57,7 +55,6 @@ namespace Grasshopper.Kernel
 
         public Guid DocumentID { get; } = Guid.NewGuid();
         public IList<IGH_DocumentObject> Objects => objects.AsReadOnly();
-        public int ObjectCount => objects.Count;
 
         public string FilePath
         {
@@ -67,7 +64,7 @@ namespace Grasshopper.Kernel
                 if (value == filePath) return;
                 string old = filePath;
                 filePath = value;
-                FilePathChanged?.Invoke(this, new GH_DocFilePathEventArgs(this, old, value));
+                FilePathChanged?.Invoke(this, new GH_DocFilePathEventArgs(this, old));
             }
         }
 

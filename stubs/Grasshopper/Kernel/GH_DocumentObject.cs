@@ -18,7 +18,6 @@ namespace Grasshopper.Kernel
         string Description { get; set; }
         string Category { get; set; }
         string SubCategory { get; set; }
-        Guid InstanceGuid { get; }
         Guid ComponentGuid { get; }
         GH_Exposure Exposure { get; }
         Bitmap Icon_24x24 { get; }
@@ -58,7 +57,6 @@ namespace Grasshopper.Kernel
         public string Description { get; set; }
         public string Category { get; set; }
         public string SubCategory { get; set; }
-        public Guid InstanceGuid { get; } = Guid.NewGuid();
         public abstract Guid ComponentGuid { get; }
         public virtual GH_Exposure Exposure => GH_Exposure.primary;
         protected virtual Bitmap Icon => null;
@@ -164,9 +162,7 @@ namespace Grasshopper.Kernel
             }
         }
 
-        public void ClearRuntimeMessages() => messages.Clear();
-
-        public virtual void ClearData() => ClearRuntimeMessages();
+        public virtual void ClearData() => messages.Clear();
 
         /// <summary>The parameters whose sources feed this object.</summary>
         internal abstract IEnumerable<IGH_Param> InputParams { get; }

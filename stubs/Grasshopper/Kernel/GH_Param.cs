@@ -23,7 +23,6 @@ namespace Grasshopper.Kernel
         string TypeName { get; }
         IList<IGH_Param> Sources { get; }
         IList<IGH_Param> Recipients { get; }
-        int SourceCount { get; }
         IGH_Structure VolatileData { get; }
         int VolatileDataCount { get; }
         void AddSource(IGH_Param source);
@@ -59,11 +58,10 @@ namespace Grasshopper.Kernel
             : ((T)Activator.CreateInstance(typeof(T))).TypeName);
         public IList<IGH_Param> Sources => sources.AsReadOnly();
         public IList<IGH_Param> Recipients => recipients.AsReadOnly();
-        public int SourceCount => sources.Count;
         public IGH_Structure VolatileData => m_data;
         public int VolatileDataCount => m_data.DataCount;
 
-        public override void CreateAttributes() => m_attributes = new GH_LinkedParamAttributes(this, owner?.Attributes);
+        public override void CreateAttributes() => m_attributes = new GH_LinkedParamAttributes(this);
 
         internal override IEnumerable<IGH_Param> InputParams => new IGH_Param[] { this };
         internal override IEnumerable<IGH_Param> OutputParams => new IGH_Param[] { this };
@@ -211,12 +209,6 @@ namespace Grasshopper.Kernel
         {
             persistent.Clear();
             foreach (var value in values) persistent.Append(Convert(value), new GH_Path(0));
-        }
-
-        public void ClearPersistentData()
-        {
-            persistent.Clear();
-            ExpireSolution(false);
         }
 
         protected override void CollectOwnData()
