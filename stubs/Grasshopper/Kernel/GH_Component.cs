@@ -280,11 +280,7 @@ namespace Grasshopper.Kernel
         private bool Unregister(List<IGH_Param> list, IGH_Param param, bool isolate)
         {
             if (!list.Remove(param)) return false;
-            if (isolate)
-            {
-                param.RemoveAllSources();
-                foreach (var recipient in param.Recipients.ToList()) recipient.RemoveSource(param);
-            }
+            if (isolate) GH_Document.Isolate(param);
             SetOwner(param, null);
             return true;
         }

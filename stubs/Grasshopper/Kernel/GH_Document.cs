@@ -78,23 +78,13 @@ namespace Grasshopper.Kernel
             return true;
         }
 
-        public bool RemoveObject(IGH_DocumentObject obj, bool update) => RemoveObjects(new[] { obj }, update);
-
-        public bool RemoveObjects(IEnumerable<IGH_DocumentObject> removed, bool update)
+        public bool RemoveObject(IGH_DocumentObject obj, bool update)
         {
-            var list = removed.Where(objects.Contains).ToList();
-            if (list.Count == 0) return false;
-            foreach (var obj in list)
-            {
-                foreach (var param in Params(obj))
-                {
-                    param.RemoveAllSources();
-                    foreach (var recipient in param.Recipients.ToList()) recipient.RemoveSource(param);
-                }
-                objects.Remove(obj);
-                if (obj is GH_DocumentObject documentObject) documentObject.document = null;
-            }
-            ObjectsDeleted?.Invoke(this, new GH_DocObjectEventArgs(this, list));
+            if (!objects.Contains(obj)) return false;
+            foreach (var param in Params(obj)) Isolate(param);
+            objects.Remove(obj);
+            if (obj is GH_DocumentObject documentObject) documentObject.document = null;
+            ObjectsDeleted?.Invoke(this, new GH_DocObjectEventArgs(this, new[] { obj }));
             if (update) NewSolution(false);
             return true;
         }
@@ -141,6 +131,13 @@ namespace Grasshopper.Kernel
             if (obj is GH_Component component) return component.Params.Input.Concat(component.Params.Output);
             if (obj is IGH_Param param) return new[] { param };
             return Enumerable.Empty<IGH_Param>();
+        }
+
+        /// <summary>Cuts every wire into and out of the parameter.</summary>
+        internal static void Isolate(IGH_Param param)
+        {
+            param.RemoveAllSources();
+            foreach (var recipient in param.Recipients.ToList()) recipient.RemoveSource(param);
         }
 
         /// <summary>The object that computes a parameter's data: its component, or the parameter itself.</summary>

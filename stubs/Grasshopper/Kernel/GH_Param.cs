@@ -86,12 +86,6 @@ namespace Grasshopper.Kernel
             foreach (var source in sources.ToList()) RemoveSource(source);
         }
 
-        internal void Isolate()
-        {
-            RemoveAllSources();
-            foreach (var recipient in recipients.ToList()) recipient.RemoveSource(this);
-        }
-
         GH_Component IGH_ParamWires.Owner { get => owner; set => owner = value; }
         void IGH_ParamWires.AddRecipient(IGH_Param recipient) { if (!recipients.Contains(recipient)) recipients.Add(recipient); }
         void IGH_ParamWires.RemoveRecipient(IGH_Param recipient) => recipients.Remove(recipient);
