@@ -19,8 +19,14 @@ namespace Rhino.Geometry
         public override bool IsValid => FaceItems.Count > 0;
         internal override IEnumerable<Point3d> SpanPoints => FaceItems.SelectMany(f => f.Grid.Cast<Point3d>());
 
-        internal void AddFace(Point3d[,] grid, Interval[] domains) =>
-            FaceItems.Add(new BrepFace(FaceItems.Count, grid) { Domains = (Interval[])domains.Clone() });
+        /// <summary>A new Brep of copies of the faces, with its edges.</summary>
+        internal static Brep FromFaces(IEnumerable<BrepFace> faces)
+        {
+            var b = new Brep();
+            foreach (BrepFace f in faces) b.FaceItems.Add(new BrepFace(b.FaceItems.Count, (Point3d[,])f.Grid.Clone()) { Domains = (Interval[])f.Domains.Clone() });
+            b.BuildEdges();
+            return b;
+        }
 
         /// <summary>Edges: each face's four grid borders, merged where two faces share one.</summary>
         internal void BuildEdges()
@@ -55,13 +61,7 @@ namespace Rhino.Geometry
 
         public override GeometryBase Duplicate() => DuplicateBrep();
 
-        public Brep DuplicateBrep()
-        {
-            var b = new Brep();
-            foreach (BrepFace f in FaceItems) b.AddFace((Point3d[,])f.Grid.Clone(), f.Domains);
-            b.BuildEdges();
-            return b;
-        }
+        public Brep DuplicateBrep() => FromFaces(FaceItems);
 
         /// <summary>The box's six sides as planar faces whose normals point out.</summary>
         public static Brep CreateFromBox(Box box)

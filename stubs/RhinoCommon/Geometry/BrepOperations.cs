@@ -92,13 +92,7 @@ namespace Rhino.Geometry
             }
             var parts = Enumerable.Range(0, FaceItems.Count).GroupBy(Root).ToList();
             if (parts.Count < 2) return new Brep[0];
-            return parts.Select(part =>
-            {
-                var b = new Brep();
-                foreach (int f in part) b.AddFace((Point3d[,])FaceItems[f].Grid.Clone(), FaceItems[f].Domains);
-                b.BuildEdges();
-                return b;
-            }).ToArray();
+            return parts.Select(part => FromFaces(part.Select(f => FaceItems[f]))).ToArray();
         }
     }
 }
