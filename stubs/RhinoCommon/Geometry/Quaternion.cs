@@ -26,17 +26,10 @@ namespace Rhino.Geometry
         }
 
         /// <summary>Rotation that turns plane0's axes into plane1's axes (origins ignored).</summary>
-        public static Quaternion Rotation(Plane plane0, Plane plane1)
-        {
-            var m = new double[3, 3];
-            Vector3d[] a = { plane0.XAxis, plane0.YAxis, plane0.ZAxis }, b = { plane1.XAxis, plane1.YAxis, plane1.ZAxis };
-            for (int i = 0; i < 3; i++)
-                for (int j = 0; j < 3; j++)
-                    m[i, j] = b[0][i] * a[0][j] + b[1][i] * a[1][j] + b[2][i] * a[2][j];
-            return FromMatrix(m);
-        }
+        public static Quaternion Rotation(Plane plane0, Plane plane1) =>
+            FromMatrix(Transform.Rotation(plane0.XAxis, plane0.YAxis, plane0.ZAxis, plane1.XAxis, plane1.YAxis, plane1.ZAxis));
 
-        static Quaternion FromMatrix(double[,] m)
+        static Quaternion FromMatrix(Transform m)
         {
             double trace = m[0, 0] + m[1, 1] + m[2, 2];
             Quaternion q;
