@@ -22,12 +22,7 @@ namespace Grasshopper.Kernel.Types
         public override IGH_GeometricGoo Transform(Transform xform) { m_value.Transform(xform); return this; }
         public override IGH_GeometricGoo Morph(SpaceMorph xmorph) => null;
 
-        public override bool CastFrom(object source)
-        {
-            if (!GH_Convert.ToPoint3d(source, ref m_value, GH_Conversion.Both)) return false;
-            return true;
-        }
-
+        public override bool CastFrom(object source) => GH_Convert.ToPoint3d(source, ref m_value, GH_Conversion.Both);
         public override bool CastTo<Q>(ref Q target) => GH_Convert.CastValue(m_value, ref target);
     }
 
