@@ -19,6 +19,7 @@ namespace Grasshopper.Kernel.Data
         public int[] Indices => (int[])indices.Clone();
         public int Length => indices.Length;
         public int this[int index] => indices[index];
+        public int get_Dimension(int dimension) => indices[dimension];
 
         public GH_Path AppendElement(int element) => new GH_Path(indices.Concat(new[] { element }).ToArray());
         public GH_Path PrependElement(int element) => new GH_Path(new[] { element }.Concat(indices).ToArray());
