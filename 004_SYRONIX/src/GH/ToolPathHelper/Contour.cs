@@ -165,7 +165,7 @@ namespace SYRONIX.GH.ToolPathHelper
 
                         // The slice index decides the direction. Odd slices are reversed below, so
                         // consecutive slices run in opposite directions and form a zigzag.
-                        int layerIndex = kvp.Key[0];
+                        int layerIndex = kvp.Key.get_Dimension(0);
 
                         // A new layer starts whenever the number of loops changes from the
                         // previous slice. Consecutive slices with the same loop count share one
@@ -245,7 +245,7 @@ namespace SYRONIX.GH.ToolPathHelper
                         List<SYRONIXToolPath> layerPaths = kvp.Value;
                         int pathCount = layerPaths.Count;
 
-                        int layerIndex = kvp.Key[0];
+                        int layerIndex = kvp.Key.get_Dimension(0);
 
                         if (count != pathCount)
                         {
@@ -424,7 +424,7 @@ namespace SYRONIX.GH.ToolPathHelper
                         List<SYRONIXToolPath> layerPaths = kvp.Value;
                         int pathCount = layerPaths.Count;
 
-                        int layerIndex = kvp.Key[0];
+                        int layerIndex = kvp.Key.get_Dimension(0);
 
                         if (count != pathCount)
                         {

@@ -120,17 +120,17 @@ namespace SYRONIX.GH.ToolPathHelper
                         // The vertical lift is the layer gap plus one layer height. Between layers
                         // 3 and 3 this is 1 * height, and from layer 3 to 4 it is 2 * height,
                         // measured along the lift plane normal.
-                        var next_start_value = (total_contour_plines_temp.Paths[i_branch + 1][1] - 
-                                                total_contour_plines_temp.Paths[i_branch][1] + 1) * height;
+                        var next_start_value = (total_contour_plines_temp.Paths[i_branch + 1].get_Dimension(1) - 
+                                                total_contour_plines_temp.Paths[i_branch].get_Dimension(1) + 1) * height;
                         var next_start_pt = next_plines[0][0] + base_lift_plane.ZAxis * next_start_value;
                         // If the two toolpath has different height, we have to see if we should conect them, the criteria is to see if the connected lines intersect the toolpath
-                        if (total_contour_plines_temp.Paths[i_branch][1] != 0)
+                        if (total_contour_plines_temp.Paths[i_branch].get_Dimension(1) != 0)
                         {
                             // If they are the same layer
                             PolylineCurve connecting_line = new PolylineCurve(new Point3d[] {current_end_pt, next_start_pt});
                             // Layer index minus one selects the boundary curves stored for that
                             // layer's predecessor in the sorted list.
-                            var boundary_cs = BoundaryParts_bboxes[total_contour_plines_temp.Paths[i_branch][1] - 1].Value;
+                            var boundary_cs = BoundaryParts_bboxes[total_contour_plines_temp.Paths[i_branch].get_Dimension(1) - 1].Value;
                             int isCut_num = 0;
                             foreach (var boundary_c in boundary_cs)
                             {
@@ -172,7 +172,7 @@ namespace SYRONIX.GH.ToolPathHelper
                     {
                         // Each branch uses the boundary curves at its own layer index. The
                         // parallel loop reads this list and never writes it.
-                        List<Curve> boundary_cs = BoundaryParts_bboxes[n[1]].Value;
+                        List<Curve> boundary_cs = BoundaryParts_bboxes[n.get_Dimension(1)].Value;
                         for (int i_pline = 0; i_pline < total_contour_plines_temp.Branch(n).Count; i_pline++)
                         {
                             Polyline current_pline = total_contour_plines_temp.Branch(n)[i_pline];
@@ -242,19 +242,19 @@ namespace SYRONIX.GH.ToolPathHelper
                         // Let's start the Start point and End point of the neighbor toolpath to determine if the connection is necessary
                         var current_end_pt =
                             current_plines[current_plines.Count - 1].Last + base_lift_plane.ZAxis * height;
-                        var next_start_value = (total_contour_plines_temp.Paths[i_branch + 1][1] - 
-                                                total_contour_plines_temp.Paths[i_branch][1] + 1) * height;
+                        var next_start_value = (total_contour_plines_temp.Paths[i_branch + 1].get_Dimension(1) - 
+                                                total_contour_plines_temp.Paths[i_branch].get_Dimension(1) + 1) * height;
                         var next_start_pt = next_plines[0].First + base_lift_plane.ZAxis * next_start_value;
                         // If the two toolpath has different height, we have to see if we should conect them, the criteria is to see if the connected lines intersect the toolpath
                         PolylineCurve connecting_line = new PolylineCurve(new Point3d[] {current_end_pt, next_start_pt});
                         // Boundary tests run only between branches on the same non-zero layer.
                         // Across layers, the link is always lifted directly.
-                        if (total_contour_plines_temp.Paths[i_branch][1] != 0 && 
-                            total_contour_plines_temp.Paths[i_branch][1] == total_contour_plines_temp.Paths[i_branch+1][1])
+                        if (total_contour_plines_temp.Paths[i_branch].get_Dimension(1) != 0 && 
+                            total_contour_plines_temp.Paths[i_branch].get_Dimension(1) == total_contour_plines_temp.Paths[i_branch+1].get_Dimension(1))
                         {
                             // If they are the same layer
                             var boundary_cs = BoundaryParts_bboxes[
-                                total_contour_plines_temp.Paths[i_branch][1] - 1].Value;
+                                total_contour_plines_temp.Paths[i_branch].get_Dimension(1) - 1].Value;
                             int isCut_num = 0;
                             foreach (var boundary_c in boundary_cs)
                             {
@@ -288,7 +288,7 @@ namespace SYRONIX.GH.ToolPathHelper
                     // Get the target planes, connecting the toolpaths of the same branch
                     Parallel.ForEach(total_contour_plines_temp.Paths, n =>
                     {
-                        List<PolylineCurve> boundary_cs = BoundaryParts_bboxes[n[1]].Value;
+                        List<PolylineCurve> boundary_cs = BoundaryParts_bboxes[n.get_Dimension(1)].Value;
                         for (int i_pline = 0; i_pline < total_contour_plines_temp.Branch(n).Count; i_pline++)
                         {
                             Polyline current_pline = total_contour_plines_temp.Branch(n)[i_pline];
@@ -657,7 +657,7 @@ namespace SYRONIX.GH.ToolPathHelper
                 PolyTree = polyTree,
                 ConstPlane = cutting_plane,
                 SectionTargetPts_Counts = total_contour_pt_counts,
-                ConPl_idx = structure_path[1]
+                ConPl_idx = structure_path.get_Dimension(1)
             };
                     
             syronix_contourdata_concurrent[structure_path] = new GH_SYRONIX_Contour(syronix_contourdata);
@@ -725,7 +725,7 @@ namespace SYRONIX.GH.ToolPathHelper
                             // Add Waping toolpath
                             if (wipe_distance > 0) offsetted_toolpath.AddWapingToolpath(wipe_distance);
                             // Add rotation matrix for toolpath
-                            TiltTargetPlsOnBrepObj(brep, offsetted_toolpath, structure_path[1], shell_number, width, tilting_weight, order_of_partition, setback);
+                            TiltTargetPlsOnBrepObj(brep, offsetted_toolpath, structure_path.get_Dimension(1), shell_number, width, tilting_weight, order_of_partition, setback);
                             // no need to sort toolpath, since they are already offset inward
                             // Match the output contours with the polylines from the curves
                             // The poyline and plane for offsetted_toolpath might be the same, cannot be indentified by the contain relationship, 
@@ -756,7 +756,7 @@ namespace SYRONIX.GH.ToolPathHelper
                         PolyTree = polyTree,
                         ConstPlane = cutting_plane,
                         SectionTargetPts_Counts = total_contour_pt_counts,
-                        ConPl_idx = structure_path[1]
+                        ConPl_idx = structure_path.get_Dimension(1)
                     };
 
                     syronix_contourdata_concurrent[structure_path] = new GH_SYRONIX_Contour(syronix_contourdata);
@@ -804,7 +804,7 @@ namespace SYRONIX.GH.ToolPathHelper
                             // Add Waping toolpath
                             if (wipe_distance > 0) offsetted_toolpath.AddWapingToolpath(wipe_distance);
                             // Add rotation matrix for toolpath
-                            TiltTargetPlsOnMeshObj(mesh, offsetted_toolpath, structure_path[1],
+                            TiltTargetPlsOnMeshObj(mesh, offsetted_toolpath, structure_path.get_Dimension(1),
                                 shell_number, width, tilting_weight, order_of_partition, setback);
                             // no need to sort toolpath, since they are already offset inward
                             // Match the output contours with the polylines from the curves
@@ -831,7 +831,7 @@ namespace SYRONIX.GH.ToolPathHelper
                         PolyTree = polyTree,
                         ConstPlane = cutting_plane,
                         SectionTargetPts_Counts = total_contour_pt_counts,
-                        ConPl_idx = structure_path[1]
+                        ConPl_idx = structure_path.get_Dimension(1)
                     };
 
                     syronix_contourdata_concurrent[structure_path] = new GH_SYRONIX_Contour(syronix_contourdata);
@@ -866,7 +866,7 @@ namespace SYRONIX.GH.ToolPathHelper
                         {
                             // Element 1 of the path is the plane index, and its parity sets the
                             // print direction below.
-                            var path_num = structure_path[1];
+                            var path_num = structure_path.get_Dimension(1);
                             
                             DepositionToolPath SurfaceSlicingToolpath = new DepositionToolPath(polyline, cutting_plane);
                             // Add waping toolpath for Surface Slicing, notice the strategy when the outer contour is closed
@@ -938,7 +938,7 @@ namespace SYRONIX.GH.ToolPathHelper
                                 
                                 // Surface slicing passes no setback, so the tilt reach is
                                 // shell_number * width.
-                                TiltTargetPlsOnBrepObj(brep, offsetted_toolpath, structure_path[1],
+                                TiltTargetPlsOnBrepObj(brep, offsetted_toolpath, structure_path.get_Dimension(1),
                                 shell_number, width, tilting_weight, order_of_partition);
                                 // no need to sort toolpath, since they are already offset inward
                                 // Match the output contours with the polylines from the curves
@@ -971,7 +971,7 @@ namespace SYRONIX.GH.ToolPathHelper
                         List<DepositionToolPath> SurfaceSlicingToolpaths = new List<DepositionToolPath>();
                         foreach (Polyline polyline in contour_plines)
                         {
-                            int path_num = structure_path[1];
+                            int path_num = structure_path.get_Dimension(1);
 
                             DepositionToolPath SurfaceSlicingToolpath = new DepositionToolPath(polyline, cutting_plane);
                             // Add waping toolpath for Surface Slicing, notice the strategy when the outer contour is closed
@@ -1035,7 +1035,7 @@ namespace SYRONIX.GH.ToolPathHelper
                                 // Add waping toolpath for Surface Slicing
                                 if (polyline.IsClosed && wipe_distance > 0) offsetted_toolpath.AddWapingToolpath(wipe_distance); 
                                 
-                                TiltTargetPlsOnMeshObj(mesh, offsetted_toolpath, structure_path[1],
+                                TiltTargetPlsOnMeshObj(mesh, offsetted_toolpath, structure_path.get_Dimension(1),
                                     shell_number, width, tilting_weight, order_of_partition);
                                 // no need to sort toolpath, since they are already offset inward
                                 // Match the output contours with the polylines from the curves
