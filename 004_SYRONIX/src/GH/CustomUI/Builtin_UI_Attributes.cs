@@ -75,15 +75,15 @@ namespace SYRONIX.GH.CustomUI
             }
         }
         /// <summary>
-        /// Order matters: base layout sets the body, FixLayout widens it, label widths are shared,
-        /// then each group is placed below the previous one. Each group takes the running rectangle
-        /// and returns the grown one.
+        /// Order matters: base layout sets the body, label widths are shared, FixLayout widens it
+        /// (a dropdown's minimum width counts the shared label), then each group is placed below
+        /// the previous one. Each group takes the running rectangle and returns the grown one.
         /// </summary>
         protected override void Layout()
         {
             base.Layout();
-            FixLayout();
             Set_Minimum_LeftLabel_Bounds_Width();
+            FixLayout();
             RectangleF r = Bounds;
             for (int m = 0; m < uiGroups.Count; m++)
             {

@@ -152,7 +152,7 @@ namespace SYRONIX.GH.CustomUI.Containers
 			double dragPercentage = (currentValue - minValue) / (maxValue - minValue);
 
 			// Initialize the ScrollStartX.
-			if (ResetSliderFlag)
+			if (ResetSliderFlag || !isBeingChanged)
 			{
 				// Travel excludes the grab width so the grab stays inside the rail, e.g. 0.3 *
 				// (144 - 10) = 40.2 pixels.
