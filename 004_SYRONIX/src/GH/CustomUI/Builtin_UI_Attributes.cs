@@ -663,8 +663,7 @@ namespace SYRONIX.GH.CustomUI
 							// Slider keys carry no index suffix. Each element has its own chunk,
 							// so they cannot collide.
 							var uiElement_C = uiGroups[i].UIElements[j] as Builtin_Slider_UI;
-							// The grab's scroll start is not stored, so the next layout places it from the restored value.
-							uiElement_C.ResetSliderFlag = true;
+							uiElement_C.ResetSliderFlag = uiElement.GetBoolean("SYRONIX.UIMessage.UIElements.Slider.ResetSliderFlag");
 							uiElement_C.MaxValue =  uiElement.GetDouble("SYRONIX.UIMessage.UIElements.Slider.MaxValue");
 							uiElement_C.MinValue = uiElement.GetDouble("SYRONIX.UIMessage.UIElements.Slider.MinValue");
 							uiElement_C.CurrentValue =  uiElement.GetDouble("SYRONIX.UIMessage.UIElements.Slider.CurrentValue");
