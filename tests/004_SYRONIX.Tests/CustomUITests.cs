@@ -14,6 +14,7 @@ using SYRONIX.GH.ABB_Instructions;
 using SYRONIX.GH.CustomUI;
 using SYRONIX.GH.CustomUI.Containers;
 using SYRONIX.GH.Robots;
+using SYRONIX.GH.Robots.ABB;
 using Xunit;
 using static SYRONIX.Tests.RobotProgramTests;
 
@@ -85,6 +86,23 @@ namespace SYRONIX.Tests
 
             Bitmap after = Draw(wait);
             Assert.False(SamePixels(before, after));
+
+            // On a component that a dropdown's left label widens, a press on the grab without
+            // moving keeps the value, fresh and read back from the archive.
+            var positioner = new ABB_IRBPA_Positioner();
+            var ja1 = (Builtin_Slider_UI)Element(positioner, 1, 1);
+            ja1.ChangeCurrentValue(30);
+            positioner.Attributes.PerformLayout();
+            Drag(positioner.Attributes, ja1, 0);
+            Assert.Equal(30, ja1.CurrentValue);
+            var archive = new GH_Archive();
+            positioner.Write(archive.CreateTopLevelNode("positioner"));
+            var positioner2 = new ABB_IRBPA_Positioner();
+            positioner2.Read(archive.GetRootNode);
+            var ja1Read = (Builtin_Slider_UI)Element(positioner2, 1, 1);
+            positioner2.Attributes.PerformLayout();
+            Drag(positioner2.Attributes, ja1Read, 0);
+            Assert.Equal(30, ja1Read.CurrentValue);
         }
     
         [Fact]
@@ -99,7 +117,6 @@ namespace SYRONIX.Tests
             ((GH_ColourPicker)((ToolStripControlHost)swatch.ContextMenus[0].Items[0]).Control).Colour = Color.FromArgb(255, 200, 30, 30);
             Assert.Equal(Color.FromArgb(255, 200, 30, 30), swatch.Colours[0]);
 
-            wait.Attributes.PerformLayout();
             var archive = new GH_Archive();
             GH_IWriter root = archive.CreateTopLevelNode("Definition");
             wait.Write(root.CreateChunk("wait"));
@@ -109,9 +126,6 @@ namespace SYRONIX.Tests
             wait2.Read(archive.GetRootNode.FindChunk("wait"));
             robot2.Read(archive.GetRootNode.FindChunk("robot"));
 
-            // A press on the restored grab without moving keeps the value.
-            wait2.Attributes.PerformLayout();
-            Drag(wait2.Attributes, (Builtin_Slider_UI)Element(wait2, 0, 1), 0);
             Solve(wait2);
             Assert.Equal("WaitTime 2.5;", Out(wait2, 0)[0].ToString());
             var dropdown2 = (Builtin_Dropdown_UI)Element(robot2, 0, 0);
