@@ -172,15 +172,17 @@ namespace SYRONIX
             
             for ( int j = 0; j < NumofModules.Value; j++ )
             {
+                // A branch for every module, empty when it holds no move; each target declared once.
+                List<GH_String> declared = Definition_code_str.EnsurePath(new GH_Path(j));
                 try
                 {
                     if ( j < NumofModules.Value - 1 )
                     {
                         int movcount = 0;
-                        for ( int i = 0; i < numofLine.Value; i++ ) //若lineinmodule的數字多於實際列印出來的module decleration就會出bug
+                        for ( int i = 0; i < numofLine.Value; i++ )
                         {
                             //标准wobj中也需定义 package call call module.
-                            if ( Used_Instructions[lineCounter_dec] is IMotionInstruction _mov )
+                            if ( Used_Instructions[lineCounter_dec] is IMotionInstruction _mov && !declared.Exists(d => d.Value == _mov.Robtarget.Write_ABBType_Declaration()) )
                             {
                                 this.Definition_code_str.Insert(new GH_String(_mov.Robtarget.Write_ABBType_Declaration()), new GH_Path(j), movcount); //不做可能影響用在同位階的兩個wobj同樣名字的問題
                                 movcount += 1;
@@ -191,10 +193,10 @@ namespace SYRONIX
                     else
                     {
                         int movcount = 0;
-                        for ( int i = 0; i < numofLine_atLast.Value; i++ ) //若lineinmodule的數字多於實際列印出來的module decleration就會出bug
+                        for ( int i = 0; i < numofLine_atLast.Value; i++ )
                         {
                             //标准wobj中也需定义 package call call module.
-                            if ( Used_Instructions[lineCounter_dec] is IMotionInstruction _mov )
+                            if ( Used_Instructions[lineCounter_dec] is IMotionInstruction _mov && !declared.Exists(d => d.Value == _mov.Robtarget.Write_ABBType_Declaration()) )
                             {
                                 Definition_code_str.Insert(new GH_String(_mov.Robtarget.Write_ABBType_Declaration()), new GH_Path(j), movcount); //不做可能影響用在同位階的兩個wobj同樣名字的問題
                                 movcount += 1;
