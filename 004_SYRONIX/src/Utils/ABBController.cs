@@ -255,12 +255,14 @@ namespace SYRONIX.Utils
         }
 
         /// <summary>
-        /// Loads fileName.mod from the transferred folder into every task whose name contains
-        /// "Module0". This only happens in Auto mode and while holding mastership. In any other
-        /// mode the method does nothing.
+        /// Loads fileName_main.mod in place of the task's program and adds the module its Main calls,
+        /// fileName + startModule (_01, or _init, which loads the numbered modules itself), both
+        /// from the transferred folder, into every task whose name contains "Module0". This only
+        /// happens in Auto mode and while holding mastership. In any other mode the method does
+        /// nothing.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void uploadRAPIDCode(ABBController abbCont, GH_String fileName, GH_String PCDir, GH_String remoteDir, GH_String controllerDir, GH_String dirNamewithTime)
+        public void uploadRAPIDCode(ABBController abbCont, GH_String fileName, GH_String PCDir, GH_String remoteDir, GH_String controllerDir, GH_String dirNamewithTime, string startModule)
         {
             UserAuthorizationSystem authSys = abbCont.controller.AuthenticationSystem;
             abbCont.controller.FileSystem.LocalDirectory = PCDir.Value;
@@ -280,7 +282,8 @@ namespace SYRONIX.Utils
                             if (task.Name.Contains("Module0"))
                             {
                                 if (authSys.CheckDemandGrant(Grant.LoadRapidProgram))
-                                    task.LoadProgramFromFile(abbCont.controller.FileSystem.RemoteDirectory + "/" + controllerDir + "/" + dirNamewithTime + "/" + fileName.Value + ".mod", RapidLoadMode.Replace);
+                                    foreach (string module in new[] { "_main", startModule })
+                                        task.LoadProgramFromFile(abbCont.controller.FileSystem.RemoteDirectory + "/" + controllerDir + "/" + dirNamewithTime + "/" + fileName.Value + module + ".mod", module == startModule ? RapidLoadMode.Add : RapidLoadMode.Replace);
                             }
                         }
                     }

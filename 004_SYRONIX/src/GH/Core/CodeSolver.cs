@@ -238,7 +238,7 @@ namespace SYRONIX.GH.Core
                         myABBcontroller.trasnferRAPIDFiles(myABBcontroller, rapids_dir, remoteout_dir, targetsys_name, mainmod_code);
                         // Transfer runs before upload so the files already exist on the controller
                         // when they are loaded and started.
-                        myABBcontroller.uploadRAPIDCode(myABBcontroller, filename, rapids_dir, remoteout_dir, targetsys_name, mainmod_code);
+                        myABBcontroller.uploadRAPIDCode(myABBcontroller, filename, rapids_dir, remoteout_dir, targetsys_name, mainmod_code, "_01");
                     }
 
                     // Stored on the component so later solves, for example with I/O Control off,
@@ -345,7 +345,7 @@ namespace SYRONIX.GH.Core
                             var myABBcontroller = new ABBController(guid);
                             myABBcontroller.connectController();
                             myABBcontroller.trasnferRAPIDFiles(myABBcontroller, rapids_dir, remoteout_dir, targetsys_name, mainmodule_out);
-                            myABBcontroller.uploadRAPIDCode(myABBcontroller, filename, rapids_dir, remoteout_dir, targetsys_name, mainmodule_out);
+                            myABBcontroller.uploadRAPIDCode(myABBcontroller, filename, rapids_dir, remoteout_dir, targetsys_name, mainmodule_out, "_init");
                         }
                         else
                         {
