@@ -305,7 +305,7 @@ namespace SYRONIX.GH.Core
                         code.Writing_Decleration_CodeForLoadAndUnload(par, pure_count, remiainder_count);
                         code.Writing_Instruction_CodeForLoadAndUnload(par, pure_count, remiainder_count);
                         code.Writing_SubProcedure_Code();
-                        code.ExportCode_ForLoadAndUnload(par, online_mode, display_name);
+                        string dated = code.ExportCode_ForLoadAndUnload(par, online_mode, display_name);
                         /********************* online transfer only *********************/
                         if (online_mode.Value == 1)
                         {
@@ -317,10 +317,10 @@ namespace SYRONIX.GH.Core
                             DA.GetData("Target System Name", ref targetsys_name);
                             var mainmodule_out = new GH_String();
                             {
-                                // The main module needs the load and unload instructions pointing
-                                // at the remote directory, so it is regenerated here and exported
-                                // again after the offline export above.
-                                code.Writing_LoadUnload_Instruction_forMainModule(par, remoteout_dir, display_name);
+                                // The init module needs the load and unload instructions pointing
+                                // at the folder the transfer writes, so it is regenerated here and
+                                // exported again after the offline export above.
+                                code.Writing_LoadUnload_Instruction_forMainModule(par, new GH_String(remoteout_dir.Value + targetsys_name.Value + "/" + dated), display_name);
                                 mainmodule_out = new GH_String(code.ExportCode_ForLoadAndUnload(par, online_mode, display_name));
                             }
                             var myABBcontroller = new ABBController(guid);
@@ -339,7 +339,7 @@ namespace SYRONIX.GH.Core
 
                             var mainmodule_out = new GH_String();
                             {
-                                code.Writing_LoadUnload_Instruction_forMainModule(par, remoteout_dir, display_name);
+                                code.Writing_LoadUnload_Instruction_forMainModule(par, new GH_String(remoteout_dir.Value + targetsys_name.Value + "/" + dated), display_name);
                                 mainmodule_out = new GH_String(code.ExportCode_ForLoadAndUnload(par, online_mode, display_name));
                             }
                             var myABBcontroller = new ABBController(guid);
