@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Grasshopper.Kernel.Data;
 using Grasshopper.Kernel.Types;
 using Rhino.Geometry;
@@ -26,7 +27,7 @@ namespace SYRONIX.Tests
             Plugin.Load();
             string vc = Path.Combine(root, "VC1");
             Directory.CreateDirectory(vc);
-            File.WriteAllText(Path.Combine(vc, "system.txt"), $"Name=VC1\nSystemId={id}\nVirtual=true\nIPAddress=127.0.0.1\n");
+            File.WriteAllText(Path.Combine(vc, "system.txt"), $"Name=VC1\nSystemId={id}\nVirtual=true\nIPAddress=127.0.0.1\nTasks=T_Module0\n");
             File.WriteAllText(Path.Combine(vc, "io.txt"), "Local doGun DO\nLocal diReady DI\nD652 doWire DO\nD652 aoFeed AO\nLocal soMotorOn DO system\n");
             File.WriteAllText(Path.Combine(vc, "motion.txt"), "ROB_1 rax=10,20,30,0,45,90 trans=900,0,1000 rot=0.5,0,0.866025,0\n");
             Environment.SetEnvironmentVariable("ABB_CONTROLLERS_DIR", root);
@@ -70,21 +71,54 @@ namespace SYRONIX.Tests
             Assert.Equal(10, Rhino.RhinoMath.ToDegrees(Rhino.Geometry.Vector3d.VectorAngle(Rhino.Geometry.Vector3d.XAxis, sim.RobJPlsTrList[0].Value.XAxis)), 6);
         }
 
+        /// <summary>
+        /// CodeSolver in an online mode (1 transfer, 2 transfer and load) writing eight moves as a
+        /// single module (0) or split into four (1); the folder the transfer wrote on the controller.
+        /// </summary>
+        private string Transfer(int online, int modules)
+        {
+            var code = new CodeSolver();
+            var onlineMode = (Builtin_Dropdown_UI)RobotProgramTests.Element(code, 0, 0);
+            onlineMode.SelectionsID[0] = online;
+            code.UpdateOnlineParams(onlineMode, EventArgs.Empty);
+            var generation = (Builtin_Dropdown_UI)RobotProgramTests.Element(code, 0, 1);
+            generation.SelectionsID[0] = modules;
+            code.UpdateGenerationParams(generation, EventArgs.Empty);
+            string pc = Path.Combine(root, "pc");
+            var inputs = new List<object> { new GH_SYRONIX_Code(new Code(RobotProgramTests.Moves(Enumerable.Repeat(Plane.WorldXY, 8).ToArray()))), pc, "weld", true, "/", id.ToString(), "SYS1" };
+            if (modules == 1) inputs.Insert(4, 4); // split count
+            for (int i = 0; i < inputs.Count; i++) RobotProgramTests.Set(code, i, inputs[i]);
+            RobotProgramTests.Solve(code);
+            return Path.Combine(root, "VC1", "HOME", "SYS1", Path.GetFileName(Directory.GetDirectories(pc).Single()));
+        }
+
         [Fact]
         public void CodeSolverTransfersTheRapidFolderToTheController()
         {
-            var code = new CodeSolver();
-            var online = (Builtin_Dropdown_UI)RobotProgramTests.Element(code, 0, 0);
-            online.SelectionsID[0] = 1; // Transfer
-            code.UpdateOnlineParams(online, EventArgs.Empty);
-            string pc = Path.Combine(root, "pc");
-            object[] inputs = { new GH_SYRONIX_Code(new Code(RobotProgramTests.Moves(Plane.WorldXY))), pc, "weld", true, "/", id.ToString(), "SYS1" };
-            for (int i = 0; i < inputs.Length; i++) RobotProgramTests.Set(code, i, inputs[i]);
-            RobotProgramTests.Solve(code);
+            string folder = Transfer(1, 0);
+            Assert.True(File.Exists(Path.Combine(folder, "weld_main.mod")));
+            Assert.True(File.Exists(Path.Combine(folder, "weld_01.mod")));
+        }
 
-            string folder = Path.GetFileName(Directory.GetDirectories(pc).Single());
-            Assert.True(File.Exists(Path.Combine(root, "VC1", "HOME", "SYS1", folder, "weld_main.mod")));
-            Assert.True(File.Exists(Path.Combine(root, "VC1", "HOME", "SYS1", folder, "weld_01.mod")));
+        [Theory]
+        [InlineData(0, "weld_01.mod")]
+        [InlineData(1, "weld_init.mod")]
+        public void TransferAndLoadLeavesTheMainAndStartModulesLoadedInTheTask(int modules, string start)
+        {
+            Transfer(2, modules);
+            Assert.Equal(new[] { start, "weld_main.mod" }, Directory.GetFiles(Path.Combine(root, "VC1", "RAPID", "T_Module0")).Select(Path.GetFileName).OrderBy(f => f, StringComparer.Ordinal));
+        }
+
+        [Theory]
+        [InlineData(1)]
+        [InlineData(2)]
+        public void SplitInitLoadsAndUnloadsFilesThatTheTransferPutOnTheController(int online)
+        {
+            string init = File.ReadAllText(Path.Combine(Transfer(online, 1), "weld_init.mod"));
+            List<Match> files = Regex.Matches(init, "\"([^\"]*)\" \\\\File:=\"([^\"]*)\"").Cast<Match>().ToList();
+            Assert.Equal(8, files.Count); // a Load and an UnLoad for each of the four modules
+            foreach (Match file in files)
+                Assert.True(File.Exists(Path.Combine(root, "VC1", "HOME", file.Groups[1].Value.TrimStart('/'), file.Groups[2].Value)), file.Value);
         }
     }
 }
