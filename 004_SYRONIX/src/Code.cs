@@ -287,10 +287,11 @@ namespace SYRONIX
 
             for ( int j = 0; j < NumofModules.Value; j++ )
             {
+                Instructions_code_str.EnsurePath(new GH_Path(j)); // a branch for every module, as in the declaration pass
                 if ( j < NumofModules.Value - 1 )
                 {
                     int movcount = 0;
-                    for ( int i = 0; i < numofLine.Value; i++ ) //若lineinmodule的數字多於實際列印出來的module instruction就會出bug
+                    for ( int i = 0; i < numofLine.Value; i++ )
                     {
                         //標準wobj中也需定義 package call call module.
 
@@ -310,7 +311,7 @@ namespace SYRONIX
                 else
                 {
                     int movcount = 0;
-                    for ( int i = 0; i < numofLine_atLast.Value; i++ ) //若lineinmodule的數字多於實際列印出來的module instruction就會出bug
+                    for ( int i = 0; i < numofLine_atLast.Value; i++ )
                     {
                         //標準wobj中也需定義 package call call module.
 
