@@ -187,6 +187,17 @@ namespace Grasshopper.Kernel
             }
         }
 
+        /// <summary>A one-face Brep is handed on as its face, as Grasshopper's surfaces are.</summary>
+        public static bool ToSurface(object data, ref Surface value, GH_Conversion conversion)
+        {
+            switch (Unwrap(data))
+            {
+                case Surface s when Primary(conversion): value = s; return true;
+                case Brep b when Primary(conversion) && b.Faces.Count == 1: value = b.Faces[0]; return true;
+                default: return false;
+            }
+        }
+
         public static bool ToMesh(object data, ref Mesh value, GH_Conversion conversion)
         {
             switch (Unwrap(data))
@@ -260,6 +271,7 @@ namespace Grasshopper.Kernel
             else if (q.IsAssignableFrom(typeof(Curve))) { Curve c = null; ok = ToCurve(value, ref c, GH_Conversion.Both); converted = c; }
             else if (q.IsAssignableFrom(typeof(Brep))) { Brep b = null; ok = ToBrep(value, ref b, GH_Conversion.Both); converted = b; }
             else if (q.IsAssignableFrom(typeof(Mesh))) { Mesh m = null; ok = ToMesh(value, ref m, GH_Conversion.Both); converted = m; }
+            else if (q.IsAssignableFrom(typeof(Surface))) { Surface srf = null; ok = ToSurface(value, ref srf, GH_Conversion.Both); converted = srf; }
             if (!ok || !(converted is Q result)) return false;
             target = result;
             return true;
