@@ -73,6 +73,15 @@ namespace Rhino.Geometry
             return brep;
         }
 
+        /// <summary>One face through four corners taken in order around it: a grid of one cell.</summary>
+        public static Brep CreateFromCornerPoints(Point3d corner1, Point3d corner2, Point3d corner3, Point3d corner4, double tolerance)
+        {
+            var brep = new Brep();
+            brep.FaceItems.Add(new BrepFace(0, new[,] { { corner1, corner4 }, { corner2, corner3 } }));
+            brep.BuildEdges();
+            return brep;
+        }
+
         /// <summary>The faces' grids as one quad mesh.</summary>
         internal Mesh ToMesh()
         {
