@@ -26,7 +26,8 @@ namespace GrasshopperHost
         /// 9 numbers: origin, x axis, y axis) take one item per value; text takes the rest of the
         /// line; folder too, made a full path against the current folder, as a folder picker gives
         /// it (Mono maps a component's '\' only in full paths); polyline takes the points of each
-        /// curve, curves split by '|'; box brep|mesh takes one x0,y0,z0,x1,y1,z1 per box. Among
+        /// curve, curves split by '|'; surface takes four corners in order around each one-face
+        /// Brep, surfaces split by '|'; box box|brep|mesh takes one x0,y0,z0,x1,y1,z1 per box. Among
         /// the values of the types with one item per value, a branch path such as {0;1} puts the
         /// items after it on that branch of the tree (a path with no items after it gives an empty
         /// branch); without one all are on {0}.
@@ -55,6 +56,7 @@ namespace GrasshopperHost
                 case "point": items = values.Select(v => (object)Point(Numbers(v, 3))).ToArray(); break;
                 case "plane": items = values.Select(v => (object)Plane(Numbers(v, 3, 9))).ToArray(); break;
                 case "polyline": items = string.Join(" ", values).Split('|').Select(Polyline).ToArray(); break;
+                case "surface": items = string.Join(" ", values).Split('|').Select(Surface).ToArray(); break;
                 case "box": items = values.Skip(1).Select(v => Box(values[0], Numbers(v, 6))).ToArray(); break;
                 default: throw new FormatException("unknown value type '" + type + "'");
             }
@@ -87,6 +89,13 @@ namespace GrasshopperHost
         private static object Polyline(string points) =>
             new PolylineCurve(points.Split((char[])null, StringSplitOptions.RemoveEmptyEntries).Select(v => Point(Numbers(v, 3))));
 
+        private static object Surface(string corners)
+        {
+            Point3d[] c = corners.Split((char[])null, StringSplitOptions.RemoveEmptyEntries).Select(v => Point(Numbers(v, 3))).ToArray();
+            if (c.Length != 4) throw new FormatException("a surface takes 4 corners, not " + c.Length);
+            return Brep.CreateFromCornerPoints(c[0], c[1], c[2], c[3], Rhino.RhinoDoc.ActiveDoc.ModelAbsoluteTolerance);
+        }
+
         private static Plane Plane(double[] n) => n.Length == 3
             ? new Plane(Point(n), Vector3d.XAxis, Vector3d.YAxis)
             : new Plane(Point(n), new Vector3d(n[3], n[4], n[5]), new Vector3d(n[6], n[7], n[8]));
@@ -94,9 +103,10 @@ namespace GrasshopperHost
         private static object Box(string kind, double[] n)
         {
             var box = new Box(new BoundingBox(n[0], n[1], n[2], n[3], n[4], n[5]));
+            if (kind == "box") return box;
             if (kind == "brep") return Brep.CreateFromBox(box);
             if (kind == "mesh") return Mesh.CreateFromBox(box, 1, 1, 1);
-            throw new FormatException("box is 'brep' or 'mesh', not '" + kind + "'");
+            throw new FormatException("box is 'box', 'brep' or 'mesh', not '" + kind + "'");
         }
     }
 
