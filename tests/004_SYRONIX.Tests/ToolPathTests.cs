@@ -213,9 +213,14 @@ namespace SYRONIX.Tests
 
             var reversed = new DepositionToolPath(toolpath);
             reversed.Reverse();
-            Assert.Equal(new[] { 2, 6 }, reversed.DeposionInterval);
-            Assert.Equal(new Point3d(10, 3, 0), reversed.TargetPlanes[0].Origin);
             Assert.Equal(new Point3d(10, 3, 0), toolpath.TargetPlanes[6].Origin);
+            // Read as GH_BuildUp_ToolPath reads it: plane 0 starts, the planes but the span's ends
+            // fill in, the span's end is last. Every corner is there, and the wipe runs the new way.
+            int[] span = reversed.DeposionInterval;
+            Assert.Equal(Point3d.Origin, reversed.TargetPlanes[0].Origin);
+            Assert.Equal(new[] { new Point3d(0, 10, 0), new Point3d(10, 10, 0), new Point3d(10, 0, 0), new Point3d(0, 10, 0), new Point3d(3, 10, 0) },
+                reversed.TargetPlanes.Where((p, i) => i != span[0] && i != span[1]).Select(p => p.Origin));
+            Assert.Equal(Point3d.Origin, reversed.TargetPlanes[span[1]].Origin);
         }
 
         [Fact]

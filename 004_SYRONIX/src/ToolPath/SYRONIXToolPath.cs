@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Rhino.Geometry;
 
@@ -112,6 +113,7 @@ namespace SYRONIX
         /// <summary>
         /// Continues the path past its end for wipeDistance: a closed ring runs on over its own
         /// start, an open path runs back over its last segments. The deposited span keeps its end.
+        /// Each wipe target takes the axes of the target it runs toward (tilted or not).
         /// </summary>
         public void AddWapingToolpath(double wipeDistance)
         {
@@ -119,25 +121,35 @@ namespace SYRONIX
             int n = pline.Count;
             if (n < 2 || wipeDistance <= 0) return;
             var wipe = new Polyline();
+            var planes = new List<Plane>();
             Point3d last = pline[n - 1];
             double left = wipeDistance;
             for (int k = 1; k < n && left > 0; k++)
             {
-                Point3d next = pline.IsClosed ? pline[k] : pline[n - 1 - k];
+                int at = pline.IsClosed ? k : n - 1 - k;
+                Point3d next = pline[at];
                 double step = last.DistanceTo(next);
                 wipe.Add(step > left ? last + (next - last) * (left / step) : next);
+                planes.Add(new Plane(wipe.Last, TargetPlanes[at].XAxis, TargetPlanes[at].YAxis));
                 left -= step;
                 last = next;
             }
             pline.AddRange(wipe);
-            TargetPlanes = TargetPlanes.Concat(wipe.Select(PlaneAt)).ToArray();
+            TargetPlanes = TargetPlanes.Concat(planes).ToArray();
         }
 
+        /// <summary>
+        /// Runs the deposited span the other way from the same start, so target 0 still starts it
+        /// (GH_BuildUp_ToolPath reads plane 0 as the start), and runs the wipe again after it.
+        /// </summary>
         public override void Reverse()
         {
+            int end = DeposionInterval[1];
+            double wipeDistance = new Polyline(ToolpathPolyline.Skip(end)).Length;
+            ToolpathPolyline.RemoveRange(end + 1, ToolpathPolyline.Count - end - 1);
+            TargetPlanes = TargetPlanes.Take(end + 1).ToArray();
             base.Reverse();
-            int last = TargetPlanes.Length - 1;
-            DeposionInterval = new[] { last - DeposionInterval[1], last - DeposionInterval[0] };
+            AddWapingToolpath(wipeDistance);
         }
     }
 }
