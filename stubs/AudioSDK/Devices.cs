@@ -6,7 +6,9 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Threading;
+using NAudio.Dmo;
 using NAudio.Dsp;
 using NAudio.Wave;
 using XAudioSDK;
@@ -32,6 +34,7 @@ internal abstract unsafe class FrameSource : AudioDevice
     private Thread thread;
     private volatile bool streaming;
     protected WaveFileReader reader;
+    protected ISampleProvider samples;
     internal long FrameIndex;
 
     /// <summary>The stand-in's own subscribers (processors), called after the native sinks.</summary>
@@ -52,6 +55,22 @@ internal abstract unsafe class FrameSource : AudioDevice
 
     /// <summary>Opens what the source reads from; false when there is nothing to stream.</summary>
     protected abstract bool Prepare();
+
+    /// <summary>Opens the WAV file and its samples; throws for a file or an encoding that cannot be read.</summary>
+    protected void OpenReader(string path)
+    {
+        this.reader = new WaveFileReader(path);
+        WaveFormat format = this.reader.WaveFormat;
+        if (format.Encoding == WaveFormatEncoding.Extensible)
+        {
+            // Extensible PCM and float are read as their plain format, named by the sub-format GUID
+            // that follows the extension's valid bits and channel mask.
+            Guid subFormat = new Guid(((WaveFormatExtraData)format).ExtraData.Skip(6).Take(16).ToArray());
+            WaveFormatEncoding encoding = subFormat == AudioMediaSubtypes.MEDIASUBTYPE_PCM ? WaveFormatEncoding.Pcm : subFormat == AudioMediaSubtypes.MEDIASUBTYPE_IEEE_FLOAT ? WaveFormatEncoding.IeeeFloat : format.Encoding;
+            format = WaveFormat.CreateCustomFormat(encoding, format.SampleRate, format.Channels, format.AverageBytesPerSecond, format.BlockAlign, format.BitsPerSample);
+        }
+        this.samples = new RawSourceWaveStream(this.reader, format).ToSampleProvider();
+    }
 
     /// <summary>Runs on the streaming thread when streaming ends, before IsStreaming turns false.</summary>
     protected virtual void Finish()
@@ -86,7 +105,7 @@ internal abstract unsafe class FrameSource : AudioDevice
 
     private void Run()
     {
-        ISampleProvider samples = this.reader.ToSampleProvider();
+        ISampleProvider samples = this.samples;
         int channels = this.reader.WaveFormat.Channels;
         int sampleRate = this.reader.WaveFormat.SampleRate;
         float[] buffer = new float[FrameLength * channels];
@@ -159,10 +178,11 @@ internal sealed unsafe class WeldMicrophone : FrameSource
     {
         try
         {
-            this.reader = new WaveFileReader(Environment.GetEnvironmentVariable(FileVariable));
+            this.OpenReader(Environment.GetEnvironmentVariable(FileVariable));
         }
         catch (Exception)
         {
+            this.Destroy();
             return false;
         }
         this.FrameIndex = 0;
@@ -198,10 +218,11 @@ internal sealed class RecordedMicrophone : FrameSource
         this.Close();
         try
         {
-            this.reader = new WaveFileReader(path);
+            this.OpenReader(path);
         }
         catch (Exception)
         {
+            this.Destroy();
             return false;
         }
         long sampleFrames = this.reader.Length / this.reader.WaveFormat.BlockAlign;
