@@ -252,6 +252,7 @@ internal sealed unsafe class PlaybackOutput : AudioDevice
 
     private string path;
     private WaveFileWriter writer;
+    private readonly object settings = new object();
     private List<BiQuadFilter>[] filters;
     private bool cutoff;
     private float lowFrequency, lowGain, highFrequency, highGain;
@@ -265,35 +266,47 @@ internal sealed unsafe class PlaybackOutput : AudioDevice
         return this.path != null;
     }
 
+    // Settings change under the settings lock, which Play holds while it takes the filter chain
+    // (building it anew after a change): each frame is filtered with one whole set of settings, and
+    // a change made during playback applies from the next frame.
     internal void InitCutoff(float lowFreq, float lowGainDB, float highFreq, float highGainDB)
     {
-        this.lowFrequency = lowFreq;
-        this.lowGain = lowGainDB;
-        this.highFrequency = highFreq;
-        this.highGain = highGainDB;
-        this.cutoff = true;
-        this.filters = null;
+        lock (this.settings)
+        {
+            this.lowFrequency = lowFreq;
+            this.lowGain = lowGainDB;
+            this.highFrequency = highFreq;
+            this.highGain = highGainDB;
+            this.cutoff = true;
+            this.filters = null;
+        }
     }
 
     internal void ResetCutoff()
     {
-        this.cutoff = false;
-        this.filters = null;
+        lock (this.settings)
+        {
+            this.cutoff = false;
+            this.filters = null;
+        }
     }
 
-    internal float LowFrequency { get { return this.lowFrequency; } set { this.lowFrequency = value; this.filters = null; } }
+    internal float LowFrequency { get { return this.lowFrequency; } set { lock (this.settings) { this.lowFrequency = value; this.filters = null; } } }
 
-    internal float LowGain { get { return this.lowGain; } set { this.lowGain = value; this.filters = null; } }
+    internal float LowGain { get { return this.lowGain; } set { lock (this.settings) { this.lowGain = value; this.filters = null; } } }
 
-    internal float HighFrequency { get { return this.highFrequency; } set { this.highFrequency = value; this.filters = null; } }
+    internal float HighFrequency { get { return this.highFrequency; } set { lock (this.settings) { this.highFrequency = value; this.filters = null; } } }
 
-    internal float HighGain { get { return this.highGain; } set { this.highGain = value; this.filters = null; } }
+    internal float HighGain { get { return this.highGain; } set { lock (this.settings) { this.highGain = value; this.filters = null; } } }
 
     internal void InitEQ(float[] frequencies)
     {
-        this.bandFrequencies = frequencies;
-        this.peakGains = new float[frequencies.Length];
-        this.filters = null;
+        lock (this.settings)
+        {
+            this.bandFrequencies = frequencies;
+            this.peakGains = new float[frequencies.Length];
+            this.filters = null;
+        }
     }
 
     internal int BandCount
@@ -313,14 +326,20 @@ internal sealed unsafe class PlaybackOutput : AudioDevice
 
     internal void SetPeakGain(int index, float peakGainDB)
     {
-        this.peakGains[index] = peakGainDB;
-        this.filters = null;
+        lock (this.settings)
+        {
+            this.peakGains[index] = peakGainDB;
+            this.filters = null;
+        }
     }
 
     internal void ResetEQ()
     {
-        this.peakGains = new float[this.bandFrequencies.Length];
-        this.filters = null;
+        lock (this.settings)
+        {
+            this.peakGains = new float[this.bandFrequencies.Length];
+            this.filters = null;
+        }
     }
 
     private List<BiQuadFilter> MakeFilters(int sampleRate)
@@ -350,20 +369,25 @@ internal sealed unsafe class PlaybackOutput : AudioDevice
         {
             this.writer = new WaveFileWriter(this.path, WaveFormat.CreateIeeeFloatWaveFormat(frame->sampleRate, channels));
         }
-        if (this.filters == null)
+        List<BiQuadFilter>[] filters;
+        lock (this.settings)
         {
-            this.filters = new List<BiQuadFilter>[channels];
-            for (int c = 0; c < channels; c++)
+            if (this.filters == null)
             {
-                this.filters[c] = this.MakeFilters(frame->sampleRate);
+                this.filters = new List<BiQuadFilter>[channels];
+                for (int c = 0; c < channels; c++)
+                {
+                    this.filters[c] = this.MakeFilters(frame->sampleRate);
+                }
             }
+            filters = this.filters;
         }
         float[] samples = NativeMemory.Samples(frame);
         float gain = this.Gain;
         for (int i = 0; i < samples.Length; i++)
         {
             float s = samples[i] * gain;
-            foreach (BiQuadFilter filter in this.filters[i % channels])
+            foreach (BiQuadFilter filter in filters[i % channels])
             {
                 s = filter.Transform(s);
             }
