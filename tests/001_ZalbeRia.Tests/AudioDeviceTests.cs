@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using NAudio.Wave;
 using Xunit;
 using ZalbeRia;
 
@@ -80,6 +81,70 @@ namespace ZalbeRia.Tests
                 Assert.True(indices.Count < 20);
                 Assert.Equal(indices.Count, mic.CurrentFrameIndex);
             }
+        }
+
+        [Fact]
+        public void VirtualMicrophoneStreamsExtensibleFilesAndRefusesEncodingsItCannotRead()
+        {
+            string output = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".wav");
+            Environment.SetEnvironmentVariable("ZALBERIA_PLAYBACK_WAV", output);
+            string muLaw = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".wav");
+            using (WaveFileWriter writer = new WaveFileWriter(muLaw, WaveFormat.CreateMuLawFormat(8000, 1)))
+            {
+                writer.Write(new byte[2048], 0, 2048);
+            }
+            using (VirtualMicrophone mic = new VirtualMicrophone())
+            using (PlaybackDevice device = new PlaybackDevice())
+            {
+                Assert.False(mic.Open(muLaw));
+                Assert.False(mic.IsFileOpen);
+
+                device.Connect(0);
+                mic.AudioFrameReady += (s, e) =>
+                {
+                    device.PlayFrame(e.AudioFrame);
+                    e.AudioFrame.Dispose();
+                };
+                Assert.True(mic.Open(AudioFiles.WriteSine(440, 0.5f, 16000, 4 * 2 * 1024, new WaveFormatExtensible(16000, 24, 4))));
+                Assert.Equal(2, mic.FrameCount);
+                Assert.True(mic.Start());
+                AudioFiles.WaitWhileStreaming(mic);
+            }
+
+            float[] played = AudioFiles.ReadSamples(output);
+            Assert.Equal(4 * 2 * 1024, played.Length);
+            Assert.InRange(played.Select((p, i) => Math.Abs(p - 0.5 * Math.Sin(2 * Math.PI * 440 * i / 16000))).Max(), 0, 1e-6);
+        }
+
+        [Fact]
+        public void PlaybackDeviceTakesEqualizerChangesWhilePlaying()
+        {
+            string output = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".wav");
+            Environment.SetEnvironmentVariable("ZALBERIA_PLAYBACK_WAV", output);
+            using (VirtualMicrophone mic = new VirtualMicrophone())
+            using (PlaybackDevice device = new PlaybackDevice())
+            {
+                device.Connect(0);
+                device.InitEQ(new float[] { 1000f });
+                mic.AudioFrameReady += (s, e) =>
+                {
+                    device.PlayFrame(e.AudioFrame);
+                    e.AudioFrame.Dispose();
+                };
+                mic.Open(AudioFiles.WriteSine(1000, 0.5f, 16000, 16 * 1024));
+                mic.Start();
+                DateTime limit = DateTime.Now.AddSeconds(10);
+                for (int i = 0; mic.CurrentFrameIndex < 8 && DateTime.Now < limit; i++)
+                {
+                    device.SetPeakGain(0, i % 2 == 0 ? 12f : -12f);
+                }
+                device.SetPeakGain(0, 6f);
+                AudioFiles.WaitWhileStreaming(mic);
+            }
+
+            float[] played = AudioFiles.ReadSamples(output);
+            Assert.Equal(16 * 1024, played.Length);
+            Assert.Equal(2.0, AudioFiles.Rms(played, 12 * 1024, 4 * 1024) / (0.5 / Math.Sqrt(2)), 1);
         }
 
         [Fact]

@@ -10,7 +10,8 @@ namespace ZalbeRia.Tests
     /// <summary>WAV files written and read by the tests, and a wait for streaming to end.</summary>
     internal static class AudioFiles
     {
-        internal static string WriteSine(float frequency, float amplitude, int sampleRate, int samples)
+        /// <summary>A sine over all samples, interleaved through the channels of format (16-bit mono when null).</summary>
+        internal static string WriteSine(float frequency, float amplitude, int sampleRate, int samples, WaveFormat format = null)
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".wav");
             float[] data = new float[samples];
@@ -18,7 +19,7 @@ namespace ZalbeRia.Tests
             {
                 data[i] = amplitude * (float)Math.Sin(2 * Math.PI * frequency * i / sampleRate);
             }
-            using (WaveFileWriter writer = new WaveFileWriter(path, new WaveFormat(sampleRate, 16, 1)))
+            using (WaveFileWriter writer = new WaveFileWriter(path, format ?? new WaveFormat(sampleRate, 16, 1)))
             {
                 writer.WriteSamples(data, 0, data.Length);
             }
