@@ -1,10 +1,11 @@
 // Stand-in for WMI (System.Management), which Windows serves and Mono does not implement.
 // It answers the two classes the product queries from this machine's own state:
-// Win32_NetworkAdapterConfiguration from System.Net.NetworkInformation and Win32_USBHub from
-// what Linux exposes under /sys, or nothing.
+// Win32_NetworkAdapterConfiguration from System.Net.NetworkInformation, its DHCPEnabled from the
+// addresses that `ip -o -4 addr` shows, and Win32_USBHub from what Linux exposes under /sys, or nothing.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net.NetworkInformation;
@@ -86,18 +87,34 @@ namespace System.Management
 
         private static Dictionary<string, object> Row() => new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 
+        /// <summary>The interfaces holding an IPv4 address that Linux marks dynamic, as it marks an
+        /// address a DHCP lease gave; none when ip cannot be run.</summary>
+        private static string[] DhcpInterfaces()
+        {
+            try
+            {
+                ProcessStartInfo info = new ProcessStartInfo("ip", "-o -4 addr show") { UseShellExecute = false, RedirectStandardOutput = true };
+                using (Process ip = Process.Start(info))
+                {
+                    // One address a line: "<index>: <interface> inet <address>/<prefix> ... [dynamic] ..."
+                    return ip.StandardOutput.ReadToEnd().Split('\n').Select(line => line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries))
+                        .Where(words => words.Contains("dynamic")).Select(words => words[1]).ToArray();
+                }
+            }
+            catch (Exception) { return new string[0]; }
+        }
+
         private static IEnumerable<Dictionary<string, object>> Adapters()
         {
+            string[] dhcp = DhcpInterfaces();
             foreach (NetworkInterface nic in NetworkInterface.GetAllNetworkInterfaces())
             {
                 IPInterfaceProperties props = nic.GetIPProperties();
                 string[] addresses = props.UnicastAddresses.Select(a => a.Address.ToString()).ToArray();
-                bool dhcp = false;
-                try { dhcp = props.GetIPv4Properties()?.IsDhcpEnabled ?? false; } catch (Exception) { }
                 Dictionary<string, object> row = Row();
                 row["IPEnabled"] = nic.OperationalStatus == OperationalStatus.Up && addresses.Length > 0;
                 row["IPAddress"] = addresses.Length > 0 ? addresses : null;
-                row["DHCPEnabled"] = dhcp;
+                row["DHCPEnabled"] = dhcp.Contains(nic.Name);
                 yield return row;
             }
         }
