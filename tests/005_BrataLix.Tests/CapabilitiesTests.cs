@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.Linq;
 using System.Net.NetworkInformation;
 using BrataLix;
@@ -24,8 +25,13 @@ public class CapabilitiesTests
             .First(n => n.OperationalStatus == OperationalStatus.Up && n.GetIPProperties().UnicastAddresses.Count > 0);
         IPInterfaceProperties props = nic.GetIPProperties();
         string address = props.UnicastAddresses[0].Address.ToString();
+        // An IPv4 address that a DHCP lease gave has the lease's lifetime; a static one is valid forever.
+        ProcessStartInfo info = new ProcessStartInfo("ip", "-o -4 addr show dev " + nic.Name) { UseShellExecute = false, RedirectStandardOutput = true };
         bool expected;
-        try { expected = props.GetIPv4Properties()?.IsDhcpEnabled ?? false; } catch (System.Exception) { expected = false; }
+        using (Process ip = Process.Start(info))
+        {
+            expected = ip.StandardOutput.ReadToEnd().Split('\n').Any(line => line.Contains("valid_lft") && !line.Contains("valid_lft forever"));
+        }
 
         Assert.Equal(expected, NetworkHelpers.DetectDHCPEnabled(address));
         Assert.False(NetworkHelpers.DetectDHCPEnabled("203.0.113.254"));
