@@ -6,7 +6,9 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Threading;
+using NAudio.Dmo;
 using NAudio.Dsp;
 using NAudio.Wave;
 using XAudioSDK;
@@ -32,6 +34,7 @@ internal abstract unsafe class FrameSource : AudioDevice
     private Thread thread;
     private volatile bool streaming;
     protected WaveFileReader reader;
+    protected ISampleProvider samples;
     internal long FrameIndex;
 
     /// <summary>The stand-in's own subscribers (processors), called after the native sinks.</summary>
@@ -52,6 +55,22 @@ internal abstract unsafe class FrameSource : AudioDevice
 
     /// <summary>Opens what the source reads from; false when there is nothing to stream.</summary>
     protected abstract bool Prepare();
+
+    /// <summary>Opens the WAV file and its samples; throws for a file or an encoding that cannot be read.</summary>
+    protected void OpenReader(string path)
+    {
+        this.reader = new WaveFileReader(path);
+        WaveFormat format = this.reader.WaveFormat;
+        if (format.Encoding == WaveFormatEncoding.Extensible)
+        {
+            // Extensible PCM and float are read as their plain format, named by the sub-format GUID
+            // that follows the extension's valid bits and channel mask.
+            Guid subFormat = new Guid(((WaveFormatExtraData)format).ExtraData.Skip(6).Take(16).ToArray());
+            WaveFormatEncoding encoding = subFormat == AudioMediaSubtypes.MEDIASUBTYPE_PCM ? WaveFormatEncoding.Pcm : subFormat == AudioMediaSubtypes.MEDIASUBTYPE_IEEE_FLOAT ? WaveFormatEncoding.IeeeFloat : format.Encoding;
+            format = WaveFormat.CreateCustomFormat(encoding, format.SampleRate, format.Channels, format.AverageBytesPerSecond, format.BlockAlign, format.BitsPerSample);
+        }
+        this.samples = new RawSourceWaveStream(this.reader, format).ToSampleProvider();
+    }
 
     /// <summary>Runs on the streaming thread when streaming ends, before IsStreaming turns false.</summary>
     protected virtual void Finish()
@@ -86,7 +105,7 @@ internal abstract unsafe class FrameSource : AudioDevice
 
     private void Run()
     {
-        ISampleProvider samples = this.reader.ToSampleProvider();
+        ISampleProvider samples = this.samples;
         int channels = this.reader.WaveFormat.Channels;
         int sampleRate = this.reader.WaveFormat.SampleRate;
         float[] buffer = new float[FrameLength * channels];
@@ -159,10 +178,11 @@ internal sealed unsafe class WeldMicrophone : FrameSource
     {
         try
         {
-            this.reader = new WaveFileReader(Environment.GetEnvironmentVariable(FileVariable));
+            this.OpenReader(Environment.GetEnvironmentVariable(FileVariable));
         }
         catch (Exception)
         {
+            this.Destroy();
             return false;
         }
         this.FrameIndex = 0;
@@ -198,10 +218,11 @@ internal sealed class RecordedMicrophone : FrameSource
         this.Close();
         try
         {
-            this.reader = new WaveFileReader(path);
+            this.OpenReader(path);
         }
         catch (Exception)
         {
+            this.Destroy();
             return false;
         }
         long sampleFrames = this.reader.Length / this.reader.WaveFormat.BlockAlign;
@@ -231,6 +252,7 @@ internal sealed unsafe class PlaybackOutput : AudioDevice
 
     private string path;
     private WaveFileWriter writer;
+    private readonly object settings = new object();
     private List<BiQuadFilter>[] filters;
     private bool cutoff;
     private float lowFrequency, lowGain, highFrequency, highGain;
@@ -244,35 +266,47 @@ internal sealed unsafe class PlaybackOutput : AudioDevice
         return this.path != null;
     }
 
+    // Settings change under the settings lock, which Play holds while it takes the filter chain
+    // (building it anew after a change): each frame is filtered with one whole set of settings, and
+    // a change made during playback applies from the next frame.
     internal void InitCutoff(float lowFreq, float lowGainDB, float highFreq, float highGainDB)
     {
-        this.lowFrequency = lowFreq;
-        this.lowGain = lowGainDB;
-        this.highFrequency = highFreq;
-        this.highGain = highGainDB;
-        this.cutoff = true;
-        this.filters = null;
+        lock (this.settings)
+        {
+            this.lowFrequency = lowFreq;
+            this.lowGain = lowGainDB;
+            this.highFrequency = highFreq;
+            this.highGain = highGainDB;
+            this.cutoff = true;
+            this.filters = null;
+        }
     }
 
     internal void ResetCutoff()
     {
-        this.cutoff = false;
-        this.filters = null;
+        lock (this.settings)
+        {
+            this.cutoff = false;
+            this.filters = null;
+        }
     }
 
-    internal float LowFrequency { get { return this.lowFrequency; } set { this.lowFrequency = value; this.filters = null; } }
+    internal float LowFrequency { get { return this.lowFrequency; } set { lock (this.settings) { this.lowFrequency = value; this.filters = null; } } }
 
-    internal float LowGain { get { return this.lowGain; } set { this.lowGain = value; this.filters = null; } }
+    internal float LowGain { get { return this.lowGain; } set { lock (this.settings) { this.lowGain = value; this.filters = null; } } }
 
-    internal float HighFrequency { get { return this.highFrequency; } set { this.highFrequency = value; this.filters = null; } }
+    internal float HighFrequency { get { return this.highFrequency; } set { lock (this.settings) { this.highFrequency = value; this.filters = null; } } }
 
-    internal float HighGain { get { return this.highGain; } set { this.highGain = value; this.filters = null; } }
+    internal float HighGain { get { return this.highGain; } set { lock (this.settings) { this.highGain = value; this.filters = null; } } }
 
     internal void InitEQ(float[] frequencies)
     {
-        this.bandFrequencies = frequencies;
-        this.peakGains = new float[frequencies.Length];
-        this.filters = null;
+        lock (this.settings)
+        {
+            this.bandFrequencies = frequencies;
+            this.peakGains = new float[frequencies.Length];
+            this.filters = null;
+        }
     }
 
     internal int BandCount
@@ -292,14 +326,20 @@ internal sealed unsafe class PlaybackOutput : AudioDevice
 
     internal void SetPeakGain(int index, float peakGainDB)
     {
-        this.peakGains[index] = peakGainDB;
-        this.filters = null;
+        lock (this.settings)
+        {
+            this.peakGains[index] = peakGainDB;
+            this.filters = null;
+        }
     }
 
     internal void ResetEQ()
     {
-        this.peakGains = new float[this.bandFrequencies.Length];
-        this.filters = null;
+        lock (this.settings)
+        {
+            this.peakGains = new float[this.bandFrequencies.Length];
+            this.filters = null;
+        }
     }
 
     private List<BiQuadFilter> MakeFilters(int sampleRate)
@@ -329,20 +369,25 @@ internal sealed unsafe class PlaybackOutput : AudioDevice
         {
             this.writer = new WaveFileWriter(this.path, WaveFormat.CreateIeeeFloatWaveFormat(frame->sampleRate, channels));
         }
-        if (this.filters == null)
+        List<BiQuadFilter>[] filters;
+        lock (this.settings)
         {
-            this.filters = new List<BiQuadFilter>[channels];
-            for (int c = 0; c < channels; c++)
+            if (this.filters == null)
             {
-                this.filters[c] = this.MakeFilters(frame->sampleRate);
+                this.filters = new List<BiQuadFilter>[channels];
+                for (int c = 0; c < channels; c++)
+                {
+                    this.filters[c] = this.MakeFilters(frame->sampleRate);
+                }
             }
+            filters = this.filters;
         }
         float[] samples = NativeMemory.Samples(frame);
         float gain = this.Gain;
         for (int i = 0; i < samples.Length; i++)
         {
             float s = samples[i] * gain;
-            foreach (BiQuadFilter filter in this.filters[i % channels])
+            foreach (BiQuadFilter filter in filters[i % channels])
             {
                 s = filter.Transform(s);
             }
