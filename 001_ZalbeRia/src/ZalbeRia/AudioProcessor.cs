@@ -33,9 +33,10 @@ namespace ZalbeRia
                 p = p2;
                 NativeMethods.DestroyAudioProcessor(p);
                 
-                // The processor's 16-byte block is freed but pImpl is not cleared, so a second
-                // Dispose repeats the release.
+                // The processor's 16-byte block is freed and pImpl is cleared, so a second
+                // Dispose does not repeat the release.
                 NativeMethods.Delete((void*)p, 16ul);
+                this.pImpl = null;
             }
 
             // The sink block made by the constructor is freed once no processor can call it.
