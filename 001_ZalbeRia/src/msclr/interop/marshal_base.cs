@@ -125,11 +125,12 @@ namespace msclr.interop
 
         private void ReleaseNative()
         {
-            // A zero handle is skipped, but after freeing the handle is not reset, so a repeated
-            // Dispose frees it again.
+            // A zero handle is skipped, and after freeing the handle is reset, so a repeated
+            // Dispose does nothing.
             if (this._ip != System.IntPtr.Zero)
             {
                 System.Runtime.InteropServices.Marshal.FreeHGlobal(this._ip);
+                this._ip = System.IntPtr.Zero;
             }
         }
 
