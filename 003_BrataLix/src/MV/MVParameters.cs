@@ -208,8 +208,9 @@ namespace BrataLix.MV
             get
             {
                 unsafe {
-                    // Unlike the other pass-throughs, this has no null check. Reading or writing
-                    // it before a pointer is attached dereferences null.
+                    // Reads as ToneMapped while unattached; writes are ignored.
+                    if (_mvParams == null)
+                        return MVImageType.ToneMapped;
                     LorlaviaCommon.ProcessImageType imgTypeToProcess = _mvParams->ImageToProcess;
 
                     // Palette and ToneMapped both read back as ToneMapped, and any unlisted native
@@ -236,7 +237,8 @@ namespace BrataLix.MV
                             ? LorlaviaCommon.ProcessImageType.Temperature
                             : LorlaviaCommon.ProcessImageType.Unpacked);
 
-                    _mvParams->ImageToProcess = val;
+                    if (_mvParams != null)
+                        _mvParams->ImageToProcess = val;
                 }
             }
         }
