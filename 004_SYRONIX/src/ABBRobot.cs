@@ -10,6 +10,7 @@ using Rhino.Geometry;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
@@ -296,9 +297,9 @@ namespace SYRONIX
                 int j = 0;
                 while (null != (line = sr.ReadLine()))
                 {
-                    // Parsing follows the current culture, so decimal commas would break the
-                    // split.
-                    List<double> dbs = line.Split(',').ToList().ConvertAll(a => Convert.ToDouble(a));
+                    // Parsing uses the invariant culture, so '.' decimals read alike whatever the
+                    // machine's culture.
+                    List<double> dbs = line.Split(',').ToList().ConvertAll(a => Convert.ToDouble(a, CultureInfo.InvariantCulture));
                     RobWRsTree.AddRange(dbs, new GH_Path(j));
                     j++;
                 }
