@@ -60,7 +60,7 @@ namespace SYRONIX.ABB_DataTypes
         }
         /// <summary>
         /// Meshes are duplicated but the display material and frames are shared; a null load on the
-        /// source throws here.
+        /// source stays null.
         /// </summary>
         public ToolData(ToolData A)
         {
@@ -69,7 +69,7 @@ namespace SYRONIX.ABB_DataTypes
             ToolFrame_on_World = A.ToolFrame_on_World;
             BaseFrame_on_World = A.BaseFrame_on_World;
             _toolFrame = new Pose(A.ToolFrame);
-            _toolLoad = new LoadData(A.ToolLoad);
+            _toolLoad = A.ToolLoad == null ? null : new LoadData(A.ToolLoad);
             _clippingBox = A.ClippingBox;
             ToolGeo = A.ToolGeo.ConvertAll(x => x.DuplicateMesh());
             ToolMat = A.ToolMat;
