@@ -29,13 +29,14 @@ namespace SYRONIX.ABB_DataTypes
             _triggIOsType = triggIOsType;
         }
         /// <summary>
-        /// The copy shares the same list object and leaves the type at its default value, not the
-        /// source's.
+        /// The copy gets its own list object holding the same entries, and takes the source's
+        /// type.
         /// </summary>
         public TriggIOs(TriggIOs a)
         {
             _name = a.Name;
-            _ioList = a.IOList;
+            _triggIOsType = a.TriggIOsType;
+            _ioList = new List<IO_Data>(a.IOList);
         }
 
 
