@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Runtime.CompilerServices;
 
@@ -96,8 +97,8 @@ namespace SYRONIX.ABB_DataTypes
         {
             // The fields follow the order of the 15-value weave record: shape and type as integer
             // enum values, then length, width, height, dwells, angles and bias, then the three
-            // orgWeave values. Numbers use the current culture's ToString, so a comma decimal
-            // separator would clash with the commas between fields.
+            // orgWeave values. Numbers are written with the invariant culture, so the decimal
+            // separator never clashes with the commas between fields.
             string Decl_Str = String.Concat(new string[]
               {
                 "PERS weavedata ",
@@ -107,31 +108,31 @@ namespace SYRONIX.ABB_DataTypes
                 ",",
                 ((int) m_weaveType).ToString(),
                 ",",
-                weaveLength.ToString(),
+                weaveLength.ToString(CultureInfo.InvariantCulture),
                 ",",
-                weaveWidth.ToString(),
+                weaveWidth.ToString(CultureInfo.InvariantCulture),
                 ",",
-                weaveHeight.ToString(),
+                weaveHeight.ToString(CultureInfo.InvariantCulture),
                 ",",
-                dwellLeft.ToString(),
+                dwellLeft.ToString(CultureInfo.InvariantCulture),
                 ",",
-                dwellCenter.ToString(),
+                dwellCenter.ToString(CultureInfo.InvariantCulture),
                 ",",
-                dwellRight.ToString(),
+                dwellRight.ToString(CultureInfo.InvariantCulture),
                 ",",
-                weaveDir.ToString(),
+                weaveDir.ToString(CultureInfo.InvariantCulture),
                 ",",
-                weaveTilt.ToString(),
+                weaveTilt.ToString(CultureInfo.InvariantCulture),
                 ",",
-                weaveOri.ToString(),
+                weaveOri.ToString(CultureInfo.InvariantCulture),
                 ",",
-                weaveBias.ToString(),
+                weaveBias.ToString(CultureInfo.InvariantCulture),
                 ",",
-                orgWeaveWidth.ToString(),
+                orgWeaveWidth.ToString(CultureInfo.InvariantCulture),
                 ",",
-                orgWeaveHeight.ToString(),
+                orgWeaveHeight.ToString(CultureInfo.InvariantCulture),
                 ",",
-                orgWeaveBias.ToString(),
+                orgWeaveBias.ToString(CultureInfo.InvariantCulture),
                 "];"
               });
             return Decl_Str;
