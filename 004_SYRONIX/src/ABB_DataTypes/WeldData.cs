@@ -68,13 +68,13 @@ namespace SYRONIX.ABB_DataTypes
         public override string Write_ABBType_Declaration()
         {
             // Speed and delay come before the main and end arc records, and the nested records are
-            // written inline. Speed uses culture-dependent formatting.
+            // written inline. Speed uses invariant-culture formatting.
             string Decl_Str = String.Concat(new string[]
             {
               "PERS welddata ",
               m_name,
               ":=[",
-              m_weldSpeed.ToString(),
+              m_weldSpeed.ToString(System.Globalization.CultureInfo.InvariantCulture),
               ",",
               m_weldDelay.ToString(),
               ",",
