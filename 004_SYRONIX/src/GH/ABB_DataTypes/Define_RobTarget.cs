@@ -262,7 +262,11 @@ namespace SYRONIX.GH.ABB_DataTypes
             var doc = OnPingDocument();
             Manager = SYRONIXDocManager.GetSYRONIXCompManager(doc);
             Manager.CheckVariableNames_and_StoreProgramData(this);
-            if (doc != null) doc.ObjectsDeleted += DocumentObjectsDeleted;
+            if (doc != null)
+            {
+                doc.ObjectsDeleted -= DocumentObjectsDeleted;
+                doc.ObjectsDeleted += DocumentObjectsDeleted;
+            }
         }
         public override void DrawViewportWires(IGH_PreviewArgs args)
         {
