@@ -220,6 +220,7 @@ namespace SYRONIX.GH.ABB_DataTypes
 
                     if (doc != null)
                     {
+                        doc.ObjectsDeleted -= this.DocumentObjectsDeleted;
                         doc.ObjectsDeleted += this.DocumentObjectsDeleted;
                     }
                 }
