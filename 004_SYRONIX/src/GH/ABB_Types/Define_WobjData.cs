@@ -99,7 +99,7 @@ namespace SYRONIX.GH.ABB_Types
             // read, WData stays null and an empty item is output.
             if (FixedWobj)
             {
-                // An empty input, as after switching back to fixed mode, means WorldXY.
+                // An empty input means WorldXY.
                 if (!DA.GetData(1, ref origin)) origin = Plane.WorldXY;
                 WData = new WobjData(name, origin);
             }
@@ -121,10 +121,10 @@ namespace SYRONIX.GH.ABB_Types
             compManager = SYRONIXDocManager.GetSYRONIXCompManager(doc);
             compManager.CheckVariableNames_and_StoreProgramData(this);
 
-            // The handler is added again on each solution, so one delete may call
-            // DeleteManagedData more than once.
+            // Removing the handler first keeps it attached once, however often this solves.
             if (doc != null)
             {
+                doc.ObjectsDeleted -= DocumentObjectsDeleted;
                 doc.ObjectsDeleted += DocumentObjectsDeleted;
             }
 
@@ -164,9 +164,9 @@ namespace SYRONIX.GH.ABB_Types
             PlaneParam.Access = GH_ParamAccess.item;
             Param_Plane PlaneParamValue = PlaneParam;
 
-            // Seeds the new plane input with WorldXY for this solution; the next solution clears it
-            // and SolveInstance then takes WorldXY itself.
-            PlaneParamValue.AddVolatileData(new Grasshopper.Kernel.Data.GH_Path(0), 0, new GH_Plane(Plane.WorldXY));
+            // Gives the new plane input a persistent WorldXY default, as RegisterInputParams does,
+            // so it collects data while nothing is connected.
+            PlaneParamValue.PersistentData.Append(new GH_Plane(Plane.WorldXY));
 
             // Toggling only when the mode changes means this input is named "Positioner", so
             // First() finds it; if that input has been renamed, First() throws.
