@@ -378,9 +378,16 @@ namespace SYRONIX.GH.Controller
         {
             get
             {
-                // The cached bounding box is added to the base clipping box so that geometry drawn
-                // only in DrawViewportMeshes is not clipped by the viewport.
-                return Rhino.Geometry.BoundingBox.Union(base.ClippingBox, controllerBoundingBox);
+                // The cached bounding box and the boxes of the drawn meshes are added to the base
+                // clipping box so that geometry drawn only in DrawViewportMeshes is not clipped by
+                // the viewport.
+                BoundingBox box = controllerBoundingBox;
+                foreach (List<GH_Mesh> list in new[] { robmeshTrList, batlogoMeshTrList, toolMeshTrList, positionerMeshTrList })
+                {
+                    if (list == null) continue;
+                    foreach (GH_Mesh m in list) box.Union(m.Value.GetBoundingBox(true));
+                }
+                return Rhino.Geometry.BoundingBox.Union(base.ClippingBox, box);
             }
         }
         public override void DrawViewportMeshes(IGH_PreviewArgs args)
