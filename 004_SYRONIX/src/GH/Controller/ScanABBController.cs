@@ -80,12 +80,11 @@ namespace SYRONIX.GH.Controller
             GH_Integer productionOption0 = new GH_Integer(controllerOption0.SelectionsID[0]);
 
             // input
-            if (!DA.GetData<GH_Boolean>("Run", ref scan)) return;
+            if (!DA.GetData<GH_Boolean>("Run", ref scan) || !scan.Value) return;
 
             try
             {
-                // The Run value is read but never tested, so any solve with a connected Run input
-                // triggers a scan.
+                // A scan is triggered only when the Run input is true.
                 if (productionOption0.Value == (int)(SYRONIXController.ControllerType.Real)) { abbController.scanningController(SYRONIXController.ControllerType.Real); }
                 else if (productionOption0.Value == (int)(SYRONIXController.ControllerType.Virtual)) { abbController.scanningController(SYRONIXController.ControllerType.Virtual); }
                 
