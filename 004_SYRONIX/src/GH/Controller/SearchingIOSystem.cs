@@ -136,7 +136,7 @@ namespace SYRONIX.GH.Controller
                         else if (selectedFilterOptions[i] == 5) selectedFilterOptions[i] = 32;
                         else if (selectedFilterOptions[i] == 6) selectedFilterOptions[i] = 128;
                     }
-                    if (!DA.GetData<GH_Boolean>("Run", ref run)) return;
+                    if (!DA.GetData<GH_Boolean>("Run", ref run) || !run.Value) return;
                     if (!DA.GetData<GH_Guid>("ID", ref controllerID)) return;
                     // The return value is ignored because Unit is optional; an unconnected input
                     // leaves the list empty rather than null.
