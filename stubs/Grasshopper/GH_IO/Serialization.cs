@@ -25,6 +25,7 @@ namespace GH_IO.Serialization
         double GetDouble(string name);
         string GetString(string name);
         bool TryGetString(string name, ref string value);
+        bool ItemExists(string name);
         Color GetDrawingColor(string name);
         GH_IO.Types.GH_Plane GetPlane(string name);
     }
@@ -61,6 +62,8 @@ namespace GH_IO.Serialization
         public string GetString(string name) => Get<string>(name);
         public Color GetDrawingColor(string name) => Get<Color>(name);
         public GH_IO.Types.GH_Plane GetPlane(string name) => Get<GH_IO.Types.GH_Plane>(name);
+
+        public bool ItemExists(string name) => items.ContainsKey(name);
 
         public bool TryGetString(string name, ref string value)
         {

@@ -51,7 +51,6 @@ namespace SYRONIX.GH.CustomUI
                 }
                 return r;
             }
-            set => MinimumBoundsWidth = value;
 
         }
         /// <summary>
@@ -588,6 +587,10 @@ namespace SYRONIX.GH.CustomUI
 						// The element type comes from the "UIElementType" string that Write
 						// stores. An element chunk without that string matches no branch and keeps
 						// its current state.
+						if (!uiElement.ItemExists("UIElementType"))
+						{
+							continue;
+						}
 						if (uiElement.GetString("UIElementType") == "DropDown")
 						{
 							// The type tag is trusted here, so the element at this position must
