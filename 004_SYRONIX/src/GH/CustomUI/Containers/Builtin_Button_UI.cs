@@ -60,11 +60,18 @@ namespace SYRONIX.GH.CustomUI.Containers
             Button_Jog_Bounds = new List<RectangleF>();
         }
         /// <summary>
-        /// Copies only the name; the copy has null labels, switches and bound lists.
+        /// Copies the name, labels and switch states; bound lists start empty until the next layout.
         /// </summary>
         public Builtin_Button_UI(Builtin_Button_UI t)
         {
             this._name = t.Name;
+            this._labels = new List<string>(t._labels);
+            this._switches = new List<bool>(t._switches);
+            this._hasLabel = t._hasLabel;
+            this._minLabel_Width = t._minLabel_Width;
+            switch_Labels = new List<RectangleF>();
+            Button_Rail_Bounds = new List<RectangleF>();
+            Button_Jog_Bounds = new List<RectangleF>();
         }
         #endregion
 
