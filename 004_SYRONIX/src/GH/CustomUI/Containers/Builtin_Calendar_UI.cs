@@ -96,8 +96,12 @@ namespace SYRONIX.GH.CustomUI.Containers
         }
 
         public Builtin_Calendar_UI(Builtin_Calendar_UI source)
+            : this(source._comp, source.Name, source._maxCalendars)
         {
             _name = source.Name;
+            _selectedDates = new List<DateTime>(source._selectedDates);
+            HasLabel = source.HasLabel;
+            minimumLabelWidth = source.minimumLabelWidth;
         }
         public virtual void Mycal_DateSelected(object sender, DateRangeEventArgs e)
         {
