@@ -72,10 +72,10 @@ namespace SYRONIX.GH.CustomUI.Containers
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Builtin_CheckList_UI(GH_Component owner, string name, List<int> selectedindex, List<string> contents, string displayupdate = "", bool hasleftlabel = false, EventHandler runSolverMethod = null)
         {
-            _name = displayupdate;
+            _name = name;
             _comp = owner;
 
-            _displayupdate = name;
+            _displayupdate = displayupdate;
             _selectedindex = selectedindex;
             _contents = contents;
 
@@ -166,6 +166,10 @@ namespace SYRONIX.GH.CustomUI.Containers
             _name = source.Name;
             _displayupdate = source.InnerLabels;
             _contents = source.Contents;
+            _comp = source._comp;
+            _selectedindex = source._selectedindex;
+            _contextMenus = source._contextMenus;
+            _selectedItemsDic = source._selectedItemsDic;
             HasLabel = source.HasLeftLabel;
             ContentBorderBound = source.ContentBorderBound;
 
