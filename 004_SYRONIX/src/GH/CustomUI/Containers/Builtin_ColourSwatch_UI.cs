@@ -126,8 +126,24 @@ namespace SYRONIX.GH.CustomUI.Containers
         // Constructor (Copy Constructor)
         public Builtin_ColourSwatch_UI(Builtin_ColourSwatch_UI original)
         {
-            // Only the name is copied; the lists and bounds stay null in the copy.
+            // The copy gets its own colour list, menus and bounds.
             this._name = original.Name;
+            this._comp = original._comp;
+            this._innernames = new List<string>(original._innernames);
+            this._colours = new List<Color>(original._colours);
+            this._hasLeftLabel = original._hasLeftLabel;
+            this._minimum_leftlabel_width = original._minimum_leftlabel_width;
+
+            this._contextMenus = new List<ContextMenuStrip>();
+            for (int i = 0; i < _colours.Count; i++)
+            {
+                ContextMenuStrip menu = new ContextMenuStrip();
+                GH_DocumentObject.Menu_AppendColourPicker(menu, _colours[i], Colour_changed);
+                _contextMenus.Add(menu);
+            }
+
+            this.innerLabelBounds = new List<RectangleF>();
+            SwatchColourBox_Bounds = new List<RectangleF>();
         }
         
         // Handles the change of a colour
