@@ -95,11 +95,16 @@ namespace SYRONIX.GH.CustomUI.Containers
 		}
 
 		/// <summary>
-		/// Only EnableSnap is carried over; name, range, precision and value keep their defaults in
-		/// the copy.
+		/// Name, range, precision, value and EnableSnap are carried over to the copy.
 		/// </summary>
 		public Builtin_Slider_UI(Builtin_Slider_UI item)
 		{
+			ResetSliderFlag = true;
+			sliderName = item.sliderName;
+			minValue = item.minValue;
+			maxValue = item.maxValue;
+			precision = item.precision;
+			currentValue = item.currentValue;
 			EnableSnap = item.EnableSnap;
 		}
 
