@@ -70,11 +70,19 @@ namespace SYRONIX.GH.CustomUI.Containers
 		}
 
 		/// <summary>
-		/// The copy carries only the name; its lists stay null, so Layout or Render on it throws.
+		/// The copy carries the name, options, values and handler; its bound lists start empty.
 		/// </summary>
 		public Builtin_Switch_UI(Builtin_Switch_UI item)
 		{
 			switchName = item.Name;
+			options = new List<string>(item.options);
+			values = new List<bool>(item.values);
+			ValueChanged = item.ValueChanged;
+			hasLeftLabel = item.hasLeftLabel;
+			minimumLabelWidth = item.minimumLabelWidth;
+			labelBounds = new List<RectangleF>();
+			Switch_Rail_Bounds = new List<RectangleF>();
+			Switch_Jog_Bounds = new List<RectangleF>();
 		}
 
 		#endregion
