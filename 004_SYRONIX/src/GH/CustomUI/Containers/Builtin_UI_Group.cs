@@ -145,8 +145,7 @@ namespace SYRONIX.GH.CustomUI.Containers
 			}
 			set
 			{
-				// This setter assigns to itself and recurses until the stack overflows.
-				MinWidth = value;
+				// The width is computed from the name and the elements, so an assigned value is ignored.
 			}
 		}
 		public List<UI_Element> UIElements => elements;
