@@ -230,17 +230,19 @@ namespace SYRONIX.GH.CustomUI
                     // dependents must hold at least two entries: index 0 is the input, index 1 is
                     // the output.
                     IGH_Param toolOrProcess = dependents[0];
-                    // Any existing parameter with the same name is removed first, so clicking
-                    // Setup again does not add a duplicate.
-                    if (myOwner.Params.Input.Any(param => param.Name == toolOrProcess.Name))
-                        myOwner.Params.UnregisterInputParameter(myOwner.Params.Input.First(param => param.Name == toolOrProcess.Name), true);
+                    // Any other existing parameter with the same name is removed first, and an already
+                    // registered one is kept, so clicking Setup again does not add a duplicate.
+                    if (myOwner.Params.Input.Any(param => param.Name == toolOrProcess.Name && param != toolOrProcess))
+                        myOwner.Params.UnregisterInputParameter(myOwner.Params.Input.First(param => param.Name == toolOrProcess.Name && param != toolOrProcess), true);
                     // Re-registered at input index 1 and output index 2 so the wiring order stays
                     // fixed.
-                    myOwner.Params.RegisterInputParam(toolOrProcess, 1);
+                    if (!myOwner.Params.Input.Contains(toolOrProcess))
+                        myOwner.Params.RegisterInputParam(toolOrProcess, 1);
                     toolOrProcess = dependents[1];
-                    if (myOwner.Params.Output.Any(param => param.Name == toolOrProcess.Name))
-                        myOwner.Params.UnregisterOutputParameter(myOwner.Params.Output.First(param => param.Name == toolOrProcess.Name), true);
-                    myOwner.Params.RegisterOutputParam(toolOrProcess, 2);
+                    if (myOwner.Params.Output.Any(param => param.Name == toolOrProcess.Name && param != toolOrProcess))
+                        myOwner.Params.UnregisterOutputParameter(myOwner.Params.Output.First(param => param.Name == toolOrProcess.Name && param != toolOrProcess), true);
+                    if (!myOwner.Params.Output.Contains(toolOrProcess))
+                        myOwner.Params.RegisterOutputParam(toolOrProcess, 2);
                     // OnParametersChanged must run before ExpireSolution so the canvas and solver
                     // see the new parameter list.
                     myOwner.Params.OnParametersChanged();
