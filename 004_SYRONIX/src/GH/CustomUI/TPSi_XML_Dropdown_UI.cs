@@ -86,6 +86,7 @@ namespace SYRONIX.GH.CustomUI
             initialLabels = TPS_XML_UI.InitialLabels;
             selections = TPS_XML_UI.Selections;
             SelectionsID = TPS_XML_UI.SelectionsID;
+            lowerContents = Enumerable.Repeat("", LowerLabels.Count).ToList();
             fileLoadSuccess = TPS_XML_UI.fileLoadSuccess;
             XMLElements = TPS_XML_UI.XMLElements;
         }
