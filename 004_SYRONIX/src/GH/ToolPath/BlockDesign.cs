@@ -128,7 +128,8 @@ public class BlockDesign : GH_Component
         // box height along the plane's Z axis. Starting half a block above the bottom puts the
         // first contour at mid-height of the lowest row. For example, with Z = 20, the first
         // contour sits 10 above the bottom.
-        Curve[] SplitCNTR = Brep.CreateContourCurves(BOM_in.Value, new Point3d(finShape[0].X, finShape[0].Y, finShape[0].Z + patternZLength.Value * .5), finShape[4], patternYHeight.Value);
+        Point3d contourStart = new Point3d(finShape[0].X, finShape[0].Y, finShape[0].Z + patternZLength.Value * .5);
+        Curve[] SplitCNTR = Brep.CreateContourCurves(BOM_in.Value, contourStart, finShape[4], patternYHeight.Value);
 
         GH_Structure<GH_Mesh> BlockTree = new GH_Structure<GH_Mesh>();
         GH_Structure<GH_Plane> BlockTreePlane = new GH_Structure<GH_Plane>();
@@ -145,12 +146,13 @@ public class BlockDesign : GH_Component
                 GH_Path aPath = new GH_Path(i);
                 
                 // Even rows place blocks on the division points themselves.
-                if (i % 2 == 0)
+                if (ContourLevel(SplitCNTR[i], contourStart, finShape[4], patternYHeight.Value) % 2 == 0)
                 {
                     
                     // A 500-long contour with a step of 50 gives 10 segments. With ends included,
                     // that yields 11 parameters and therefore 11 blocks.
                     double[] divCrv = SplitCNTR[i].DivideByCount((int)Math.Round((SplitCNTR[i].GetLength() / patternYUnit.Value)), true);
+                    if (divCrv == null) continue;
                     for (int j = 0; j < divCrv.Length; j++)
                     {
                         // The tangent crossed with world Z gives a horizontal side direction, so
@@ -182,6 +184,7 @@ public class BlockDesign : GH_Component
                 else
                 {
                     double[] divCrv = SplitCNTR[i].DivideByCount((int)Math.Round((SplitCNTR[i].GetLength() / patternYUnit.Value)), true);
+                    if (divCrv == null) continue;
                     // Odd rows use the midpoint of each pair of division points. This gives one
                     // block fewer than even rows (10 instead of 11 in the example above) and
                     // staggers the joints.
@@ -213,12 +216,13 @@ public class BlockDesign : GH_Component
             for (int i = 0; i < SplitCNTR.Length; i++)
             {
                 GH_Path aPath = new GH_Path(i);
-                if (i % 2 == 0)
+                if (ContourLevel(SplitCNTR[i], contourStart, finShape[4], patternYHeight.Value) % 2 == 0)
                 {
 
                     // With a step of 50 on a 520-long contour, blocks land at 0, 50, …, 500, and
                     // the last 20 is left uncovered.
                     double[] divCrv = SplitCNTR[i].DivideByLength(patternYUnit.Value, true);
+                    if (divCrv == null) continue;
                     for (int j = 0; j < divCrv.Length; j++)
                     {
                         Vector3d sideAxScreen = Vector3d.CrossProduct(SplitCNTR[i].TangentAt(divCrv[j]), Plane.WorldXY.ZAxis);
@@ -241,6 +245,7 @@ public class BlockDesign : GH_Component
                 else
                 {
                     double[] divCrv = SplitCNTR[i].DivideByLength(patternYUnit.Value, true);
+                    if (divCrv == null) continue;
                     for (int j = 0; j < divCrv.Length - 1; j++)
                     {
                         double cntrDivCrv = (divCrv[j] + divCrv[j + 1]) / 2;
@@ -273,5 +278,12 @@ public class BlockDesign : GH_Component
         // Contours are returned in the order they were generated, which matches the row index used
         // for the tree paths.
         DA.SetDataList(3, SplitCNTR);
+    }
+
+    private static int ContourLevel(Curve crv, Point3d start, Point3d end, double spacing)
+    {
+        Vector3d dir = end - start;
+        dir.Unitize();
+        return (int)Math.Round(((crv.PointAtStart - start) * dir) / spacing);
     }
 }
