@@ -324,7 +324,7 @@ namespace SYRONIX.GH.ToolPath
                     // The search is limited to a distance of 1, and the tilt follows the same rule
                     // as Tilting_Plane_on_Brep.
                     var geoPtC = geoMesh.ClosestMeshPoint(polyPts[ptI], 1);
-                    var srfVc = geoMesh.NormalAt(geoPtC);
+                    var srfVc = geoPtC != null ? geoMesh.NormalAt(geoPtC) : oPlane.ZAxis;
                     var crvVc = oPlane.ZAxis;
                     var rotVc = srfVc;
                     var rotAx = Vector3d.CrossProduct(crvVc, rotVc);
