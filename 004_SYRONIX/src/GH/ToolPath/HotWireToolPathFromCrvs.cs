@@ -369,9 +369,10 @@ namespace SYRONIX.GH.ToolPath
 
 
             var divCount = divisionNormalLength.Count;
-            // Dividing into divCount - 1 segments, ends included, yields divCount parameters, one
-            // per wire sample, evenly spaced by length along the wrist curve.
-            var iParamA = iWristCrv.DivideByCount(divCount - 1, true);
+            // Dividing an open curve into divCount - 1 segments, ends included, or a closed curve
+            // into divCount segments, yields divCount parameters, one per wire sample, evenly
+            // spaced by length along the wrist curve.
+            var iParamA = iWristCrv.DivideByCount(iWristCrv.IsClosed ? divCount : divCount - 1, true);
             for (var i = 0; i < divCount; i++)
             {
                 // iCutDirFlip walks the samples in reverse, so the cut runs from the end of the
