@@ -23,8 +23,12 @@ namespace Rhino.Geometry.Intersect
 
     public static class Intersection
     {
-        /// <summary>The mesh's section by the plane, as polylines (closed ones repeat their start).</summary>
-        public static Polyline[] MeshPlane(Mesh mesh, Plane plane) => Section(mesh, plane).Select(p => new Polyline(p)).ToArray();
+        /// <summary>The mesh's section by the plane, as polylines (closed ones repeat their start); null when nothing is cut.</summary>
+        public static Polyline[] MeshPlane(Mesh mesh, Plane plane)
+        {
+            List<List<Point3d>> sections = Section(mesh, plane);
+            return sections.Count == 0 ? null : sections.Select(p => new Polyline(p)).ToArray();
+        }
 
         public static bool BrepPlane(Brep brep, Plane plane, double tolerance, out Curve[] intersectionCurves, out Point3d[] intersectionPoints)
         {

@@ -223,7 +223,7 @@ namespace SYRONIX.GH.ToolPathHelper
                     {
                         GH_Path path = new GH_Path(k);
                         Polyline[] plineObjs = Intersection.MeshPlane(meshObj, contourPlanes[k]);
-                        if (plineObjs.Length != 0)
+                        if (plineObjs != null && plineObjs.Length != 0)
                         {
                             List<SYRONIXToolPath> paths = new List<SYRONIXToolPath>();
                             foreach (Polyline plinePoints in plineObjs)
@@ -335,7 +335,7 @@ namespace SYRONIX.GH.ToolPathHelper
                     Parallel.For(0, contourPlanes.Count, k =>
                     {
                         Polyline[] plineObjs = Intersection.MeshPlane(meshObj, contourPlanes[k]);
-                        if (plineObjs.Length != 0)
+                        if (plineObjs != null && plineObjs.Length != 0)
                         {
                             dict[new GH_Path(i, k)] = plineObjs;
                         }
