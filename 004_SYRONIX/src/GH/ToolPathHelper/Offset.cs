@@ -89,8 +89,7 @@ namespace SYRONIX.GH.ToolPathHelper
                             Offset.Offset_for_Roughing(intCvs, contour_planes[j], tolerance, width, setback,
                                 hp_pattern_path, isUpCutDir, ref contour_plines_concurrent);
                             
-                            // Layers without section curves store nothing here. The boundary list
-                            // built from this dictionary is then shorter than the layer count.
+                            // Layers without section curves store nothing here.
                             boundary_cvs_concurrent[hp_pattern_path] = intCvs.ToList();
                         }
                     });
@@ -99,9 +98,6 @@ namespace SYRONIX.GH.ToolPathHelper
                     // tree that the linking steps below edit.
                     var total_contour_plines_temp = GroupTotalPlines(contour_plines_concurrent, ref total_contour_plines);
                     ConcurrentDictionary<GH_Path, GH_Plane[]> target_planes_concurrent = new ConcurrentDictionary<GH_Path, GH_Plane[]>();
-                    // This list is sorted by path, so for one object its position follows the
-                    // layer order. It is indexed by layer number below.
-                    List<KeyValuePair<GH_Path, List<Curve>>> BoundaryParts_bboxes = boundary_cvs_concurrent.OrderBy(p => p.Key).ToList();
                     foreach (var kvp in boundary_cvs_concurrent)
                     {
                         boundary_contoure_Cvs.AppendRange(kvp.Value.ConvertAll(p => new GH_Curve(p)), kvp.Key);
@@ -128,9 +124,9 @@ namespace SYRONIX.GH.ToolPathHelper
                         {
                             // If they are the same layer
                             PolylineCurve connecting_line = new PolylineCurve(new Point3d[] {current_end_pt, next_start_pt});
-                            // Layer index minus one selects the boundary curves stored for that
-                            // layer's predecessor in the sorted list.
-                            var boundary_cs = BoundaryParts_bboxes[total_contour_plines_temp.Paths[i_branch].get_Dimension(1) - 1].Value;
+                            // Layer index minus one selects the boundary curves of the layer above,
+                            // where the lifted link runs; a layer without section curves has none.
+                            var boundary_cs = boundary_cvs_concurrent.TryGetValue(new GH_Path(new int[] { i, total_contour_plines_temp.Paths[i_branch].get_Dimension(1) - 1 }), out var layer_cs) ? layer_cs : new List<Curve>();
                             int isCut_num = 0;
                             foreach (var boundary_c in boundary_cs)
                             {
@@ -171,8 +167,8 @@ namespace SYRONIX.GH.ToolPathHelper
                     Parallel.ForEach(total_contour_plines_temp.Paths, n =>
                     {
                         // Each branch uses the boundary curves at its own layer index. The
-                        // parallel loop reads this list and never writes it.
-                        List<Curve> boundary_cs = BoundaryParts_bboxes[n.get_Dimension(1)].Value;
+                        // parallel loop reads this dictionary and never writes it.
+                        List<Curve> boundary_cs = boundary_cvs_concurrent[new GH_Path(new int[] { i, n.get_Dimension(1) })];
                         for (int i_pline = 0; i_pline < total_contour_plines_temp.Branch(n).Count; i_pline++)
                         {
                             Polyline current_pline = total_contour_plines_temp.Branch(n)[i_pline];
@@ -216,7 +212,7 @@ namespace SYRONIX.GH.ToolPathHelper
                     Parallel.For(0, contour_planes.Count, j =>
                     {
                         Polyline[] meshIntCvs = Rhino.Geometry.Intersect.Intersection.MeshPlane(mesh, contour_planes[j]);
-                        if (meshIntCvs.Length != 0)
+                        if (meshIntCvs != null && meshIntCvs.Length != 0)
                         {
                             GH_Path hp_pattern_path = new GH_Path(new int[] { i, j });
                             Offset.Offset_for_Roughing(meshIntCvs.ToList().ConvertAll(p => p.ToPolylineCurve()), contour_planes[j], tolerance, width, setback,
@@ -228,7 +224,6 @@ namespace SYRONIX.GH.ToolPathHelper
                     
                     var total_contour_plines_temp = GroupTotalPlines(contour_plines_concurrent, ref total_contour_plines);
                     ConcurrentDictionary<GH_Path, GH_Plane[]> target_planes_concurrent = new ConcurrentDictionary<GH_Path, GH_Plane[]>();
-                    List<KeyValuePair<GH_Path, List<PolylineCurve>>> BoundaryParts_bboxes = boundary_cvs_concurrent.OrderBy(p => p.Key).ToList();
                     foreach (var kvp in boundary_cvs_concurrent)
                     {
                         boundary_contoure_Cvs.AppendRange(kvp.Value.ConvertAll(p => new GH_Curve(p)), kvp.Key);
@@ -253,8 +248,8 @@ namespace SYRONIX.GH.ToolPathHelper
                             total_contour_plines_temp.Paths[i_branch].get_Dimension(1) == total_contour_plines_temp.Paths[i_branch+1].get_Dimension(1))
                         {
                             // If they are the same layer
-                            var boundary_cs = BoundaryParts_bboxes[
-                                total_contour_plines_temp.Paths[i_branch].get_Dimension(1) - 1].Value;
+                            var boundary_cs = boundary_cvs_concurrent.TryGetValue(new GH_Path(new int[] { i,
+                                total_contour_plines_temp.Paths[i_branch].get_Dimension(1) - 1 }), out var layer_cs) ? layer_cs : new List<PolylineCurve>();
                             int isCut_num = 0;
                             foreach (var boundary_c in boundary_cs)
                             {
@@ -288,7 +283,7 @@ namespace SYRONIX.GH.ToolPathHelper
                     // Get the target planes, connecting the toolpaths of the same branch
                     Parallel.ForEach(total_contour_plines_temp.Paths, n =>
                     {
-                        List<PolylineCurve> boundary_cs = BoundaryParts_bboxes[n.get_Dimension(1)].Value;
+                        List<PolylineCurve> boundary_cs = boundary_cvs_concurrent[new GH_Path(new int[] { i, n.get_Dimension(1) })];
                         for (int i_pline = 0; i_pline < total_contour_plines_temp.Branch(n).Count; i_pline++)
                         {
                             Polyline current_pline = total_contour_plines_temp.Branch(n)[i_pline];
@@ -765,7 +760,7 @@ namespace SYRONIX.GH.ToolPathHelper
             else if (obj is Mesh mesh)
             {
                 Polyline[] curves = Rhino.Geometry.Intersect.Intersection.MeshPlane(mesh, cutting_plane);
-                if (curves.Length != 0)
+                if (curves != null && curves.Length != 0)
                 {
                     IEnumerable<Polyline> contour_plines =
                         Contour.ConvertCurvesToPolylines(curves.ToList().ConvertAll(p => p.ToPolylineCurve()), tolerance);
@@ -960,7 +955,7 @@ namespace SYRONIX.GH.ToolPathHelper
             else if (obj is Mesh mesh)
             {
                 Polyline[] curves = Rhino.Geometry.Intersect.Intersection.MeshPlane(mesh, cutting_plane);
-                if (curves.Length != 0)
+                if (curves != null && curves.Length != 0)
                 {
                     IEnumerable<Polyline> contour_plines =
                         Contour.ConvertCurvesToPolylines(curves.ToList().ConvertAll(p => p.ToPolylineCurve()), tolerance);
