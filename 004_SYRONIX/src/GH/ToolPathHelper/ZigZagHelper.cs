@@ -244,8 +244,11 @@ namespace SYRONIX.GH.ToolPathHelper
 
 
             // Finally, add the polycurve
-            PolylineCurve polylineCurve = new PolylineCurve(lPts);
-            this.result_holder.Add(polylineCurve);
+            if (lPts.Count >= 2)
+            {
+                PolylineCurve polylineCurve = new PolylineCurve(lPts);
+                this.result_holder.Add(polylineCurve);
+            }
         }
 
         /// <summary>
