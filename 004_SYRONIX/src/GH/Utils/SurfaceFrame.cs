@@ -81,7 +81,7 @@ namespace SYRONIX.GH.Utils {
                 return;
 
             // Only the first face of the Brep is used; any other faces are ignored.
-            BrepFace planarSurface = compSurface.Faces[0];
+            BrepFace planarSurface = compSurface.DuplicateBrep().Faces[0];
 
             // Both domains are set to 0 to 1 so the slider values act as normalized parameters,
             // for example U 0.5 is the middle of the face domain.
