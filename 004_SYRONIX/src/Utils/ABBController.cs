@@ -107,7 +107,7 @@ namespace SYRONIX.Utils
             string[] cmdgdfd = { "MOC", "SINGARTLIM", "GOAL_DEVIATION_D", "Value" };
             string[] cmdconv = { "MOC", "CONVEYOR", "ENC_MOT_RATIO", "Value" };
             string[] cmdpromax = { "MOC", "PROC", "MAX_ACCEL_SCALE", "Value" };
-            // This is still read as the fourteenth entry, so the array length stays at 14.
+            // This stays the fourteenth entry, so the array length stays at 14.
             string[] cmdextra = { "", "", "", "" };
 
             GH_String[] controlist = new GH_String[14]
@@ -118,7 +118,7 @@ namespace SYRONIX.Utils
             new GH_String(cfgd.Read(cmdsdd)), new GH_String(cfgd.Read(cmdgdfa)),
             new GH_String(cfgd.Read(cmdgdfb)), new GH_String(cfgd.Read(cmdgdfc)),
             new GH_String(cfgd.Read(cmdgdfd)), new GH_String(cfgd.Read(cmdconv)),
-            new GH_String(cfgd.Read(cmdpromax)), new GH_String(cfgd.Read(cmdextra))
+            new GH_String(cfgd.Read(cmdpromax)), new GH_String(cmdextra.All(string.IsNullOrEmpty) ? "" : cfgd.Read(cmdextra))
             };
             return controlist;
         }
@@ -291,6 +291,7 @@ namespace SYRONIX.Utils
             }
             catch (ArgumentException)
             {
+                throw;
             }
         }
 
