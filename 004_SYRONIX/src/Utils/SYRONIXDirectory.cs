@@ -19,17 +19,22 @@ namespace SYRONIX.Utils
         private static string ComponentLocation = SYRONIXAssemblyGUI.Location;
         /// <summary>
         /// Splitting on '/' only strips the file name when Location uses forward slashes. With a
-        /// backslashed path the array has one element, and every method returns null or a bare
-        /// suffix.
+        /// backslashed path the array has one element, and SYRONIXLicDir returns a bare suffix.
         /// </summary>
         private static string[] SYRONIXFile = ComponentLocation.Split('/');
+        /// <summary>
+        /// Splitting on both '/' and '\' strips the file name whichever separator Location uses.
+        /// SYRONIXDir, TPSiXMLDir and TPSXMLDir build their path from this in a local, apart from
+        /// the shared GERTYpath that SYRONIXLicDir uses.
+        /// </summary>
+        private static string[] SYRONIXPathParts = ComponentLocation.Split('/', '\\');
         //Requiered Directories
         static string GERTYpath = null;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
 
         public static string SYRONIXDir()
-        { for (int i = 0; i < SYRONIXFile.Length - 1; i++) { if (i == 0) GERTYpath = SYRONIXFile[i]; else GERTYpath = GERTYpath + "/" + SYRONIXFile[i]; } return GERTYpath; }
+        { string path = null; for (int i = 0; i < SYRONIXPathParts.Length - 1; i++) { if (i == 0) path = SYRONIXPathParts[i]; else path = path + "/" + SYRONIXPathParts[i]; } return path; }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
 
@@ -39,11 +44,11 @@ namespace SYRONIX.Utils
         [MethodImpl(MethodImplOptions.NoInlining)]
 
         public static string TPSiXMLDir()
-        { for (int i = 0; i < SYRONIXFile.Length - 1; i++) { if (i == 0) GERTYpath = SYRONIXFile[i]; else GERTYpath = GERTYpath + "/" + SYRONIXFile[i]; } return GERTYpath + "/XMLSys"; }
+        { string path = null; for (int i = 0; i < SYRONIXPathParts.Length - 1; i++) { if (i == 0) path = SYRONIXPathParts[i]; else path = path + "/" + SYRONIXPathParts[i]; } return path + "/XMLSys"; }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
 
         public static string TPSXMLDir()
-        { for (int i = 0; i < SYRONIXFile.Length - 1; i++) { if (i == 0) GERTYpath = SYRONIXFile[i]; else GERTYpath = GERTYpath + "/" + SYRONIXFile[i]; } return GERTYpath + "/resources"; }
+        { string path = null; for (int i = 0; i < SYRONIXPathParts.Length - 1; i++) { if (i == 0) path = SYRONIXPathParts[i]; else path = path + "/" + SYRONIXPathParts[i]; } return path + "/resources"; }
     }
 }
