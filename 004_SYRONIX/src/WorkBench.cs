@@ -48,8 +48,8 @@ namespace SYRONIX
             this.WorkbenchBasePl = b;
             this.WorkbenchFCPl = d;
 
-            // Opacity is capped at 0.9, so the workbench never draws fully opaque; an input of 1
-            // becomes 0.9.
+            // n is a transparency, (255 - alpha) / 255 from CreateWorkbench, capped at 0.9 so the
+            // workbench never draws fully transparent; an input of 1 becomes 0.9.
             this.WorkbenchMat = new DisplayMaterial(e.Value, Math.Min(0.9, n.Value));
 
             this.ObjsMeshes = new List<GH_Mesh>();
@@ -113,7 +113,7 @@ namespace SYRONIX
             // The list is kept by reference, not copied, and the clipping box is not recomputed
             // here.
             ObjsMeshes = _objsMeshes;
-            // Same 0.9 opacity cap as the workbench material.
+            // Same 0.9 transparency cap as the workbench material.
             ObjsMat = new DisplayMaterial(_objsColour.Value, Math.Min(0.9, _objsOpacity.Value));
         }
 
