@@ -86,6 +86,7 @@ namespace ZalbeRia.Tests
                 Assert.All(offReports, r => Assert.Equal(MAProcessStatus.Disabled, r.Status));
                 Assert.All(offReports, r => Assert.Equal(MAResultStatus.NotValid, r.ResultStatus));
                 Assert.All(offReports, r => Assert.Empty(r.Rms));
+                plain.Dispose();
             }
         }
 
