@@ -422,9 +422,10 @@ namespace SYRONIX.GH.ToolPath
 
             bool srfIsClosed = ghCutDirPreviewCrvs.Skip(ghCutDirPreviewCrvs.Count - 2).All(c => c.Value.IsClosed);
 
-            // Divides the wrist curve into iDivVal points, ends included, so sample k on the wrist
-            // curve pairs with isocurve k.
-            double[] divPoints = iWristCrv.DivideByCount(iDivVal - 1, true);
+            // Divides the wrist curve into iDivVal points, ends included (a closed curve, whose
+            // end is its start, into iDivVal segments), so sample k on the wrist curve pairs with
+            // isocurve k.
+            double[] divPoints = iWristCrv.DivideByCount(iWristCrv.IsClosed ? iDivVal : iDivVal - 1, true);
 
             for (int k = 0; k < iDivVal; k++)
             {
