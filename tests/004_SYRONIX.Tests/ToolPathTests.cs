@@ -122,6 +122,21 @@ namespace SYRONIX.Tests
         }
 
         [Fact]
+        public void DrawingLeavesPlanesUntiltedWhereTheMeshIsOutOfReach()
+        {
+            var drawing = new Drawing();
+            Set(drawing, 0, new PolylineCurve(new[] { new Point3d(0, -5, 2), new Point3d(10, -5, 5), new Point3d(20, -5, 8) }));
+            // The mesh's nearest face is 5 away from the path, beyond the search distance of 1.
+            Set(drawing, 2, Mesh.CreateFromBox(new Box(new BoundingBox(-5, 0, 0, 25, 15, 10)), 1, 1, 1));
+            ((Builtin_Slider_UI)Element(drawing, 0, 3)).CurrentValue = 0.5;
+            Solve(drawing);
+
+            var planes = Out(drawing, 0).Cast<GH_Plane>().Select(p => p.Value).ToList();
+            Assert.Equal(new[] { 2.0, 5.0, 8.0 }, planes.Select(p => p.OriginZ));
+            Assert.All(planes, p => Assert.Equal(Vector3d.ZAxis, p.ZAxis));
+        }
+
+        [Fact]
         public void OnionPeelingFramesTheSectionItDivides()
         {
             var onion = new OnionPeeling();
