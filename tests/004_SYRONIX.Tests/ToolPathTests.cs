@@ -92,6 +92,22 @@ namespace SYRONIX.Tests
         }
 
         [Fact]
+        public void RoughingSkipsTheLayersInAGapBetweenTwoParts()
+        {
+            var parts = Mesh.CreateFromBox(new Box(new BoundingBox(0, 0, 0, 40, 30, 10)), 1, 1, 1);
+            parts.Append(Mesh.CreateFromBox(new Box(new BoundingBox(0, 0, 20, 40, 30, 30)), 1, 1, 1));
+            var passes = new DataTree<Polyline>();
+            var targets = new GH_Structure<GH_Plane>();
+            var boundaries = new GH_Structure<GH_Curve>();
+            Offset.CreateShells_Roughing(new List<GeometryBase> { parts }, new List<Plane> { new Plane(new Point3d(0, 0, 40), Vector3d.ZAxis) },
+                1, 4, 0.5, 5, 0.01, true, ref passes, ref targets, ref boundaries);
+
+            // Slices at 15.5 and 10.5 cut nothing: layers 2 and 3 are skipped, the others are cut.
+            Assert.Equal(new[] { 0, 1, 4, 5 }, passes.Paths.Select(p => p[1]).Distinct());
+            Assert.Equal(passes.AllData().Sum(p => p.Count), targets.DataCount);
+        }
+
+        [Fact]
         public void FinishingContoursRunEverySecondSliceTheOtherWay()
         {
             var curves = new GH_Structure<GH_Curve>();
