@@ -123,6 +123,18 @@ namespace SYRONIX.Tests
         }
 
         [Fact]
+        public void FinishingContoursOfAShorterMeshStopAtItsEnd()
+        {
+            var curves = new GH_Structure<GH_Curve>();
+            var targets = new GH_Structure<GH_Plane>();
+            var meshes = new List<GeometryBase> { Mesh.CreateFromBox(new Box(new BoundingBox(0, 0, 0, 40, 30, 20)), 1, 1, 1), Mesh.CreateFromBox(new Box(new BoundingBox(0, 0, 0, 40, 10, 20)), 1, 1, 1) };
+            Contour.CreateHorizontalContourPolylines(meshes, Plane.WorldXY, 5, 0.01, 0, false, ref curves, ref targets);
+
+            // Slices normal to Y at 0.5, 5.5, ... 25.5 cut the first mesh six times, the second only at 0.5 and 5.5.
+            Assert.Equal(new[] { 6, 2 }, new[] { 0, 1 }.Select(i => curves.get_Branch(new GH_Path(i, 0, 0)).Count));
+        }
+
+        [Fact]
         public void DrawingPutsAPlaneOnEveryVertexTiltedTowardTheSurface()
         {
             var drawing = new Drawing();
