@@ -63,10 +63,13 @@ namespace SYRONIX.GH.ABB_Types
             _SYRONIXCompManager.CheckVariableNames_and_StoreProgramData(this);
 
             var _ = OnPingDocument();
-            // Subscribes on every solve, so the handler can be attached more than once; it only
-            // acts when this component is among the deleted objects.
+            // Removing the handler first keeps it attached once; it only acts when this component
+            // is among the deleted objects.
             if (!(_ is null))
+            {
+                _.ObjectsDeleted -= DocumentObjectsDeleted;
                 _.ObjectsDeleted += DocumentObjectsDeleted;
+            }
         }
 
         public void DocumentObjectsDeleted(object sender, GH_DocObjectEventArgs e)
