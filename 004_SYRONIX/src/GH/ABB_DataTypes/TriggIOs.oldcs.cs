@@ -94,8 +94,8 @@ namespace SYRONIX.GH.ABB_DataTypes
 
             if (doc != null)
             {
-                // The handler is attached again on every solve, so it can be subscribed more than
-                // once. DocumentObjectsDeleted must therefore tolerate repeated calls.
+                // Removing the handler first keeps it attached once, however often this solves.
+                doc.ObjectsDeleted -= DocumentObjectsDeleted;
                 doc.ObjectsDeleted += DocumentObjectsDeleted;
             }
 
