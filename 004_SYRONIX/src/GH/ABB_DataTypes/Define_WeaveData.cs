@@ -211,8 +211,8 @@ namespace SYRONIX.GH.ABB_DataTypes
                 compManager.CheckVariableNames_and_StoreProgramData(this);
                 if (ghdoc != null)
                 {
-                    // This adds the handler again on each solve, so deleting the component can
-                    // call DeleteManagedData more than once.
+                    // Removing the handler first keeps it attached once, however often this solves.
+                    ghdoc.ObjectsDeleted -= DocumentObjectsDeleted;
                     ghdoc.ObjectsDeleted += DocumentObjectsDeleted;
                 }
                 #endregion SYRONIXDoc management
