@@ -270,8 +270,8 @@ namespace SYRONIX.GH.ABB_DataTypes
                 compManager.CheckVariableNames_and_StoreProgramData(this);
                 if (ghdoc != null)
                 {
-                    // This subscribes again on every solve of the same component, so the handler
-                    // can run several times for a single deletion.
+                    // Removing the handler first keeps it attached once, however often this solves.
+                    ghdoc.ObjectsDeleted -= DocumentObjectsDeleted;
                     ghdoc.ObjectsDeleted += DocumentObjectsDeleted;
                 }
                 #endregion SYRONIXDoc management
