@@ -427,7 +427,11 @@ namespace SYRONIX.GH.ABB_DataTypes
             _Syronix_manager.CheckVariableNames_and_StoreProgramData(this);
             // This handler lets the manager's data for this component be removed when the
             // component is deleted from the document.
-            if (_doc != null) _doc.ObjectsDeleted += DocumentObjectsDeleted;
+            if (_doc != null)
+            {
+                _doc.ObjectsDeleted -= DocumentObjectsDeleted;
+                _doc.ObjectsDeleted += DocumentObjectsDeleted;
+            }
         }
         
         /// <summary>
