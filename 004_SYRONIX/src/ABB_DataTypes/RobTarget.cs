@@ -1,3 +1,4 @@
+using System.Globalization;
 using Rhino;
 using Rhino.Geometry;
 
@@ -110,8 +111,8 @@ namespace SYRONIX.ABB_DataTypes
         public override ABB_DataType Duplicate() { return new RobTarget(this); }
         public IProgramData DuplicateProgramData() { return new RobTarget(this); }
         /// <summary>
-        /// Writes "[[x,y,z],orientation,config,external axes]"; the numbers use the current
-        /// culture, so a comma decimal separator would break the list.
+        /// Writes "[[x,y,z],orientation,config,external axes]"; the numbers use the invariant
+        /// culture, so the decimal separator is always a point.
         /// </summary>
         public override string Write_ABBType_Declaration()
         {
@@ -119,7 +120,7 @@ namespace SYRONIX.ABB_DataTypes
                 _name +
                 ":=" +
                 "[" +
-                "[" + _trans.X + "," + _trans.Y + "," + _trans.Z + "]" +
+                "[" + _trans.X.ToString(CultureInfo.InvariantCulture) + "," + _trans.Y.ToString(CultureInfo.InvariantCulture) + "," + _trans.Z.ToString(CultureInfo.InvariantCulture) + "]" +
                 "," +
                 _rotation.Write_ABBType_Declaration() +
                 "," +
