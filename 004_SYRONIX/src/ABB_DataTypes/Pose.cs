@@ -1,3 +1,4 @@
+using System.Globalization;
 using Rhino.Geometry;
 
 namespace SYRONIX.ABB_DataTypes
@@ -22,7 +23,7 @@ namespace SYRONIX.ABB_DataTypes
         public Orient Rot { get; set; }
 
         public override ABB_DataType Duplicate() => new Pose(this);
-        public override string Write_ABBType_Declaration() => "[[" + Trans.X + "," + Trans.Y + "," + Trans.Z + "]," + Rot.Write_ABBType_Declaration() + "]";
+        public override string Write_ABBType_Declaration() => "[[" + Trans.X.ToString(CultureInfo.InvariantCulture) + "," + Trans.Y.ToString(CultureInfo.InvariantCulture) + "," + Trans.Z.ToString(CultureInfo.InvariantCulture) + "]," + Rot.Write_ABBType_Declaration() + "]";
         public override bool IsValid => Trans.IsValid;
     }
 
