@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Rhino.Geometry;
 
 namespace SYRONIX.ABB_DataTypes
@@ -142,8 +143,8 @@ namespace SYRONIX.ABB_DataTypes
         public override string Write_ABBType_Declaration()
         {
             string rapidCode = "[" + weldSchedule + ", " + weldMode + ", " +
-            weldVoltage + ", " + weldWireFeed + ", " + weldControl +
-            ", " + current + ", " + weldVoltage2 + ", " + weldWireFeed2 + ", " + weldControl2 + "]";
+            weldVoltage.ToString(CultureInfo.InvariantCulture) + ", " + weldWireFeed.ToString(CultureInfo.InvariantCulture) + ", " + weldControl.ToString(CultureInfo.InvariantCulture) +
+            ", " + current.ToString(CultureInfo.InvariantCulture) + ", " + weldVoltage2.ToString(CultureInfo.InvariantCulture) + ", " + weldWireFeed2.ToString(CultureInfo.InvariantCulture) + ", " + weldControl2.ToString(CultureInfo.InvariantCulture) + "]";
             return rapidCode;
 
         }
@@ -280,8 +281,8 @@ namespace SYRONIX.ABB_DataTypes
         {
             // The two arguments go to the second and third axes, b and c, not to a and b.
             this._eax_a = "9E9";
-            this._eax_b = eax_a.ToString();
-            this._eax_c = eax_b.ToString();
+            this._eax_b = eax_a.ToString(CultureInfo.InvariantCulture);
+            this._eax_c = eax_b.ToString(CultureInfo.InvariantCulture);
             this._eax_d = "9E9";
             this._eax_e = "9E9";
             this._eax_f = "9E9";
@@ -292,12 +293,12 @@ namespace SYRONIX.ABB_DataTypes
         /// </summary>
         public Extjoint(double eax_a, double eax_b, double eax_c, double eax_d, double eax_e, double eax_f)
         {
-            this._eax_a = eax_a.ToString();
-            this._eax_b = eax_b.ToString();
-            this._eax_c = eax_c.ToString();
-            this._eax_d = eax_d.ToString();
-            this._eax_e = eax_e.ToString();
-            this._eax_f = eax_f.ToString();
+            this._eax_a = eax_a.ToString(CultureInfo.InvariantCulture);
+            this._eax_b = eax_b.ToString(CultureInfo.InvariantCulture);
+            this._eax_c = eax_c.ToString(CultureInfo.InvariantCulture);
+            this._eax_d = eax_d.ToString(CultureInfo.InvariantCulture);
+            this._eax_e = eax_e.ToString(CultureInfo.InvariantCulture);
+            this._eax_f = eax_f.ToString(CultureInfo.InvariantCulture);
         }
 
 
@@ -463,10 +464,10 @@ namespace SYRONIX.ABB_DataTypes
         {
             // The inertia values follow the orientation, matching the layout shown in the summary
             // example.
-            string rapidCode = "[" + mass + ", [" +
-                cog[0] + ", " + cog[1] + ", " + cog[2] + "], " +
+            string rapidCode = "[" + mass.ToString(CultureInfo.InvariantCulture) + ", [" +
+                cog[0].ToString(CultureInfo.InvariantCulture) + ", " + cog[1].ToString(CultureInfo.InvariantCulture) + ", " + cog[2].ToString(CultureInfo.InvariantCulture) + "], " +
                 AoM.Write_ABBType_Declaration() + ", " +
-                inertia[0] + ", " + inertia[1] + ", " + inertia[2] + "]";
+                inertia[0].ToString(CultureInfo.InvariantCulture) + ", " + inertia[1].ToString(CultureInfo.InvariantCulture) + ", " + inertia[2].ToString(CultureInfo.InvariantCulture) + "]";
             return rapidCode;
 
         }
@@ -545,7 +546,7 @@ namespace SYRONIX.ABB_DataTypes
         /// </summary>
         public override string Write_ABBType_Declaration()
         {
-            string rapidCode = "[" + real + ", " + I + ", " + J + ", " + K + "]";
+            string rapidCode = "[" + real.ToString(CultureInfo.InvariantCulture) + ", " + I.ToString(CultureInfo.InvariantCulture) + ", " + J.ToString(CultureInfo.InvariantCulture) + ", " + K.ToString(CultureInfo.InvariantCulture) + "]";
             return rapidCode;
 
         }
