@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 using SYRONIX.Enum;
 
@@ -114,44 +115,44 @@ namespace SYRONIX.ABB_DataTypes
         public override ABB_DataType Duplicate() { return new SeamData(this); }
         public IProgramData DuplicateProgramData() { return new SeamData(this); }
         /// <summary>
-        /// Seventeen comma-separated values; numbers follow the current culture's format.
+        /// Seventeen comma-separated values; numbers use the invariant culture's format.
         /// </summary>
         public override string Write_ABBType_Declaration()
         {
             return "CONST weldstructure "+
                 _name+
                 ":=[" +
-                _post_Ignition_AnalogOut +
+                _post_Ignition_AnalogOut.ToString(CultureInfo.InvariantCulture) +
                 "," +
-                _post_Ignition_FlowCheck +
+                _post_Ignition_FlowCheck.ToString(CultureInfo.InvariantCulture) +
                 "," +
                 _Ignition_ArcData.Write_ABBType_Declaration() +
                 "," +
-                _post_Ignition_WireRetractStickCheck +
+                _post_Ignition_WireRetractStickCheck.ToString(CultureInfo.InvariantCulture) +
                 "," +
-                _post_Ignition_Time +
+                _post_Ignition_Time.ToString(CultureInfo.InvariantCulture) +
                 "," +
-                _pre_Fill_Postflow +
+                _pre_Fill_Postflow.ToString(CultureInfo.InvariantCulture) +
                 "," +
-                _pre_Fill_AnalogOut +
+                _pre_Fill_AnalogOut.ToString(CultureInfo.InvariantCulture) +
                 "," +
-                _pre_Fill_Time +
+                _pre_Fill_Time.ToString(CultureInfo.InvariantCulture) +
                 "," +
                 _Fill_ArcData.Write_ABBType_Declaration() +
                 "," +
-                _post_Fill_End +
+                _post_Fill_End.ToString(CultureInfo.InvariantCulture) +
                 "," +
-                _post_Fill_Time +
+                _post_Fill_Time.ToString(CultureInfo.InvariantCulture) +
                 "," +
                 _Extinguish_ArcData.Write_ABBType_Declaration() +
                 "," +
-                _pre_Extinguish_WireStickCheck +
+                _pre_Extinguish_WireStickCheck.ToString(CultureInfo.InvariantCulture) +
                 "," +
-                _pre_Extinguish_Postflow +
+                _pre_Extinguish_Postflow.ToString(CultureInfo.InvariantCulture) +
                 "," +
                 _ExtinguishEnd_ArcData.Write_ABBType_Declaration() +
                 "," +
-                _postflow_Time +
+                _postflow_Time.ToString(CultureInfo.InvariantCulture) +
                 "];\n";
         }
         /// <summary>
