@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 
 namespace SYRONIX.ABB_Instructions
@@ -66,8 +67,8 @@ namespace SYRONIX.ABB_Instructions
         {
             string _instruction = "";
 
-            if (double.IsNaN(fPRamp)) _instruction = "AccSet " + acc.ToString() + "," + ramp.ToString() + ";";
-            else _instruction = "AccSet " + acc.ToString() + "," + ramp.ToString() + " \\FinePointRamp:=" + fPRamp.ToString() + ";";
+            if (double.IsNaN(fPRamp)) _instruction = "AccSet " + acc.ToString(CultureInfo.InvariantCulture) + "," + ramp.ToString(CultureInfo.InvariantCulture) + ";";
+            else _instruction = "AccSet " + acc.ToString(CultureInfo.InvariantCulture) + "," + ramp.ToString(CultureInfo.InvariantCulture) + " \\FinePointRamp:=" + fPRamp.ToString(CultureInfo.InvariantCulture) + ";";
 
             return _instruction;
         }
