@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace SYRONIX.ABB_Instructions
 {
@@ -39,9 +40,9 @@ namespace SYRONIX.ABB_Instructions
             string rapidCode = "";
 
             // With InPose set, Time follows the \InPos switch.
-            if (InPose) rapidCode = "WaitTime \\InPos, " + Time + ";";
+            if (InPose) rapidCode = "WaitTime \\InPos, " + Time.ToString(CultureInfo.InvariantCulture) + ";";
 
-            else rapidCode = ("WaitTime" + " " + Time + ";");
+            else rapidCode = ("WaitTime" + " " + Time.ToString(CultureInfo.InvariantCulture) + ";");
 
             return rapidCode;
 
