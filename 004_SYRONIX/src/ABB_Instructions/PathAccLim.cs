@@ -1,5 +1,6 @@
 using SYRONIX.Enum;
 using System;
+using System.Globalization;
 using System.Linq;
 
 namespace SYRONIX.ABB_Instructions
@@ -59,16 +60,16 @@ namespace SYRONIX.ABB_Instructions
 
             //Condition 1: Both
             if (AccLim && DecelLim)
-                rapidCode = "PathAccLim" + " " + AccLim.ToString().ToUpper() + " \\AccMax:=" + AccMax + ", " + DecelLim.ToString().ToUpper() + " \\DecelMax:=" + DecelMax + ";";
+                rapidCode = "PathAccLim" + " " + AccLim.ToString().ToUpper() + " \\AccMax:=" + AccMax.ToString(CultureInfo.InvariantCulture) + ", " + DecelLim.ToString().ToUpper() + " \\DecelMax:=" + DecelMax.ToString(CultureInfo.InvariantCulture) + ";";
 
             //Condition 2: AccLim Only
             else if (AccLim && !DecelLim)
-                rapidCode = "PathAccLim" + " " + AccLim.ToString().ToUpper() + " \\AccMax:=" + AccMax + ", " + DecelLim.ToString().ToUpper() + ";";
+                rapidCode = "PathAccLim" + " " + AccLim.ToString().ToUpper() + " \\AccMax:=" + AccMax.ToString(CultureInfo.InvariantCulture) + ", " + DecelLim.ToString().ToUpper() + ";";
 
 
             //Condition 3: Decel Only
             else if (!AccLim && DecelLim)
-                rapidCode = "PathAccLim" + " " + AccLim.ToString().ToUpper() + ", " + DecelLim.ToString().ToUpper() + " \\DecelMax:=" + DecelMax + ";";
+                rapidCode = "PathAccLim" + " " + AccLim.ToString().ToUpper() + ", " + DecelLim.ToString().ToUpper() + " \\DecelMax:=" + DecelMax.ToString(CultureInfo.InvariantCulture) + ";";
 
 
             else
