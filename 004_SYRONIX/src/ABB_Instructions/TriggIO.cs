@@ -1,3 +1,4 @@
+using System.Globalization;
 using SYRONIX.ABB_DataTypes;
 using SYRONIX.Enum;
 
@@ -75,7 +76,7 @@ namespace SYRONIX.ABB_Instructions
             string rapidCode = 
                 /*Opening*/         "TriggIO" + " " + 
                 /*TriggData*/       TriggData.Name + ',' + 
-                /*Dist or Time*/    Distance_Or_Time.ToString();
+                /*Dist or Time*/    Distance_Or_Time.ToString(CultureInfo.InvariantCulture);
 
             
             
@@ -110,9 +111,8 @@ namespace SYRONIX.ABB_Instructions
                     break;
             }
 
-            // Value uses the current culture's ToString, so a culture with a decimal comma would
-            // put a comma inside the number.
-            rapidCode = rapidCode + Value.ToString() + ";";
+            // Value uses the invariant culture, so the decimal separator is always a point.
+            rapidCode = rapidCode + Value.ToString(CultureInfo.InvariantCulture) + ";";
 
             return rapidCode;
         }
