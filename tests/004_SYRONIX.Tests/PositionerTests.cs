@@ -58,6 +58,17 @@ namespace SYRONIX.Tests
         }
 
         [Fact]
+        public void WobjSwitchedBackToFixedTakesTheWorldFrame()
+        {
+            var wobj = new Define_WobjData();
+            Set(wobj, 0, "wobj1");
+            foreach (string mode in new[] { "Movable", "Fixed" })
+                typeof(Define_WobjData).GetMethod(mode, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(wobj, new object[] { null, EventArgs.Empty });
+            Solve(wobj);
+            Assert.Equal(Plane.WorldXY, ((GH_ABB_WobjData)Out(wobj, 0).Single()).Value.ObjectFramePl);
+        }
+
+        [Fact]
         public void StaticSolveGivesEachBranchItsTiltingPlanesAxisValues()
         {
             var irbp = new ABB_IRBP_Positioner("STN1", new GH_Plane(Plane.WorldXY), ABBPositioners_ModelNo.IRBPA500_D1000_H700, Vector3d.YAxis, Vector3d.ZAxis, false);
