@@ -109,6 +109,14 @@ namespace SYRONIX.Tests
             Assert.Equal(new[] { start, "weld_main.mod" }, Directory.GetFiles(Path.Combine(root, "VC1", "RAPID", "T_Module0")).Select(Path.GetFileName).OrderBy(f => f, StringComparer.Ordinal));
         }
 
+        [Fact]
+        public void LoadingAProgramThatIsNotOnTheControllerFails()
+        {
+            var controller = new ABBController(new GH_Guid(id));
+            controller.connectController();
+            Assert.Throws<ArgumentException>(() => controller.uploadRAPIDCode(controller, new GH_String("weld"), new GH_String(root), new GH_String("/"), new GH_String("SYS1"), new GH_String("missing"), "_01"));
+        }
+
         [Theory]
         [InlineData(1)]
         [InlineData(2)]
