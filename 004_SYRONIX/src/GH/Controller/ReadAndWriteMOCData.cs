@@ -4,6 +4,7 @@ using Grasshopper.Kernel.Types;
 using Rhino.Geometry;
 using System.Drawing;
 using System;
+using System.Globalization;
 using System.Text.Json;
 
 namespace SYRONIX.GH.Controller
@@ -113,10 +114,10 @@ namespace SYRONIX.GH.Controller
                     Quaternion qDP_vec3 = new Quaternion(0, 0, 1, 0);
                     // The reading is treated as position x, y, z at indices 0 to 2, orientation at
                     // 3 to 6, datum origin at 7 to 9 and datum orientation at 10 to 13. ReadMOC
-                    // must return at least 14 entries. Parsing uses the current culture and throws
+                    // must return at least 14 entries. Parsing uses the invariant culture and throws
                     // on any text that does not parse as a number.
-                    Quaternion Rot_TCPP = new Quaternion(double.Parse(mocData[3].Value), double.Parse(mocData[4].Value), double.Parse(mocData[5].Value), double.Parse(mocData[6].Value));
-                    Quaternion Rot_DP = new Quaternion(double.Parse(mocData[10].Value), double.Parse(mocData[11].Value), double.Parse(mocData[12].Value), double.Parse(mocData[13].Value));
+                    Quaternion Rot_TCPP = new Quaternion(double.Parse(mocData[3].Value, CultureInfo.InvariantCulture), double.Parse(mocData[4].Value, CultureInfo.InvariantCulture), double.Parse(mocData[5].Value, CultureInfo.InvariantCulture), double.Parse(mocData[6].Value, CultureInfo.InvariantCulture));
+                    Quaternion Rot_DP = new Quaternion(double.Parse(mocData[10].Value, CultureInfo.InvariantCulture), double.Parse(mocData[11].Value, CultureInfo.InvariantCulture), double.Parse(mocData[12].Value, CultureInfo.InvariantCulture), double.Parse(mocData[13].Value, CultureInfo.InvariantCulture));
                     // Sandwiching the pure quaternion (0, 1, 0, 0) as Rot * q * Rot.Conjugate
                     // rotates the world X axis by the controller orientation, so its vector part
                     // becomes the plane's X axis. This holds only when Rot_TCPP is a unit
@@ -127,8 +128,8 @@ namespace SYRONIX.GH.Controller
                     qTCPP_vec3 = Rot_TCPP * qTCPP_vec3 * Rot_TCPP.Conjugate;
                     qDP = Rot_DP * qDP * Rot_DP.Conjugate;
                     qDP_vec3 = Rot_DP * qDP_vec3 * Rot_DP.Conjugate;
-                    Point3d TCPP_origin = new Point3d(Double.Parse(mocData[0].Value), Double.Parse(mocData[1].Value), Double.Parse(mocData[2].Value));
-                    Point3d DP_origin = new Point3d(Double.Parse(mocData[7].Value), Double.Parse(mocData[8].Value), Double.Parse(mocData[9].Value));
+                    Point3d TCPP_origin = new Point3d(Double.Parse(mocData[0].Value, CultureInfo.InvariantCulture), Double.Parse(mocData[1].Value, CultureInfo.InvariantCulture), Double.Parse(mocData[2].Value, CultureInfo.InvariantCulture));
+                    Point3d DP_origin = new Point3d(Double.Parse(mocData[7].Value, CultureInfo.InvariantCulture), Double.Parse(mocData[8].Value, CultureInfo.InvariantCulture), Double.Parse(mocData[9].Value, CultureInfo.InvariantCulture));
                     Plane TCPP = new Plane(TCPP_origin,qTCPP.Vector, qTCPP_vec3.Vector);
                     Plane DP = new Plane(DP_origin, qDP.Vector, qDP_vec3.Vector);
                     // The text is rewritten only after every value has been parsed, because the
