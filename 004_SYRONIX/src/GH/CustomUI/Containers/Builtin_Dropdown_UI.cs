@@ -268,9 +268,11 @@ namespace SYRONIX.GH.CustomUI.Containers
         /// <param name="original"></param>
         public Builtin_Dropdown_UI(Builtin_Dropdown_UI original)
         {
-            // The copy shares the lists with the original, so changing one changes the other; the
-            // menus, component and extra handlers are not copied.
+            // The copy shares the lists, menus and component with the original, so changing one
+            // changes the other; the extra handlers are not copied.
             this._name = original.Name;
+            this._comp = original._comp;
+            this._draggables = original.ContextMenus;
             this._innerLabels = original.InnerLabels;
             this._contents = original.Contents; 
             this._selections = original.Selections;
