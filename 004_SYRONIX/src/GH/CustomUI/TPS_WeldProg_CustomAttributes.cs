@@ -65,8 +65,6 @@ namespace SYRONIX.GH.CustomUI
                 var value = Math.Max(max_width, 90);
                 return value;
             }
-            // Assigning this setter calls itself, so it must not be used.
-            set { MaxWidth = value; }
         }
 
 
