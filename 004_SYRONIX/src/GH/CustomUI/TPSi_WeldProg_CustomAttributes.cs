@@ -76,7 +76,6 @@ namespace SYRONIX.GH.CustomUI
                 float width = Math.Max(upperWidth, 90f);
                 return width;
             }
-            set { MinimumWidth = value; }
         }
 
         protected override void Layout()
