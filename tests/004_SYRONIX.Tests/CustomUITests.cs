@@ -141,6 +141,46 @@ namespace SYRONIX.Tests
         }
 
         [Fact]
+        public void DuplicatedControlsDrawAsTheOriginals()
+        {
+            var owner = new ABB_WaitTime();
+            var originals = new List<UI_Element>
+            {
+                new Builtin_Button_UI(new List<string> { "Go", "Stop" }, new List<bool> { true, false }),
+                new Builtin_Calendar_UI(owner, "Dates"),
+                new Builtin_CheckList_UI(owner, "Filter", new List<int> { 0 }, new List<string> { "A", "B" }, "None", true),
+                new Builtin_ColourSwatch_UI(owner, new List<string> { "Colour" }, new List<Color> { Color.Red }),
+                new Builtin_Slider_UI("Speed", 0, 10, 3, 1),
+                new Builtin_Switch_UI(new List<string> { "On" }, new List<bool> { true }),
+            };
+            owner.Attributes = new Builtin_UI_Attributes(owner, new List<Builtin_UI_Group> { new Builtin_UI_Group("Controls", originals, true) });
+            var copy = new ABB_WaitTime();
+            copy.Attributes = new Builtin_UI_Attributes(copy, new List<Builtin_UI_Group> { new Builtin_UI_Group("Controls", originals.ConvertAll(element => element.Duplicate()), true) });
+            Assert.True(SamePixels(Draw(owner), Draw(copy)));
+        }
+
+        [Fact]
+        public void ControlsAfterAButtonComeBackFromTheDocumentArchive()
+        {
+            Builtin_Slider_UI Build(GH_Component owner)
+            {
+                var slider = new Builtin_Slider_UI("Speed", 0, 10, 3, 1);
+                var controls = new List<UI_Element> { new Builtin_Button_UI(new List<string> { "Go" }, new List<bool> { false }), slider };
+                owner.Attributes = new Builtin_UI_Attributes(owner, new List<Builtin_UI_Group> { new Builtin_UI_Group("Controls", controls, true) });
+                return slider;
+            }
+            var wait = new ABB_WaitTime();
+            Build(wait).ChangeCurrentValue(7);
+            var archive = new GH_Archive();
+            wait.Write(archive.CreateTopLevelNode("wait"));
+            var wait2 = new ABB_WaitTime();
+            var slider2 = Build(wait2);
+            wait2.Read(archive.GetRootNode);
+            Assert.Equal(7, slider2.CurrentValue);
+            Assert.Empty(wait2.RuntimeMessages(GH_RuntimeMessageLevel.Warning));
+        }
+
+        [Fact]
         public void TpsDropdownCascadesOverTheShippedFileAndComesBackFromTheArchive()
         {
             var owner = new ABB_WaitTime();
