@@ -9,6 +9,7 @@ using GH_IO.Serialization;
 using Grasshopper.GUI;
 using Grasshopper.GUI.Canvas;
 using Grasshopper.Kernel;
+using Grasshopper.Kernel.Parameters;
 using SYRONIX.GH;
 using SYRONIX.GH.ABB_Instructions;
 using SYRONIX.GH.CustomUI;
@@ -178,6 +179,25 @@ namespace SYRONIX.Tests
             wait2.Read(archive.GetRootNode);
             Assert.Equal(7, slider2.CurrentValue);
             Assert.Empty(wait2.RuntimeMessages(GH_RuntimeMessageLevel.Warning));
+        }
+
+        [Fact]
+        public void SetupClickedAgainKeepsTheWiresOfItsParameters()
+        {
+            var owner = new ABB_WaitTime();
+            var tool = new Param_Number { Name = "Tool" };
+            var attributes = new Robots_CustomAttributes(owner, "Tool", new IGH_Param[] { tool, new Param_Number { Name = "Tool Out" } });
+            owner.Attributes = attributes;
+            attributes.PerformLayout();
+            // The Setup circle sits 4 in from the left and 47 up from the bottom of the panel.
+            GH_CanvasMouseEvent Setup() => At(attributes.Bounds.X + 10, attributes.Bounds.Bottom - 41);
+            attributes.RespondToMouseDown(Canvas, Setup());
+            Assert.Contains(tool, owner.Params.Input);
+            var source = new Param_Number();
+            tool.AddSource(source);
+            attributes.PerformLayout();
+            attributes.RespondToMouseDown(Canvas, Setup());
+            Assert.Equal(new IGH_Param[] { source }, tool.Sources);
         }
 
         [Fact]
