@@ -92,6 +92,22 @@ namespace SYRONIX.Tests
         }
 
         [Fact]
+        public void RoughingSkipsTheLayersInAGapBetweenTwoParts()
+        {
+            var parts = Mesh.CreateFromBox(new Box(new BoundingBox(0, 0, 0, 40, 30, 10)), 1, 1, 1);
+            parts.Append(Mesh.CreateFromBox(new Box(new BoundingBox(0, 0, 20, 40, 30, 30)), 1, 1, 1));
+            var passes = new DataTree<Polyline>();
+            var targets = new GH_Structure<GH_Plane>();
+            var boundaries = new GH_Structure<GH_Curve>();
+            Offset.CreateShells_Roughing(new List<GeometryBase> { parts }, new List<Plane> { new Plane(new Point3d(0, 0, 40), Vector3d.ZAxis) },
+                1, 4, 0.5, 5, 0.01, true, ref passes, ref targets, ref boundaries);
+
+            // Slices at 15.5 and 10.5 cut nothing: layers 2 and 3 are skipped, the others are cut.
+            Assert.Equal(new[] { 0, 1, 4, 5 }, passes.Paths.Select(p => p[1]).Distinct());
+            Assert.Equal(passes.AllData().Sum(p => p.Count), targets.DataCount);
+        }
+
+        [Fact]
         public void FinishingContoursRunEverySecondSliceTheOtherWay()
         {
             var curves = new GH_Structure<GH_Curve>();
@@ -107,6 +123,18 @@ namespace SYRONIX.Tests
         }
 
         [Fact]
+        public void FinishingContoursOfAShorterMeshStopAtItsEnd()
+        {
+            var curves = new GH_Structure<GH_Curve>();
+            var targets = new GH_Structure<GH_Plane>();
+            var meshes = new List<GeometryBase> { Mesh.CreateFromBox(new Box(new BoundingBox(0, 0, 0, 40, 30, 20)), 1, 1, 1), Mesh.CreateFromBox(new Box(new BoundingBox(0, 0, 0, 40, 10, 20)), 1, 1, 1) };
+            Contour.CreateHorizontalContourPolylines(meshes, Plane.WorldXY, 5, 0.01, 0, false, ref curves, ref targets);
+
+            // Slices normal to Y at 0.5, 5.5, ... 25.5 cut the first mesh six times, the second only at 0.5 and 5.5.
+            Assert.Equal(new[] { 6, 2 }, new[] { 0, 1 }.Select(i => curves.get_Branch(new GH_Path(i, 0, 0)).Count));
+        }
+
+        [Fact]
         public void DrawingPutsAPlaneOnEveryVertexTiltedTowardTheSurface()
         {
             var drawing = new Drawing();
@@ -119,6 +147,21 @@ namespace SYRONIX.Tests
             Assert.Equal(new[] { 2.0, 5.0, 8.0 }, planes.Select(p => p.OriginZ));
             // Halfway from +Z toward the face's -Y normal.
             Assert.All(planes, p => Assert.True((p.ZAxis - new Vector3d(0, -Math.Sqrt(0.5), Math.Sqrt(0.5))).Length < 1e-9));
+        }
+
+        [Fact]
+        public void DrawingLeavesPlanesUntiltedWhereTheMeshIsOutOfReach()
+        {
+            var drawing = new Drawing();
+            Set(drawing, 0, new PolylineCurve(new[] { new Point3d(0, -5, 2), new Point3d(10, -5, 5), new Point3d(20, -5, 8) }));
+            // The mesh's nearest face is 5 away from the path, beyond the search distance of 1.
+            Set(drawing, 2, Mesh.CreateFromBox(new Box(new BoundingBox(-5, 0, 0, 25, 15, 10)), 1, 1, 1));
+            ((Builtin_Slider_UI)Element(drawing, 0, 3)).CurrentValue = 0.5;
+            Solve(drawing);
+
+            var planes = Out(drawing, 0).Cast<GH_Plane>().Select(p => p.Value).ToList();
+            Assert.Equal(new[] { 2.0, 5.0, 8.0 }, planes.Select(p => p.OriginZ));
+            Assert.All(planes, p => Assert.Equal(Vector3d.ZAxis, p.ZAxis));
         }
 
         [Fact]
