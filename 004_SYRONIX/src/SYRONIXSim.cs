@@ -17,11 +17,6 @@ namespace SYRONIX
     /// </summary>
     public class SYRONIXSim : Display
     {
-        // The model number and the robot and positioner logo numbers kept by Display.
-        private GH_Number tg { get => ModelNo; set => ModelNo = value; }
-        private List<GH_Integer> tn { get => BATLogoNumber; set => BATLogoNumber = value; }
-        private List<GH_Integer> tt { get => Posi_BATLogoNumber; set => Posi_BATLogoNumber = value; }
-
         public SYRONIXSim()
         {
         }
@@ -32,9 +27,9 @@ namespace SYRONIX
         public SYRONIXSim(Robot _robot)
         {
             RobBasePl = _robot.RobBasePl;
-            tg = _robot.ModelNo;
+            ModelNo = _robot.ModelNo;
             BATLogoMeshList = _robot.BATLogoMeshList;
-            tn = _robot.BATLogoNumber;
+            BATLogoNumber = _robot.BATLogoNumber;
             RobMeshesList = _robot.RobotMeshList;
             RobJPlsList = _robot.RobJPlsList;
             // Tool meshes are taken only when the robot carries tool data.
@@ -90,14 +85,14 @@ namespace SYRONIX
         public override void Simulate()
         {
             // Position of Robot BAT Logo
-            for (int i = 0; i < tn.Count; i++)
+            for (int i = 0; i < BATLogoNumber.Count; i++)
             {
 
                 // Duplicate Logo Mesh (Local Coordinate)
                 GH_Mesh _MeshBATGoo = BATLogoMeshList[i].DuplicateMesh();
 
                 // Transform Logo Mesh to Global Coordinate
-                _MeshBATGoo.Transform(Transform.PlaneToPlane(RobJPlsList[tn[i].Value - 1].Value, RobJPlsTrList[tn[i].Value - 1].Value));
+                _MeshBATGoo.Transform(Transform.PlaneToPlane(RobJPlsList[BATLogoNumber[i].Value - 1].Value, RobJPlsTrList[BATLogoNumber[i].Value - 1].Value));
 
                 // Transform Logo Mesh to Robot Base Coordinate (Worldxy to RobBasePl)
                 _MeshBATGoo.Transform(Transform.PlaneToPlane(Plane.WorldXY, RobBasePl.Value));
@@ -124,10 +119,10 @@ namespace SYRONIX
                     _MeshPartGoo_12.Transform(Transform.PlaneToPlane(Plane.WorldXY, RobBasePl.Value));
                     RobMeshesTrList.Insert(i, _MeshPartGoo_12);
 
-                    // For tg values of 17 and up, two extra sub-part meshes are placed from their
+                    // For ModelNo values of 17 and up, two extra sub-part meshes are placed from their
                     // own plane pairs. SubPartMeshList, SubPartPlsList and SubPartPlsTrList then
                     // need at least two entries each.
-                    if (tg.Value >= 17)
+                    if (ModelNo.Value >= 17)
                     {
                         GH_Mesh _SubPartMesh_0 = new GH_Mesh(SubPartMeshList[0].DuplicateMesh());
                         _SubPartMesh_0.Transform(Transform.PlaneToPlane(SubPartPlsList[0].Value, SubPartPlsTrList[0].Value));
@@ -254,13 +249,13 @@ namespace SYRONIX
                 }
 
                 // Position of Robot BAT Logo
-                for (int i = 0; i < tn.Count; i++)
+                for (int i = 0; i < BATLogoNumber.Count; i++)
                 {
                     // Duplicate Logo Mesh (Local Coordinate)
                     GH_Mesh _MeshPartGoo = new GH_Mesh(BATLogoMeshList[i].DuplicateMesh());
 
                     // Transform Logo Mesh to Global Coordinate
-                    _MeshPartGoo.Transform(Transform.PlaneToPlane(RobJPlsList[tn[i].Value - 1].Value, RobJPlsTrList[tn[i].Value - 1].Value));
+                    _MeshPartGoo.Transform(Transform.PlaneToPlane(RobJPlsList[BATLogoNumber[i].Value - 1].Value, RobJPlsTrList[BATLogoNumber[i].Value - 1].Value));
 
                     // Add Moved Mesh to Global Mesh List
                     BATLogoMeshTrList.Insert(i, _MeshPartGoo);
@@ -392,14 +387,14 @@ namespace SYRONIX
         public override void Simulate_new()
         {
             // Position of Robot BAT Logo
-            for (int i = 0; i < tn.Count; i++)
+            for (int i = 0; i < BATLogoNumber.Count; i++)
             {
                 // Duplicate Logo Mesh (Local Coordinate)
                 GH_Mesh _MeshPartGoo = new GH_Mesh();
                 _MeshPartGoo = BATLogoMeshList[i].DuplicateMesh();
 
                 // Transform Logo Mesh to Global Coordinate
-                _MeshPartGoo.Transform(Transform.PlaneToPlane(RobJPlsList[tn[i].Value - 1].Value, RobJPlsTrList[tn[i].Value - 1].Value));
+                _MeshPartGoo.Transform(Transform.PlaneToPlane(RobJPlsList[BATLogoNumber[i].Value - 1].Value, RobJPlsTrList[BATLogoNumber[i].Value - 1].Value));
 
                 // Transform Logo Mesh to Robot Base Coordinate (Worldxy to RobBasePl)
                 _MeshPartGoo.Transform(Transform.PlaneToPlane(Plane.WorldXY, RobBasePl.Value));
@@ -429,7 +424,7 @@ namespace SYRONIX
                     RobMeshesTrList.Insert(i, _MeshPartGoo_12);
                     _clippingBox.Union(_MeshPartGoo_12.Value.GetBoundingBox(true));
 
-                    if (tg.Value >= 17)
+                    if (ModelNo.Value >= 17)
                     {
                         GH_Mesh _SubPartMesh_0 = new GH_Mesh(SubPartMeshList[0].DuplicateMesh());
                         _SubPartMesh_0.Transform(Transform.PlaneToPlane(SubPartPlsList[0].Value, SubPartPlsTrList[0].Value));
@@ -489,11 +484,11 @@ namespace SYRONIX
                 }
 
                 // Position of BAT Logo on Positioner
-                for (int i = 0; i < tt.Count; i++)
+                for (int i = 0; i < Posi_BATLogoNumber.Count; i++)
                 {
                     GH_Mesh _PosiBATLogoMesh = new GH_Mesh();
                     _PosiBATLogoMesh = Posi_BATLogoMeshList[i].DuplicateMesh();
-                    _PosiBATLogoMesh.Transform(Transform.PlaneToPlane(PositionerJPlsList[tt[i].Value - 1].Value, PositionerJPlsTrList[tt[i].Value - 1].Value));
+                    _PosiBATLogoMesh.Transform(Transform.PlaneToPlane(PositionerJPlsList[Posi_BATLogoNumber[i].Value - 1].Value, PositionerJPlsTrList[Posi_BATLogoNumber[i].Value - 1].Value));
                     Posi_BATLogoMeshTrList.Insert(i, _PosiBATLogoMesh);
                     _clippingBox.Union(_PosiBATLogoMesh.Value.GetBoundingBox(true));
                 }
