@@ -16,9 +16,9 @@ namespace SYRONIX
         /// Shares, not copies, the positioner's joint-plane list, so later changes to that list are
         /// seen here.
         /// </summary>
-        public PositionerSolver(Positioner a)
+        public PositionerSolver(Positioner positioner)
         {
-            this.PositionerJPls_List = a.PositionerJPls_List;
+            this.PositionerJPls_List = positioner.PositionerJPls_List;
             // Starts empty; subclasses fill it with joint planes per target path.
             this.Positioner_JPlnsGroup_Oriented_at_Targets = new GH_Structure<GH_Plane>();
         }

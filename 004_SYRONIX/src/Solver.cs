@@ -48,8 +48,8 @@ namespace SYRONIX
         public List<GH_Point> Actual_TargetPts_for_Dynamic_ToolPath_Tracking;
         public List<GH_Plane> Actual_TargetPls_for_Sim;
         [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-        private DataTree<GH_Plane> zq;
-        public DataTree<GH_Plane> SubJPlnGroup_Oriented_at_Target { get => zq; set => zq = value; }
+        private DataTree<GH_Plane> subJPlnGroup_Oriented_at_Target;
+        public DataTree<GH_Plane> SubJPlnGroup_Oriented_at_Target { get => subJPlnGroup_Oriented_at_Target; set => subJPlnGroup_Oriented_at_Target = value; }
         public List<GH_Point> WristPaths;
         public List<Vector3d> CheckVec;
         public List<ABB_Instructions.ABB_Instruction> ABBInstructions;
@@ -66,31 +66,31 @@ namespace SYRONIX
         /// The robot's collections (joint planes, wrist tree) are shared with it, not copied, so
         /// changes here show in the robot.
         /// </summary>
-        public Solver(Robot a, List<ABB_Instructions.ABB_Instruction> b)
+        public Solver(Robot robot, List<ABB_Instructions.ABB_Instruction> instructions)
         {
-            ToolCenterPl = a.TCP_On_RobotFlange;
-            ToolName = a.ToolData.Name;
-            RobBasePl = a.RobBasePl;
-            ModelNo = a.ModelNo;
-            maker = a.Maker;
-            toolMountorNot = a.ToolMountorNot;
-            RobJPlsList = a.RobJPlsList;
+            ToolCenterPl = robot.TCP_On_RobotFlange;
+            ToolName = robot.ToolData.Name;
+            RobBasePl = robot.RobBasePl;
+            ModelNo = robot.ModelNo;
+            maker = robot.Maker;
+            toolMountorNot = robot.ToolMountorNot;
+            RobJPlsList = robot.RobJPlsList;
 
             //external positioner = the external axes
-            positionerData = a.PositionerSetup;
+            positionerData = robot.PositionerSetup;
             // The positioner tree is created even when the robot has no positioner, so it is never
             // null after this constructor.
             Final_PositionerJPlnsGroup_Oriented_at_Targets = new DataTree<GH_Plane>();
 
-            ABBInstructions = b;
+            ABBInstructions = instructions;
 
-            RobWRsTree = a.RobWRsTree;
+            RobWRsTree = robot.RobWRsTree;
 
             // Sub joint planes and their per-target tree exist only for model numbers 17 and up;
             // below that both stay null, so callers must not touch them for those models.
             if (ModelNo.Value >= 17)
             {
-                Sub_JointPlns = a.Sub_JonintPlns_Standard;
+                Sub_JointPlns = robot.Sub_JonintPlns_Standard;
                 SubJPlnGroup_Oriented_at_Target = new DataTree<GH_Plane>();
             }
 

@@ -15,12 +15,11 @@ namespace SYRONIX
     public class SphericalWristSolver : Solver
     {
         public SphericalWristSolver() { }
-        //a is Robot, b is Instructions, d is Conf
-        public SphericalWristSolver(Robot a, List<ABB_Instruction> b, GH_Integer d)
-            : base(a, b)
+        public SphericalWristSolver(Robot robot, List<ABB_Instruction> instructions, GH_Integer confOption)
+            : base(robot, instructions)
         {
-            ConfOption = new GH_Integer(d);
-            robot = a as ABBRobot;
+            ConfOption = new GH_Integer(confOption);
+            this.robot = robot as ABBRobot;
         }
 
         public override bool IsValid => true;
@@ -42,9 +41,9 @@ namespace SYRONIX
                 List<GH_Plane> mPosTarg = positionerData.PositionerJPls_List;
                 GH_Structure<GH_Plane> mPosTargTree = positionerData.Positioner_solver.Positioner_JPlnsGroup_Oriented_at_Targets;
                 int i = 0;
-                foreach (ABB_Instruction _ in ABBInstructions)
+                foreach (ABB_Instruction instruction in ABBInstructions)
                 {
-                    if (_ is IMotionInstruction m)
+                    if (instruction is IMotionInstruction m)
                     {
                         m.ToolDataName = ToolName;
 
@@ -94,9 +93,9 @@ namespace SYRONIX
                 // Returning here keeps the second loop from solving every target a second time.
                 return;
             }
-            foreach (ABB_Instruction _ in ABBInstructions)
+            foreach (ABB_Instruction instruction in ABBInstructions)
             {
-                if (_ is IMotionInstruction m)
+                if (instruction is IMotionInstruction m)
                 {
                     m.ToolDataName = ToolName;
                     GH_Plane curTarg = mTarg;
