@@ -37,10 +37,9 @@ namespace SYRONIX.ABB_Instructions
         /// <summary>
         /// Return the int value of the boolean variable.
         /// </summary>
-        private int GetSignalValue(bool id)
+        private int GetSignalValue(bool value)
         {
-            int val = Convert.ToInt32(id);
-            return val;
+            return Convert.ToInt32(value);
         }
 
         public override ABB_Instruction Duplicate()

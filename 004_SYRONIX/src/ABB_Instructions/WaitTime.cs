@@ -8,7 +8,7 @@ namespace SYRONIX.ABB_Instructions
 
         // Instance Variables ///////////////////////////////////////////////////////////////////////////////
 
-        private static readonly SYRONIX.Enum.InstructionID id = SYRONIX.Enum.InstructionID.TriggMove;
+        private static readonly SYRONIX.Enum.InstructionID id = SYRONIX.Enum.InstructionID.WaitTime;
         public double Time { get; set; }
         public bool InPose { get; set; }
 
