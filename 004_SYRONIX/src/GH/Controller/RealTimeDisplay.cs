@@ -285,10 +285,10 @@ namespace SYRONIX.GH.Controller
                 {
                     //1.Initiation
                     GH_SYRONIX_Robot rob = new();
-                    Builtin_Dropdown_UI asd = uiData[0].UIElements[0] as Builtin_Dropdown_UI;
+                    Builtin_Dropdown_UI positionDropdown = uiData[0].UIElements[0] as Builtin_Dropdown_UI;
                     // The first dropdown selection decides which position the controller reports
                     // as the TCP plane.
-                    GH_Integer operation = new(asd.SelectionsID[0]);
+                    GH_Integer operation = new(positionDropdown.SelectionsID[0]);
                     if (!DA.GetData("Robot", ref rob)) return;
                     // The controller is the one that the network scan finds at this address.
                     if (!DA.GetData("IP Adress", ref ipAdress_)) return;

@@ -130,7 +130,7 @@ namespace SYRONIX.GH.ToolPath
             GH_Number offset1 = new GH_Number(ui_lvl1_element3.CurrentValue);
             GH_Number offset2 = new GH_Number(ui_lvl1_element4.CurrentValue);
             // The value is clamped to at least 2 because NormalizedFRange divides by count - 1.
-            GH_Integer type = new GH_Integer(Math.Max(2,(int)ui_lvl1_element5.CurrentValue));
+            GH_Integer frameCount = new GH_Integer(Math.Max(2,(int)ui_lvl1_element5.CurrentValue));
 
             var ui_lvl2_element1 = UIContainer[1].UIElements[0] as Builtin_Dropdown_UI;
             var ui_lvl2_element2 = UIContainer[1].UIElements[1] as Builtin_Slider_UI;
@@ -258,7 +258,7 @@ namespace SYRONIX.GH.ToolPath
                     List<GH_Plane> plnLst = new List<GH_Plane>();
                     // The endpoints 0 and 1 are skipped because they would repeat the two existing
                     // planes. A count of 10 inserts 8 planes, and a count of 2 inserts none.
-                    var fRange = NormalizedFRange(type.Value);
+                    var fRange = NormalizedFRange(frameCount.Value);
                     for (int i = 1; i < fRange.Length - 1; i++)
                     {
                         Point3d p = delta.PointAt(delta.Domain.ParameterAt(fRange[i]));
