@@ -295,7 +295,7 @@ namespace SYRONIX
                     {
                         //標準wobj中也需定義 package call call module.
 
-                        if ( Used_Instructions[opcount].InstructionID == 0 || Used_Instructions[opcount].InstructionID == 9 )
+                        if ( Used_Instructions[opcount].InstructionID == (int)SYRONIX.Enum.InstructionID.AccSet || Used_Instructions[opcount].InstructionID == (int)SYRONIX.Enum.InstructionID.De_ActUnit )
                         {
                             //check 使用者輸入 --若使用者direct 使用"Load"、"UnLoad"再輸入這兩行會出bug
                             Instructions_onMainMoule_code_list.Add(new GH_String(Used_Instructions[opcount].Write_RAPID_Instruction()));
@@ -315,7 +315,7 @@ namespace SYRONIX
                     {
                         //標準wobj中也需定義 package call call module.
 
-                        if ( Used_Instructions[opcount].InstructionID == 0 || Used_Instructions[opcount].InstructionID == 9 )
+                        if ( Used_Instructions[opcount].InstructionID == (int)SYRONIX.Enum.InstructionID.AccSet || Used_Instructions[opcount].InstructionID == (int)SYRONIX.Enum.InstructionID.De_ActUnit )
                         {
                             Instructions_onMainMoule_code_list.Add(new GH_String(Used_Instructions[opcount].Write_RAPID_Instruction()));
                         }

@@ -14,7 +14,7 @@ namespace SYRONIX.GH.Goos
 	{
 		public GH_ABB_ToolData()
 		{
-			this.Value = (ToolData)null;
+			this.Value = null;
 		}
 		public GH_ABB_ToolData(ToolData _value)
 		{
@@ -33,7 +33,7 @@ namespace SYRONIX.GH.Goos
 		public override string TypeDescription => "ABB ToolData";
 		public override IGH_Goo Duplicate()
 		{
-			return (IGH_Goo)new GH_ABB_ToolData((GH_ABB_ToolData)this);
+			return new GH_ABB_ToolData(this);
 		}
 		public override string ToString()
 		{
@@ -68,7 +68,7 @@ namespace SYRONIX.GH.Goos
 			{
 				// The shared generic wrapper holds the same ToolData, upcast to ABB_DataType.
 				if (this.Value == null) target = default(Q);
-				else target = (Q)(object)new GH_ABB_DataType((ABB_DataType)this.Value);
+				else target = (Q)(object)new GH_ABB_DataType(this.Value);
 				return true;
 			}
 			target = default(Q);

@@ -14,7 +14,7 @@ namespace SYRONIX.GH.Goos
 	{
 		public GH_ABB_TriggData()
 		{
-			this.Value = (TriggData)null;
+			this.Value = null;
 		}
 		public GH_ABB_TriggData(TriggData _value)
 		{
@@ -26,7 +26,7 @@ namespace SYRONIX.GH.Goos
 		/// </summary>
 		public GH_ABB_TriggData(string _value)
 		{
-			this.Value = new TriggData((string)_value);
+			this.Value = new TriggData(_value);
 		}
 		/// <summary>
 		/// Copies the reference only, so the duplicate and the source share one TriggData instance.
@@ -41,7 +41,7 @@ namespace SYRONIX.GH.Goos
 		public override string TypeDescription => "ABB TriggData";
 		public override IGH_Goo Duplicate()
 		{
-			return (IGH_Goo)new GH_ABB_TriggData((GH_ABB_TriggData)this);
+			return new GH_ABB_TriggData(this);
 		}
 		public override string ToString()
 		{
@@ -76,7 +76,7 @@ namespace SYRONIX.GH.Goos
 			{
 				// The shared generic wrapper holds the same TriggData, upcast to ABB_DataType.
 				if (this.Value == null) target = default(Q);
-				else target = (Q)(object)new GH_ABB_DataType((ABB_DataType)this.Value);
+				else target = (Q)(object)new GH_ABB_DataType(this.Value);
 				return true;
 			}
 			target = default(Q);

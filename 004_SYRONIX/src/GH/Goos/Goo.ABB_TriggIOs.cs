@@ -14,7 +14,7 @@ namespace SYRONIX.GH.Goos
 	{
 		public GH_ABB_TriggIOs()
 		{
-			this.Value = (TriggIOs)null;
+			this.Value = null;
 		}
 		public GH_ABB_TriggIOs(TriggIOs _value)
 		{
@@ -32,7 +32,7 @@ namespace SYRONIX.GH.Goos
 		public override string TypeDescription => "ABB TriggIOs";
 		public override IGH_Goo Duplicate()
 		{
-			return (IGH_Goo)new GH_ABB_TriggIOs((GH_ABB_TriggIOs)this);
+			return new GH_ABB_TriggIOs(this);
 		}
 		public override string ToString()
 		{
@@ -67,7 +67,7 @@ namespace SYRONIX.GH.Goos
 			{
 				// The shared generic wrapper holds the same TriggIOs, upcast to ABB_DataType.
 				if (this.Value == null) target = default(Q);
-				else target = (Q)(object)new GH_ABB_DataType((ABB_DataType)this.Value);
+				else target = (Q)(object)new GH_ABB_DataType(this.Value);
 				return true;
 			}
 			target = default(Q);
