@@ -22,20 +22,17 @@ namespace ZalbeRia
         /// </summary>
         private unsafe void ReleaseResources()
         {
-            XAudioSDK.AudioProcessor* p;
-
             // The sink removal runs even when pImpl is null, so it must accept a null processor.
             NativeMethods.RemoveResultsSink(this.pImpl, (XAudioSDK.AudioResultsEventSink*)this.pEventsHandler);
             
-            XAudioSDK.AudioProcessor* p2 = this.pImpl;
-            if (p2 != null)
+            XAudioSDK.AudioProcessor* p = this.pImpl;
+            if (p != null)
             {
-                p = p2;
                 NativeMethods.DestroyAudioProcessor(p);
                 
                 // The processor's 16-byte block is freed and pImpl is cleared, so a second
                 // Dispose does not repeat the release.
-                NativeMethods.Delete((void*)p, 16ul);
+                NativeMethods.Delete(p, 16ul);
                 this.pImpl = null;
             }
 

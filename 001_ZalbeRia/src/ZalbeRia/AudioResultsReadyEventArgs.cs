@@ -32,16 +32,14 @@ namespace ZalbeRia
         /// </summary>
         private unsafe void ReleaseNative()
         {
-            XAudioSDK.AudioResultsReadyEventArgs* p;
-            XAudioSDK.AudioResultsReadyEventArgs* p2 = this.nativeArgs;
-            if (p2 != null)
+            XAudioSDK.AudioResultsReadyEventArgs* p = this.nativeArgs;
+            if (p != null)
             {
-                p = p2;
                 NativeMethods.DestroyResultsReadyEventArgs(p);
 
                 // The size passed here must match the native type size used when the block was
                 // allocated.
-                NativeMethods.Delete((void*)p, 56ul);
+                NativeMethods.Delete(p, 56ul);
                 this.nativeArgs = null;
             }
         }

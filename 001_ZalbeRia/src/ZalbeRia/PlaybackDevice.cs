@@ -13,16 +13,14 @@ namespace ZalbeRia
 
         private unsafe void ReleaseResources()
         {
-            XAudioSDK.PlaybackDevice* p;
-            XAudioSDK.PlaybackDevice* p2 = this.pImpl;
-            if (p2 != null)
+            XAudioSDK.PlaybackDevice* p = this.pImpl;
+            if (p != null)
             {
-                p = p2;
                 NativeMethods.DestroyPlaybackDevice(p);
 
                 // Destroys the device and then frees its 128-byte block, then clears the pointer
                 // so a repeat Dispose does nothing.
-                NativeMethods.Delete((void*)p, 128ul);
+                NativeMethods.Delete(p, 128ul);
                 this.pImpl = null;
             }
         }
