@@ -40,17 +40,17 @@ namespace SYRONIX
         }
 
         // Constructor with parameters
-        public WorkBench(List<GH_Mesh> a, GH_Plane b, GH_Plane d, GH_Colour e, GH_Number n)
+        public WorkBench(List<GH_Mesh> meshes, GH_Plane basePlane, GH_Plane fcPlane, GH_Colour colour, GH_Number transparency)
         {
             // The list is stored by reference, so later changes by the caller show up here.
-            this.WorkBenchMeshes = a;
+            this.WorkBenchMeshes = meshes;
 
-            this.WorkbenchBasePl = b;
-            this.WorkbenchFCPl = d;
+            this.WorkbenchBasePl = basePlane;
+            this.WorkbenchFCPl = fcPlane;
 
-            // n is a transparency, (255 - alpha) / 255 from CreateWorkbench, capped at 0.9 so the
+            // The transparency is (255 - alpha) / 255 from CreateWorkbench, capped at 0.9 so the
             // workbench never draws fully transparent; an input of 1 becomes 0.9.
-            this.WorkbenchMat = new DisplayMaterial(e.Value, Math.Min(0.9, n.Value));
+            this.WorkbenchMat = new DisplayMaterial(colour.Value, Math.Min(0.9, transparency.Value));
 
             this.ObjsMeshes = new List<GH_Mesh>();
             this.ObjsMat = new DisplayMaterial();
@@ -108,13 +108,13 @@ namespace SYRONIX
             WorkbenchFCPl.Transform(tr);
         }
 
-        public void SetObjs_on_Workbench(List<GH_Mesh> _objsMeshes, GH_Colour _objsColour, GH_Number _objsOpacity)
+        public void SetObjs_on_Workbench(List<GH_Mesh> _objsMeshes, GH_Colour _objsColour, GH_Number _objsTransparency)
         {
             // The list is kept by reference, not copied, and the clipping box is not recomputed
             // here.
             ObjsMeshes = _objsMeshes;
             // Same 0.9 transparency cap as the workbench material.
-            ObjsMat = new DisplayMaterial(_objsColour.Value, Math.Min(0.9, _objsOpacity.Value));
+            ObjsMat = new DisplayMaterial(_objsColour.Value, Math.Min(0.9, _objsTransparency.Value));
         }
 
         // Others
