@@ -62,13 +62,13 @@ namespace SYRONIX.GH.ABB_Types
             // Must run after the text is queued so the check sees the current name.
             _SYRONIXCompManager.CheckVariableNames_and_StoreProgramData(this);
 
-            var _ = OnPingDocument();
+            var doc = OnPingDocument();
             // Removing the handler first keeps it attached once; it only acts when this component
             // is among the deleted objects.
-            if (!(_ is null))
+            if (!(doc is null))
             {
-                _.ObjectsDeleted -= DocumentObjectsDeleted;
-                _.ObjectsDeleted += DocumentObjectsDeleted;
+                doc.ObjectsDeleted -= DocumentObjectsDeleted;
+                doc.ObjectsDeleted += DocumentObjectsDeleted;
             }
         }
 

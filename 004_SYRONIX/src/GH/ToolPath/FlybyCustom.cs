@@ -212,29 +212,28 @@ namespace SYRONIX.GH.ToolPath
                 // single-plane branches at either end are passed through.
                 if (FlyBy_frames.get_DataList(i).Count == 2)
                 {
-                    var crv = new GH_Plane(FlyBy_frames.get_DataList(i)[0].Value);
-                    var doc = new GH_Plane(FlyBy_frames.get_DataList(i)[1].Value);
+                    var fromPlane = new GH_Plane(FlyBy_frames.get_DataList(i)[0].Value);
+                    var toPlane = new GH_Plane(FlyBy_frames.get_DataList(i)[1].Value);
 
-                    var cra = new GH_Vector(FlybyOri_frames.get_DataList(i)[0].Value);
-                    var doa = new GH_Vector(FlybyOri_frames.get_DataList(i)[1].Value);
+                    var fromVec = new GH_Vector(FlybyOri_frames.get_DataList(i)[0].Value);
+                    var toVec = new GH_Vector(FlybyOri_frames.get_DataList(i)[1].Value);
 
                     // The start segment ends at the pushed-out start origin and the end segment
                     // starts at the pushed-out end origin. The blend therefore leaves and arrives
                     // along the offset directions.
-                    var cb = new LineCurve(crv.Value.Origin - cra.Value, crv.Value.Origin);
-                    var db = new LineCurve(doc.Value.Origin, doc.Value.Origin - doa.Value);
+                    var fromLnCrv = new LineCurve(fromPlane.Value.Origin - fromVec.Value, fromPlane.Value.Origin);
+                    var toLnCrv = new LineCurve(toPlane.Value.Origin, toPlane.Value.Origin - toVec.Value);
 
                     // 1. BlendCrv
-                    var blendcrv = new GH_Curve(Curve.CreateBlendCurve(cb, db, ((BlendContinuity)minCurvatureContinuetyIndex.Value), startContrast_value.Value, endContrast_value.Value));
+                    var blendcrv = new GH_Curve(Curve.CreateBlendCurve(fromLnCrv, toLnCrv, ((BlendContinuity)minCurvatureContinuetyIndex.Value), startContrast_value.Value, endContrast_value.Value));
 
 
                     // 2. Find Params for curve
-                    var count = rendering_count.Value - 2;
                     var parameterList = new List<GH_Plane>();
 
                     // With a rendering count of 10 this yields 10 values from 0 to 1 in steps of
                     // 1/9. The endpoints are skipped below, so 8 frames are inserted.
-                    double[] parameters_list = NormalizedFRange(count+2);
+                    double[] parameters_list = NormalizedFRange(rendering_count.Value);
 
 
                     for (int k = 1; k < parameters_list.Length - 1; k++)
@@ -243,7 +242,7 @@ namespace SYRONIX.GH.ToolPath
                         var pt = new GH_Point(blendcrv.Value.PointAt(blendcrv.Value.Domain.ParameterAt(parameters_list[k])));
 
                         //optPlane
-                        var optPlane = new GH_Plane(GetFlybyPlane_at_Parameter(crv.Value, doc.Value, parameters_list[k], pt.Value));
+                        var optPlane = new GH_Plane(GetFlybyPlane_at_Parameter(fromPlane.Value, toPlane.Value, parameters_list[k], pt.Value));
                         parameterList.Add(optPlane);
                     }
 
