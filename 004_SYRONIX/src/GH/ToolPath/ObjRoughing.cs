@@ -104,8 +104,8 @@ public class ObjRoughing : GH_TaskCapableComponent<ObjRoughing.SolveResults>
     private SolveResults ComputeShells(
         List<GeometryBase> geomList, 
         List<Plane> planeList, 
-        double generations, double boundaryEdgeDiv, double surfDensity,
-        double boundaryToleranceExp, 
+        double generations, double boundaryEdgeDiv, double firstLayerShift,
+        double layerHeight, 
         double offsetFactor, bool switchMode)
     {
         // out
@@ -117,8 +117,8 @@ public class ObjRoughing : GH_TaskCapableComponent<ObjRoughing.SolveResults>
         Offset.CreateShells_Roughing(
             geomList, 
             planeList, 
-            generations, boundaryEdgeDiv, surfDensity,
-            boundaryToleranceExp,
+            generations, boundaryEdgeDiv, firstLayerShift,
+            layerHeight,
             offsetFactor, 
             switchMode, 
             ref plines, ref targets, ref boundary);
@@ -162,8 +162,8 @@ public class ObjRoughing : GH_TaskCapableComponent<ObjRoughing.SolveResults>
             // These indexes refer to the element order built in CreateAttributes.
             Builtin_Slider_UI generations = uiContainer[0].UIElements[1] as Builtin_Slider_UI;
             Builtin_Slider_UI boundaryEdgeDiv = uiContainer[0].UIElements[2] as Builtin_Slider_UI;
-            Builtin_Slider_UI boundaryTolerExp = uiContainer[0].UIElements[3] as Builtin_Slider_UI;
-            Builtin_Slider_UI surfDensity = uiContainer[0].UIElements[4] as Builtin_Slider_UI;
+            Builtin_Slider_UI layerHeight = uiContainer[0].UIElements[3] as Builtin_Slider_UI;
+            Builtin_Slider_UI firstLayerShift = uiContainer[0].UIElements[4] as Builtin_Slider_UI;
             Builtin_Slider_UI offsetFactor = uiContainer[0].UIElements[5] as Builtin_Slider_UI;
             Builtin_Switch_UI switchControl = uiContainer[0].UIElements[0] as Builtin_Switch_UI;
             
@@ -178,8 +178,8 @@ public class ObjRoughing : GH_TaskCapableComponent<ObjRoughing.SolveResults>
             task = Task.Run(() => ComputeShells(
                 geomList,
                 planeList, 
-                generations.CurrentValue, boundaryEdgeDiv.CurrentValue, surfDensity.CurrentValue,
-                boundaryTolerExp.CurrentValue, offsetFactor.CurrentValue, 
+                generations.CurrentValue, boundaryEdgeDiv.CurrentValue, firstLayerShift.CurrentValue,
+                layerHeight.CurrentValue, offsetFactor.CurrentValue, 
                 switchControl.Values[0]
             ), CancelToken);
             // The queued task is collected later by GetSolveResults in the second pass. Returning
@@ -196,8 +196,8 @@ public class ObjRoughing : GH_TaskCapableComponent<ObjRoughing.SolveResults>
             
             Builtin_Slider_UI generations = uiContainer[0].UIElements[1] as Builtin_Slider_UI;
             Builtin_Slider_UI boundaryEdgeDiv = uiContainer[0].UIElements[2] as Builtin_Slider_UI;
-            Builtin_Slider_UI boundaryTolerExp = uiContainer[0].UIElements[3] as Builtin_Slider_UI;
-            Builtin_Slider_UI surfDensity = uiContainer[0].UIElements[4] as Builtin_Slider_UI;
+            Builtin_Slider_UI layerHeight = uiContainer[0].UIElements[3] as Builtin_Slider_UI;
+            Builtin_Slider_UI firstLayerShift = uiContainer[0].UIElements[4] as Builtin_Slider_UI;
             Builtin_Slider_UI offsetFactor = uiContainer[0].UIElements[5] as Builtin_Slider_UI;
             Builtin_Switch_UI switchControl = uiContainer[0].UIElements[0] as Builtin_Switch_UI;
             
@@ -207,8 +207,8 @@ public class ObjRoughing : GH_TaskCapableComponent<ObjRoughing.SolveResults>
             result = ComputeShells(
                 geomList, 
                 planeList, 
-                generations.CurrentValue, boundaryEdgeDiv.CurrentValue, surfDensity.CurrentValue,
-                boundaryTolerExp.CurrentValue,  offsetFactor.CurrentValue, 
+                generations.CurrentValue, boundaryEdgeDiv.CurrentValue, firstLayerShift.CurrentValue,
+                layerHeight.CurrentValue,  offsetFactor.CurrentValue, 
                 switchControl.Values[0]);
         }
 
