@@ -284,7 +284,7 @@ namespace SYRONIX.GH.ToolPath
 			// Every layer-sized share of n gets one pass, and the remainder is handled separately.
 			// For example, n = 5 with 2 layers gives repeat = 2 and restCount = 1.
 			int repeat = (int)Math.Truncate((double)n / (double)brDataCount);
-			int restCount = (int)n % brDataCount;
+			int restCount = n % brDataCount;
 
 			int branchInd = -1;
 
@@ -335,7 +335,7 @@ namespace SYRONIX.GH.ToolPath
 			// This uses the same split as repeatPls. Keeping both the same makes each mesh line up
 			// with its pick plane branch by branch.
 			int repeat = (int)Math.Truncate((double)n / (double)brDataCount);
-			int restCount = (int)n % brDataCount;
+			int restCount = n % brDataCount;
 
 			int branchInd = -1;
 

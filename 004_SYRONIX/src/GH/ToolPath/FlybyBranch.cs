@@ -146,8 +146,8 @@ namespace SYRONIX.GH.ToolPath
             {
                 // Only the first and last plane of each input branch are used. The planes in
                 // between are not copied to the output.
-                GH_Plane fpl = new GH_Plane(((Grasshopper.Kernel.Types.GH_Goo<Plane>)tpInput.get_DataList(i)[0]).Value);
-                GH_Plane tpl = new GH_Plane(((Grasshopper.Kernel.Types.GH_Goo<Plane>)tpInput.get_DataList(i)[tpInput.get_DataList(i).Count - 1]).Value);
+                GH_Plane fpl = new GH_Plane(tpInput.get_DataList(i)[0].Value);
+                GH_Plane tpl = new GH_Plane(tpInput.get_DataList(i)[tpInput.get_DataList(i).Count - 1].Value);
 
                 GH_Vector fOfftVec1;
                 GH_Vector tOfftVec1;
@@ -157,7 +157,7 @@ namespace SYRONIX.GH.ToolPath
                     case FlyByOffsetDir.Motion_Dir:
                         // Motion_Dir points backward from the second plane to the first. A
                         // single-plane branch has no neighbour, so it falls back to the Z axis.
-                        fOfftVec1 = new GH_Vector(tpInput.Branches[i].Count > 1 ? new Vector3d((fpl.Value.Origin - ((Grasshopper.Kernel.Types.GH_Goo<Plane>)tpInput.get_DataList(i)[1]).Value.Origin)) : fpl.Value.ZAxis);
+                        fOfftVec1 = new GH_Vector(tpInput.Branches[i].Count > 1 ? new Vector3d((fpl.Value.Origin - tpInput.get_DataList(i)[1].Value.Origin)) : fpl.Value.ZAxis);
                         Vector3d fromDir = fOfftVec1.Value;
                         // Unitizing makes the offset distance equal to the slider value in model
                         // units. The plane axes used in the other cases are already unit length.
@@ -188,7 +188,7 @@ namespace SYRONIX.GH.ToolPath
                     case FlyByOffsetDir.Motion_Dir:
                         // This mirrors the start case, using the last two planes so the vector
                         // points along the direction of travel at the end.
-                        tOfftVec1 = new GH_Vector(tpInput.Branches[i].Count > 1 ? new Vector3d((tpl.Value.Origin - ((Grasshopper.Kernel.Types.GH_Goo<Plane>)tpInput.get_DataList(i)[tpInput.get_DataList(i).Count - 2]).Value.Origin)) : tpl.Value.ZAxis);
+                        tOfftVec1 = new GH_Vector(tpInput.Branches[i].Count > 1 ? new Vector3d((tpl.Value.Origin - tpInput.get_DataList(i)[tpInput.get_DataList(i).Count - 2].Value.Origin)) : tpl.Value.ZAxis);
                         Vector3d toDir = tOfftVec1.Value;
                         toDir.Unitize();
                         tOfftVec1.Value = toDir;
@@ -240,10 +240,10 @@ namespace SYRONIX.GH.ToolPath
                 // each and are left alone.
                 if (outputTree.get_DataList(j).Count == 2) //only handling those that doesn't have intermediate planes
                 {
-                    Plane startPl = ((GH_Plane)outputTree.get_DataList(j)[0]).Value;
-                    Plane endPl = ((GH_Plane)outputTree.get_DataList(j)[1]).Value;
-                    Vector3d forVec = ((GH_Vector)forwardDirTree.get_DataList(j)[0]).Value;
-                    Vector3d forVec1 = ((GH_Vector)forwardDirTree.get_DataList(j)[1]).Value;
+                    Plane startPl = outputTree.get_DataList(j)[0].Value;
+                    Plane endPl = outputTree.get_DataList(j)[1].Value;
+                    Vector3d forVec = forwardDirTree.get_DataList(j)[0].Value;
+                    Vector3d forVec1 = forwardDirTree.get_DataList(j)[1].Value;
 
                     // This line ends at the first plane and runs along its offset direction, which
                     // gives the blend its outgoing tangent.
@@ -344,15 +344,15 @@ namespace SYRONIX.GH.ToolPath
             qTemp[3] = Math.Sqrt(Math.Abs(targetPL.ZAxis.Z - targetPL.XAxis.X - targetPL.YAxis.Y + 1)) * 0.5;
 
             // When a difference is exactly zero, its component keeps the positive sign.
-            if ((int)Math.Sign(targetPL.YAxis.Z - targetPL.ZAxis.Y) < 0)
+            if (Math.Sign(targetPL.YAxis.Z - targetPL.ZAxis.Y) < 0)
             {
                 qTemp[1] = -1 * qTemp[1];
             }
-            if ((int)Math.Sign(targetPL.ZAxis.X - targetPL.XAxis.Z) < 0)
+            if (Math.Sign(targetPL.ZAxis.X - targetPL.XAxis.Z) < 0)
             {
                 qTemp[2] = -1 * qTemp[2];
             }
-            if ((int)Math.Sign(targetPL.XAxis.Y - targetPL.YAxis.X) < 0)
+            if (Math.Sign(targetPL.XAxis.Y - targetPL.YAxis.X) < 0)
             {
                 qTemp[3] = -1 * qTemp[3];
             }

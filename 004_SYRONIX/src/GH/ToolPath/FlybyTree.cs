@@ -252,7 +252,7 @@ namespace SYRONIX.GH.ToolPath
                 Vector3d fromOffestDir;
                 Vector3d toOffsetDir;
 
-                switch ((SYRONIX.Enum.FlyByOffsetDir)OffsetStart)
+                switch (OffsetStart)
                 {
                     case FlyByOffsetDir.Motion_Dir:
                         // With two or more planes, the direction points from the second plane back
@@ -281,7 +281,7 @@ namespace SYRONIX.GH.ToolPath
                         fromOffestDir = sourcePlane.ZAxis;
                         break;
                 }
-                switch ((SYRONIX.Enum.FlyByOffsetDir)OffsetEnd)
+                switch (OffsetEnd)
                 {
                     case FlyByOffsetDir.Motion_Dir:
                         // The end offset continues past the last plane, in the direction from the
@@ -359,7 +359,7 @@ namespace SYRONIX.GH.ToolPath
                     List<GH_Plane> filletBranch = new List<GH_Plane>();
                     
                     //precompute normalized parameters starting from index 0 - smallest num and ending at 1 - biggest num
-                    var parameters = NormalizedFRange((int)FilletVertices);
+                    var parameters = NormalizedFRange(FilletVertices);
                     // Only interior parameters are sampled: index 0 and the last one are skipped
                     // because the offset end planes already sit in the branch. With FilletVertices
                     // = 10, parameters are 0, 1/9, ... 1, so 8 fillet planes are inserted.

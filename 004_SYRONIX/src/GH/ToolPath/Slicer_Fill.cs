@@ -201,7 +201,7 @@ namespace SYRONIX.GH.ToolPath
 
                     GH_Structure<GH_DepositionToolPath> gH_Contours = new GH_Structure<GH_DepositionToolPath>();
                     GH_Structure<GH_SYRONIX_Contour> gH_SYRONIX_Contour = ghShellData.Value.SYRONIXContourData;
-                    GH_Integer order = new GH_Integer((int)ghShellData.Value.Order);
+                    GH_Integer order = new GH_Integer(ghShellData.Value.Order);
 
                     double lw = ghShellData.Value.LayerWidth;
                     // Inner spacing is interpolated linearly from the job ratio. A ratio of 0

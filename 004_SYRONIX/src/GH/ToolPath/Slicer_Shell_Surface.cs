@@ -233,7 +233,7 @@ namespace SYRONIX.GH.ToolPath
                     // The panel is read on the UI thread before the task starts, so the background
                     // computation works on a snapshot of the slider values and not on the live
                     // controls.
-                    int num_Input = (int)(BuiltinUI[0].UIElements[0] as Builtin_Dropdown_UI).SelectionsID[0];
+                    int num_Input = (BuiltinUI[0].UIElements[0] as Builtin_Dropdown_UI).SelectionsID[0];
                     int End_Fillet_Offset_Count = (int)(BuiltinUI[0].UIElements[1] as Builtin_Slider_UI).CurrentValue;
                     double StartFilletDepRadius = (BuiltinUI[0].UIElements[2] as Builtin_Slider_UI).CurrentValue;
                     double FilletDepIncrement = (BuiltinUI[0].UIElements[3] as Builtin_Slider_UI).CurrentValue;
@@ -279,7 +279,7 @@ namespace SYRONIX.GH.ToolPath
                     #region Update Inputs
                     List<GeometryBase> inputGeo = new List<GeometryBase>();
                     GH_Plane wp = new GH_Plane();
-                    int num_Input = (int)(BuiltinUI[0].UIElements[0] as Builtin_Dropdown_UI).SelectionsID[0];
+                    int num_Input = (BuiltinUI[0].UIElements[0] as Builtin_Dropdown_UI).SelectionsID[0];
                     int End_Fillet_Offset_Count = (int)(BuiltinUI[0].UIElements[1] as Builtin_Slider_UI).CurrentValue;
                     double StartFilletDepRadius = (BuiltinUI[0].UIElements[2] as Builtin_Slider_UI).CurrentValue;
                     double FilletDepIncrement = (BuiltinUI[0].UIElements[3] as Builtin_Slider_UI).CurrentValue;
