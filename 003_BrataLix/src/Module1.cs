@@ -549,7 +549,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void DeallocateJiNodes(ji* _Al, ir* _Ptr, ulong _Count)
 	{
-		Module1.fte((void*)_Ptr, _Count, 40UL);
+		Module1.fte(_Ptr, _Count, 40UL);
 	}
 
 	internal unsafe static ji* GetJiSelf(ji* a) => a;
@@ -559,7 +559,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void DeallocateJkNodes(jk* _Al, iu* _Ptr, ulong _Count)
 	{
-		Module1.fte((void*)_Ptr, _Count, 24UL);
+		Module1.fte(_Ptr, _Count, 24UL);
 	}
 
 	internal unsafe static jk* GetJkSelf(jk* a) => a;
@@ -569,12 +569,12 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void DeallocateJmNodes(jm* _Al, iv* _Ptr, ulong _Count)
 	{
-		Module1.fte((void*)_Ptr, _Count, 16UL);
+		Module1.fte(_Ptr, _Count, 16UL);
 	}
 
 	internal unsafe static jm* GetJmSelf(jm* a) => a;
 
-	internal unsafe static void* GetIqAddress(iq* a) => (void*)a;
+	internal unsafe static void* GetIqAddress(iq* a) => a;
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool NotEqualDw(dw* a, dw* _Right) => *(long*)a != *(long*)_Right;
@@ -657,7 +657,7 @@ internal partial class Module1
 
 	internal unsafe static void DeallocateJzBytes(jz* a, byte* _Ptr, ulong _Count)
 	{
-		Module1.fte((void*)_Ptr, _Count, 1UL);
+		Module1.fte(_Ptr, _Count, 1UL);
 	}
 
 	internal unsafe static kb* CastIwToKb(iw* a) => (kb*)a;
@@ -691,12 +691,12 @@ internal partial class Module1
 
 	internal unsafe static void DeallocateKhNodes(kh* _Al, bw* _Ptr, ulong _Count)
 	{
-		Module1.fte((void*)_Ptr, _Count, 32UL);
+		Module1.fte(_Ptr, _Count, 32UL);
 	}
 
 	internal unsafe static void DeallocateIyNodes(iy* a, bw* _Ptr, ulong _Count)
 	{
-		Module1.fte((void*)_Ptr, _Count, 32UL);
+		Module1.fte(_Ptr, _Count, 32UL);
 	}
 
 	internal unsafe static bw** GetIxBwPointer(ix* a) => (bw**)a;
@@ -753,7 +753,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void DeallocateKnChars(kn* a, char* _Ptr, ulong _Count)
 	{
-		Module1.fte((void*)_Ptr, _Count, 2UL);
+		Module1.fte(_Ptr, _Count, 2UL);
 	}
 
 	internal unsafe static kn* ReturnSecondKn(kn* a, kn* b, _Nil A_2) => b;
@@ -780,7 +780,7 @@ internal partial class Module1
 
 	internal unsafe static void DeallocateJcBytes(jc* a, sbyte* _Ptr, ulong _Count)
 	{
-		Module1.fte((void*)_Ptr, _Count, 1UL);
+		Module1.fte(_Ptr, _Count, 1UL);
 	}
 
 	internal unsafe static ih._Bxty* CastHxToIhBxty(hx* a) => (ih._Bxty*)a;
@@ -808,17 +808,17 @@ internal partial class Module1
 
 	internal unsafe static void DeallocateJiNodesAlt(ji* a, ir* _Ptr, ulong _Count)
 	{
-		Module1.fte((void*)_Ptr, _Count, 40UL);
+		Module1.fte(_Ptr, _Count, 40UL);
 	}
 
 	internal unsafe static void DeallocateJkNodesAlt(jk* a, iu* _Ptr, ulong _Count)
 	{
-		Module1.fte((void*)_Ptr, _Count, 24UL);
+		Module1.fte(_Ptr, _Count, 24UL);
 	}
 
 	internal unsafe static void DeallocateJmNodesAlt(jm* a, iv* _Ptr, ulong _Count)
 	{
-		Module1.fte((void*)_Ptr, _Count, 16UL);
+		Module1.fte(_Ptr, _Count, 16UL);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -944,7 +944,7 @@ internal partial class Module1
 
 	internal unsafe static void DeallocateKhBwNodes(kh* a, bw* _Ptr, ulong _Count)
 	{
-		Module1.fte((void*)_Ptr, _Count, 32UL);
+		Module1.fte(_Ptr, _Count, 32UL);
 	}
 
 	internal unsafe static fk* ReturnJsonSecond(fk* a, fk* j, ulong old_capacity) => j;
@@ -957,7 +957,7 @@ internal partial class Module1
 
 	internal unsafe static void DeallocateLuBytes(lu* a, byte* _Ptr, ulong _Count)
 	{
-		Module1.fte((void*)_Ptr, _Count, 1UL);
+		Module1.fte(_Ptr, _Count, 1UL);
 	}
 
 	internal unsafe static ig* CastIaToIg(ia* a) => (ig*)a;
@@ -997,7 +997,7 @@ internal partial class Module1
 
 	internal unsafe static void DeallocateKrChars(kr* a, char* _Ptr, ulong _Count)
 	{
-		Module1.fte((void*)_Ptr, _Count, 2UL);
+		Module1.fte(_Ptr, _Count, 2UL);
 	}
 
 	[SpecialName]
@@ -1005,7 +1005,7 @@ internal partial class Module1
 
 	internal unsafe static void DeallocateKqBytes(kq* a, sbyte* _Ptr, ulong _Count)
 	{
-		Module1.fte((void*)_Ptr, _Count, 1UL);
+		Module1.fte(_Ptr, _Count, 1UL);
 	}
 
 	[SpecialName]
@@ -1013,7 +1013,7 @@ internal partial class Module1
 
 	internal unsafe static sbyte* ReturnSbytePointer(sbyte* _Val) => _Val;
 
-	internal unsafe static void* GetIqVoidAddress(iq* a) => (void*)a;
+	internal unsafe static void* GetIqVoidAddress(iq* a) => a;
 
 	internal unsafe static lh* CastMbToLh(mb* a) => (lh*)a;
 
@@ -1052,7 +1052,7 @@ internal partial class Module1
 
 	internal unsafe static void DeallocateLiNodes(li* a, fk* _Ptr, ulong _Count)
 	{
-		Module1.fte((void*)_Ptr, _Count, 16UL);
+		Module1.fte(_Ptr, _Count, 16UL);
 	}
 
 	/// <summary>
@@ -1084,7 +1084,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void DeallocateMeNodes(me* a, ll* _Ptr, ulong _Count)
 	{
-		Module1.fte((void*)_Ptr, _Count, 80UL);
+		Module1.fte(_Ptr, _Count, 80UL);
 	}
 
 	internal unsafe static ll** GetLnNodePointerAlt(ln* a) => (ll**)a;

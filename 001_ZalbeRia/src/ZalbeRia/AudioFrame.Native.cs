@@ -67,7 +67,7 @@ namespace ZalbeRia
             if (p != null)
             {
                 NativeMethods.DestroyAudioFrame(p);
-                NativeMethods.Delete((void*)p, (ulong)sizeof(LorlaviaCommon.XAudioFrame));
+                NativeMethods.Delete(p, (ulong)sizeof(LorlaviaCommon.XAudioFrame));
                 this.pNative = null;
             }
         }

@@ -37,7 +37,7 @@ namespace ZalbeRia
             }
 
             // The sink block made by the constructor is freed once no processor can call it.
-            NativeMethods.Delete((void*)this.pEventsHandler, (ulong)sizeof(AudioResultsEventHandler));
+            NativeMethods.Delete(this.pEventsHandler, (ulong)sizeof(AudioResultsEventHandler));
             this.pEventsHandler = null;
         }
 

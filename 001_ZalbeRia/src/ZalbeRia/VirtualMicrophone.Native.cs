@@ -37,8 +37,8 @@ namespace ZalbeRia
             if (this.pImpl != null)
             {
                 NativeMethods.DestroyVirtualMicrophone(this.pImpl);
-                NativeMethods.Delete((void*)this.pImpl, (ulong)sizeof(XAudioSDK.VirtualMicrophone));
-                NativeMethods.Delete((void*)this.pEventsHandler, (ulong)sizeof(AudioFrameEventHandler));
+                NativeMethods.Delete(this.pImpl, (ulong)sizeof(XAudioSDK.VirtualMicrophone));
+                NativeMethods.Delete(this.pEventsHandler, (ulong)sizeof(AudioFrameEventHandler));
                 this.pImpl = null;
                 this.pEventsHandler = null;
             }

@@ -26,9 +26,9 @@ namespace ZalbeRia
             if (this.pImpl != null)
             {
                 NativeMethods.DestroyGen1WeldMIC(this.pImpl);
-                NativeMethods.Delete((void*)this.pImpl, (ulong)sizeof(XAudioSDK.Gen1WeldMIC));
-                NativeMethods.Delete((void*)this.pEventsHandler, (ulong)sizeof(AudioFrameEventHandler));
-                NativeMethods.Delete((void*)this.pDeviceHandler, (ulong)sizeof(AudioDeviceEventHandler));
+                NativeMethods.Delete(this.pImpl, (ulong)sizeof(XAudioSDK.Gen1WeldMIC));
+                NativeMethods.Delete(this.pEventsHandler, (ulong)sizeof(AudioFrameEventHandler));
+                NativeMethods.Delete(this.pDeviceHandler, (ulong)sizeof(AudioDeviceEventHandler));
                 this.pImpl = null;
                 this.pEventsHandler = null;
                 this.pDeviceHandler = null;

@@ -15,13 +15,13 @@ namespace std
         {
             // Copies through native code so that the exception reference it holds is shared
             // correctly between the two slots.
-            NativeMethods.__ExceptionPtrCopy((void*)target, (void*)source);
+            NativeMethods.__ExceptionPtrCopy(target, source);
         }
 
         [System.Runtime.CompilerServices.SpecialName()]
         public static unsafe void Destroy(exception_ptr* target)
         {
-            NativeMethods.__ExceptionPtrDestroy((void*)target);
+            NativeMethods.__ExceptionPtrDestroy(target);
         }
     }
 

@@ -67,12 +67,12 @@ namespace msclr.interop
 
         private unsafe void ReleaseResources()
         {
-            NativeMethods.DeleteArray((void*)this._ptr);
+            NativeMethods.DeleteArray(this._ptr);
         }
 
         private unsafe void ReleaseNative()
         {
-            NativeMethods.DeleteArray((void*)this._ptr);
+            NativeMethods.DeleteArray(this._ptr);
         }
 
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions()]
@@ -82,7 +82,7 @@ namespace msclr.interop
             // Dispose twice deletes it twice.
             if (disposing)
             {
-                NativeMethods.DeleteArray((void*)this._ptr);
+                NativeMethods.DeleteArray(this._ptr);
             }
             else
             {
