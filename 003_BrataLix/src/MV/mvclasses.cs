@@ -909,8 +909,7 @@ namespace BrataLix.MV
                 var ttr = (MachineVisionLib.CTemplMatchResults*)_mvResults;
                 if (ttr != null)
                 {
-                    var r = ttr->GetMatchingScore();
-                    return r;
+                    return ttr->GetMatchingScore();
                 }
                 throw new NullReferenceException("The tool has no results.");
             }
@@ -926,8 +925,7 @@ namespace BrataLix.MV
                 var ttr = (MachineVisionLib.CTemplMatchResults*)_mvResults;
                 if (ttr != null)
                 {
-                    var az = ttr->isTaught();
-                    return az;
+                    return ttr->isTaught();
                 }
                 throw new NullReferenceException("The tool has no results.");
             }
