@@ -24,8 +24,8 @@ namespace SYRONIX.Utils
         private static string[] SYRONIXFile = ComponentLocation.Split('/');
         /// <summary>
         /// Splitting on both '/' and '\' strips the file name whichever separator Location uses.
-        /// SYRONIXDir, TPSiXMLDir and TPSXMLDir build their path from this in a local, apart from
-        /// the shared GERTYpath that SYRONIXLicDir uses.
+        /// SYRONIXDir builds its path from this in a local, apart from the shared GERTYpath that
+        /// SYRONIXLicDir uses; TPSiXMLDir and TPSXMLDir add their folder to SYRONIXDir.
         /// </summary>
         private static string[] SYRONIXPathParts = ComponentLocation.Split('/', '\\');
         //Requiered Directories
@@ -44,11 +44,11 @@ namespace SYRONIX.Utils
         [MethodImpl(MethodImplOptions.NoInlining)]
 
         public static string TPSiXMLDir()
-        { string path = null; for (int i = 0; i < SYRONIXPathParts.Length - 1; i++) { if (i == 0) path = SYRONIXPathParts[i]; else path = path + "/" + SYRONIXPathParts[i]; } return path + "/XMLSys"; }
+        { return SYRONIXDir() + "/XMLSys"; }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
 
         public static string TPSXMLDir()
-        { string path = null; for (int i = 0; i < SYRONIXPathParts.Length - 1; i++) { if (i == 0) path = SYRONIXPathParts[i]; else path = path + "/" + SYRONIXPathParts[i]; } return path + "/resources"; }
+        { return SYRONIXDir() + "/resources"; }
     }
 }
