@@ -409,17 +409,14 @@ namespace BrataLix
 		}
 
 		/// <summary>
-		/// Sleeps for the whole timeout rather than polling, so the call always blocks that long
-		/// when streaming, even if it stops early.
+		/// Waits until streaming stops or the timeout passes.
 		/// </summary>
 		public virtual bool WaitForStopComplete(int millisecondsTimeout)
 		{
 			if (!_isStreaming) return true;
 
-			System.Threading.Thread.Sleep(millisecondsTimeout);
-
-			// True only if streaming has stopped once the full wait is over.
-			return (_isStreaming ? false : true);
+			// True once streaming has stopped within the wait.
+			return System.Threading.SpinWait.SpinUntil(() => !_isStreaming, millisecondsTimeout);
 		}
 
 		#endregion
