@@ -213,7 +213,10 @@ public class CameraTests
             player.Repeat = true;
             player.Start();
             Assert.True(Rig.Until(() => { lock (frames) return frames.Count >= 9; }));
-            player.Stop();
+            player.BeginStop();
+            var waited = System.Diagnostics.Stopwatch.StartNew();
+            Assert.True(player.WaitForStopComplete(5000));
+            Assert.True(waited.ElapsedMilliseconds < 2000);
             Assert.Equal(new uint[] { 0, 1, 2, 0, 1, 2 }, frames.Skip(3).Take(6));
         }
         Assert.Throws<ArgumentException>(() => new VirtualCamera(Path.Combine(Rig.Folder, "missing")));
