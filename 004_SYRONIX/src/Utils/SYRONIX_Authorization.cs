@@ -136,7 +136,7 @@ namespace SYRONIX.Utils
 
             DateTime licenseRegisteDate = DateTime.Parse(syronixLicData_Json.LicenseBeginningUTC, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AdjustToUniversal);
 
-            DateTime todayUTC = System.DateTime.Now;
+            DateTime todayUTC = System.DateTime.UtcNow;
 
             DateTime expirationDate;
 

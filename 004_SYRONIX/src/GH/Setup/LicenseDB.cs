@@ -121,10 +121,9 @@ namespace SYRONIX.GH.Setup
           infoBase.Insert(new GH_String(lic.HolderEmail),
             new GH_Path(ubnd), 2);
 
-          // AdjustToUniversal returns the stored beginning as UTC, while now below is local time.
-          // The remaining time is therefore offset by the machine's UTC offset.
+          // AdjustToUniversal returns the stored beginning as UTC, and now below is UTC too.
           DateTime licBegUTC = DateTime.Parse(lic.LicenseBeginningUTC, CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal); //Note that Utc is being specified!
-          DateTime now = DateTime.Now;
+          DateTime now = DateTime.UtcNow;
           DateTime licExpUTC;
 
 
