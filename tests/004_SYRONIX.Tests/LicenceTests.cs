@@ -85,6 +85,9 @@ namespace SYRONIX.Tests
         {
             string folder = Path.Combine(Path.GetTempPath(), "licence-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
+            string zone = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "Asia/Taipei"); // the time left is counted in UTC, as the beginning is stored
+            TimeZoneInfo.ClearCachedData();
             try
             {
                 var record = Record(100, 365, (int)SYRONIXLicense.LicenseType.Trial, 0, "0A1B2C3D4E5F");
@@ -95,10 +98,15 @@ namespace SYRONIX.Tests
                 var shown = new SYRONIXLicense().licenseInfoJustShow(JsonSerializer.Deserialize<SYRONIXLicenseData_Json>(SYRONIXLicense.SYRONIXDecrypt(text)));
 
                 Assert.Equal("Holder's name: 김하늘", shown[0]);
-                Assert.StartsWith("Register date: " + record.LicenseBeginningUTC + ", License left days: -10.", shown[4]);
+                Assert.StartsWith("Register date: " + record.LicenseBeginningUTC + ", License left days: -10.00:00:0", shown[4]);
                 Assert.Equal(new[] { "License type = 'MACAddress', ID = 0A1B2C3D4E5F", "License holder: User", "License type: Trial", "Available packages: Plastic, WAAM, " }, shown.Skip(5));
             }
-            finally { Directory.Delete(folder, true); }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", zone);
+                TimeZoneInfo.ClearCachedData();
+                Directory.Delete(folder, true);
+            }
         }
 
         [Fact]
