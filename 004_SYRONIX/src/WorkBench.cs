@@ -110,9 +110,9 @@ namespace SYRONIX
 
         public void SetObjs_on_Workbench(List<GH_Mesh> _objsMeshes, GH_Colour _objsColour, GH_Number _objsTransparency)
         {
-            // The list is kept by reference, not copied, and the clipping box is not recomputed
-            // here.
+            // The list is kept by reference, not copied; the clipping box takes the objects in.
             ObjsMeshes = _objsMeshes;
+            GetBoundingBox();
             // Same 0.9 transparency cap as the workbench material.
             ObjsMat = new DisplayMaterial(_objsColour.Value, Math.Min(0.9, _objsTransparency.Value));
         }
