@@ -26,6 +26,18 @@ namespace SYRONIX.Tests
         private static GH_Plane Goal(double x, double y) => new GH_Plane(new Plane(new Point3d(x, y, 100), Vector3d.XAxis, Vector3d.YAxis));
 
         [Fact]
+        public void AWorkbenchClipsAroundAPartTallerThanItself()
+        {
+            var bench = new CreateWorkbench();
+            Set(bench, 0, Mesh.CreateFromBox(new Box(new BoundingBox(0, 0, 0, 1000, 800, 50)), 1, 1, 1));
+            Set(bench, 1, Plane.WorldXY);
+            Set(bench, 2, Plane.WorldXY);
+            Set(bench, 3, Mesh.CreateFromBox(new Box(new BoundingBox(400, 300, 50, 600, 500, 2000)), 1, 1, 1));
+            Solve(bench);
+            Assert.Equal(2000, bench.ClippingBox.Max.Z);
+        }
+
+        [Fact]
         public void PositionerTurnsEachGoalTowardsTheRobot()
         {
             var positioner = new ABB_IRBPA_Positioner();
