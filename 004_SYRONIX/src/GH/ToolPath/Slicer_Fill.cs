@@ -517,9 +517,9 @@ namespace SYRONIX.GH.ToolPath
                         if (lastPt.X < currentPt.X)
                         {
                             // Integer division truncates toward zero, so an edge that straddles x
-                            // = 0 needs neither end adjusted. Example with interval 2 from -3 to
-                            // 5: start = -1, end = 2, which covers x = -2, 0, 2 and 4.
-                            if (lastPt.X < 0 && currentPt.X > 0)
+                            // = 0, or ends on it, needs neither end adjusted. Example with interval
+                            // 2 from -3 to 5: start = -1, end = 2, which covers x = -2, 0, 2 and 4.
+                            if (lastPt.X < 0 && currentPt.X >= 0)
                             {
                                 start = DivideNum(lastPt.X, interval);
                                 end = DivideNum(currentPt.X, interval);
@@ -543,7 +543,7 @@ namespace SYRONIX.GH.ToolPath
                         {
                             d = -1;
 
-                            if (currentPt.X < 0 && lastPt.X > 0)
+                            if (currentPt.X < 0 && lastPt.X >= 0)
                             {
                                 start = DivideNum(lastPt.X, interval);
                                 end = DivideNum(currentPt.X, interval);
