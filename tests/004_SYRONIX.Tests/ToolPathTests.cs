@@ -244,6 +244,23 @@ namespace SYRONIX.Tests
         }
 
         [Fact]
+        public void FillCrossesEdgesThatEndOnTheFrameOriginOnEveryScanline()
+        {
+            // A regular octagon of radius 20 about the origin, its top and bottom vertices on x = 0.
+            double r = 20 * Math.Sqrt(0.5);
+            var octagon = new Point3dList { new Point3d(20, 0, 0), new Point3d(r, r, 0), new Point3d(0, 20, 0), new Point3d(-r, r, 0), new Point3d(-20, 0, 0),
+                new Point3d(-r, -r, 0), new Point3d(0, -20, 0), new Point3d(r, -r, 0), new Point3d(20, 0, 0) };
+            var args = new object[] { Plane.WorldXY, new List<Point3dList> { octagon }, 3.0, new List<PolylineCurve>() };
+            typeof(Slicer_Fill).GetMethod("PlPtsToPlines", BindingFlags.Instance | BindingFlags.NonPublic, null,
+                new[] { typeof(Plane), typeof(List<Point3dList>), typeof(double), typeof(List<PolylineCurve>).MakeByRefType() }, null)
+                .Invoke(System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Slicer_Fill)), args);
+
+            // Fill lines run along Y; the zig-zag connectors between them do not.
+            var fills = ((List<PolylineCurve>)args[3]).Where(c => c.PointAtStart.X == c.PointAtEnd.X).Select(c => c.PointAtStart.X).OrderBy(x => x);
+            Assert.Equal(Enumerable.Range(-6, 13).Select(z => z * 3.0), fills);
+        }
+
+        [Fact]
         public void WipeRunsOnOverTheSeamAndStaysOutsideTheDepositedSpan()
         {
             var ring = new Polyline { new Point3d(0, 0, 0), new Point3d(10, 0, 0), new Point3d(10, 10, 0), new Point3d(0, 10, 0), new Point3d(0, 0, 0) };
