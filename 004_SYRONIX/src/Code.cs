@@ -420,7 +420,7 @@ namespace SYRONIX
         }
 
         /// <summary>
-        /// Writes the main module, an optional init module and one file per numbered module.
+        /// Writes the main module, the init module and one file per numbered module.
         /// Returns the name of the dated folder.
         /// </summary>
         public string ExportCode_ForLoadAndUnload(GH_Integer NumofModules, GH_Integer codeSolverOnline, List<GH_String> fileName)
@@ -453,9 +453,7 @@ namespace SYRONIX
 
             string strPath2 = dir + "/" + FileName + "_init" + ".mod";
 
-            // When codeSolverOnline is 0, the init module is not written at all. Only the main
-            // module and the numbered modules are produced.
-            if ( codeSolverOnline.Value != 0 )
+            // The init module is written in every mode; offline its Load/Unload list is empty.
             {
                 using (StreamWriter sw = new StreamWriter(strPath2, false))
                 {

@@ -347,7 +347,7 @@ namespace SYRONIX.GH.Core
                             myABBcontroller.trasnferRAPIDFiles(myABBcontroller, rapids_dir, remoteout_dir, targetsys_name, mainmodule_out);
                             myABBcontroller.uploadRAPIDCode(myABBcontroller, filename, rapids_dir, remoteout_dir, targetsys_name, mainmodule_out, "_init");
                         }
-                        else
+                        else if (online_mode.Value != 0)
                         {
                             AddRuntimeMessage(GH_RuntimeMessageLevel.Remark, "Unknow compiling option");
                         }
