@@ -305,6 +305,8 @@ namespace SYRONIX.GH.Core
                         code.Writing_Decleration_CodeForLoadAndUnload(par, pure_count, remiainder_count);
                         code.Writing_Instruction_CodeForLoadAndUnload(par, pure_count, remiainder_count);
                         code.Writing_SubProcedure_Code();
+                        // The first export is the offline one: its init module has no Load/Unload lines.
+                        code.Instructions_LoadUnload_code_List.Clear();
                         string dated = code.ExportCode_ForLoadAndUnload(par, online_mode, display_name);
                         /********************* online transfer only *********************/
                         if (online_mode.Value == 1)
