@@ -305,6 +305,8 @@ namespace SYRONIX.GH.Core
                         code.Writing_Decleration_CodeForLoadAndUnload(par, pure_count, remiainder_count);
                         code.Writing_Instruction_CodeForLoadAndUnload(par, pure_count, remiainder_count);
                         code.Writing_SubProcedure_Code();
+                        // The first export is the offline one: its init module has no Load/Unload lines.
+                        code.Instructions_LoadUnload_code_List.Clear();
                         string dated = code.ExportCode_ForLoadAndUnload(par, online_mode, display_name);
                         /********************* online transfer only *********************/
                         if (online_mode.Value == 1)
@@ -347,7 +349,7 @@ namespace SYRONIX.GH.Core
                             myABBcontroller.trasnferRAPIDFiles(myABBcontroller, rapids_dir, remoteout_dir, targetsys_name, mainmodule_out);
                             myABBcontroller.uploadRAPIDCode(myABBcontroller, filename, rapids_dir, remoteout_dir, targetsys_name, mainmodule_out, "_init");
                         }
-                        else
+                        else if (online_mode.Value != 0)
                         {
                             AddRuntimeMessage(GH_RuntimeMessageLevel.Remark, "Unknow compiling option");
                         }
