@@ -194,7 +194,7 @@ namespace SYRONIX.GH.ToolPath
 
             // The plane from the other side is rotated back by the same half angle and then given
             // plane_ref0's origin. The Euler difference below then compares orientation only.
-            Plane temp = new Plane(fromPl_toPl_shift.Value == true ? zAx_plane.Value : zAx_plane_t.Value);
+            Plane temp = new Plane(zAx_plane_t.Value);
             double angle = -1 * angle_bisector.Value;
             temp.Rotate(angle, plane_ref.Value.ZAxis, plane_ref.Value.Origin);
             temp.Origin = plane_ref0.Value.Origin;
@@ -208,7 +208,7 @@ namespace SYRONIX.GH.ToolPath
             plane_ref0.Transform(Transform.Rotation(0.5 * refEuler[2].Value, refpl.Value.XAxis, plane_ref0.Value.Origin));
 
 
-            averagePl(fromPl_toPl_shift.Value == true ? zAx_plane : zAx_plane_t, fromPl_toPl_shift.Value == true ? zAx_plane_t : zAx_plane, plane_ref0, iN, ref plList);
+            averagePl(zAx_plane, zAx_plane_t, plane_ref0, iN, ref plList);
 
             // Index 2 is just after liftedPlane_fromT and zAx_plane, so the arc planes sit between
             // the two pivot planes and before the toT pivot. This relies on the path having no
@@ -226,7 +226,7 @@ namespace SYRONIX.GH.ToolPath
             Transform rotation = Transform.Rotation(standardPl.Value.XAxis, standardPl.Value.YAxis, standardPl.Value.ZAxis, targetPl.Value.XAxis, targetPl.Value.YAxis, targetPl.Value.ZAxis);
 
             DA_X = new GH_Number(Math.Atan2(rotation.M21, rotation.M22));
-            DA_Y = new GH_Number(Math.Atan2(rotation.M20, Math.Sqrt(rotation.M21 * rotation.M21 + rotation.M22 * rotation.M22)));
+            DA_Y = new GH_Number(Math.Atan2(-rotation.M20, Math.Sqrt(rotation.M21 * rotation.M21 + rotation.M22 * rotation.M22)));
             DA_Z = new GH_Number(Math.Atan2(rotation.M10, rotation.M00));
 
             // The angles are stored in Z, Y, X order, and every caller applies them in that order.
