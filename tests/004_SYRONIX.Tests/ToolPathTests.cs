@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Serialization;
 using Grasshopper;
 using Grasshopper.Kernel.Data;
 using Grasshopper.Kernel.Types;
@@ -189,6 +190,33 @@ namespace SYRONIX.Tests
             {
                 var error = Assert.Throws<TargetInvocationException>(() => Activator.CreateInstance(type));
                 Assert.Equal("License was not detected", error.InnerException.Message);
+            }
+        }
+
+        [Fact]
+        public void BlockLayingArcsRunFromPivotToPivotAndTurnSteadilyOnBothLegs()
+        {
+            // The arc helper reads no licence field, so the component is made without its constructor.
+            var laying = (BlockLaying)FormatterServices.GetUninitializedObject(typeof(BlockLaying));
+            var pick = new GH_Plane(new Plane(new Point3d(500, -500, 0), Vector3d.XAxis, Vector3d.YAxis));
+            var place = new GH_Plane(new Plane(new Point3d(500, 500, 0), Vector3d.XAxis, Vector3d.YAxis));
+            place.Transform(Transform.Rotation(Math.PI / 6, new Vector3d(1, 1, 0), place.Value.Origin));
+            double Turn(Plane a, Plane b) => Math.Acos(Math.Min(1, (a.XAxis * b.XAxis + a.YAxis * b.YAxis + a.ZAxis * b.ZAxis - 1) / 2));
+
+            foreach (bool toPick in new[] { false, true })
+            {
+                var planes = new GH_Structure<GH_Plane>();
+                laying.flybyplanes_from_fT_and_tT(toPick ? place : pick, toPick ? pick : place, new GH_Number(toPick ? 100 : 500), new GH_Number(toPick ? 500 : 100),
+                    new GH_Number(5), new GH_Number(500), new GH_Plane(Plane.WorldXY), new GH_Integer(10), new GH_Path(0), ref planes, new GH_Boolean(toPick));
+                // From the first pivot through the arc to the second pivot, before the lifted and the target plane.
+                List<Plane> arc = planes.get_DataList(new GH_Path(0)).Select(p => p.Value).ToList();
+                arc = arc.GetRange(1, arc.Count - 3);
+                Plane first = arc[0], last = arc[arc.Count - 1];
+                for (int k = 1; k < arc.Count; k++)
+                {
+                    Assert.True(first.Origin.DistanceTo(arc[k].Origin) > first.Origin.DistanceTo(arc[k - 1].Origin));
+                    Assert.True(Turn(first, arc[k]) > Turn(first, arc[k - 1]) && Turn(arc[k], last) < Turn(arc[k - 1], last));
+                }
             }
         }
 
