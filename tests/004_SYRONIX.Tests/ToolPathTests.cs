@@ -281,7 +281,7 @@ namespace SYRONIX.Tests
             var args = new object[] { Plane.WorldXY, new List<Point3dList> { octagon }, 3.0, new List<PolylineCurve>() };
             typeof(Slicer_Fill).GetMethod("PlPtsToPlines", BindingFlags.Instance | BindingFlags.NonPublic, null,
                 new[] { typeof(Plane), typeof(List<Point3dList>), typeof(double), typeof(List<PolylineCurve>).MakeByRefType() }, null)
-                .Invoke(System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Slicer_Fill)), args);
+                .Invoke(FormatterServices.GetUninitializedObject(typeof(Slicer_Fill)), args);
 
             // Fill lines run along Y; the zig-zag connectors between them do not.
             var fills = ((List<PolylineCurve>)args[3]).Where(c => c.PointAtStart.X == c.PointAtEnd.X).Select(c => c.PointAtStart.X).OrderBy(x => x);
