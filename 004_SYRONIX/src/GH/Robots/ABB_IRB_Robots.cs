@@ -159,8 +159,9 @@ namespace SYRONIX.GH.Robots
             if (Hidden) return;
             if (Locked) return;
             // The robot meshes are drawn only while the component is selected, so previews of
-            // unselected setups stay out of the viewport.
-            if (Attributes.Selected)
+            // unselected setups stay out of the viewport; before a solve builds a robot there are
+            // none.
+            if (Attributes.Selected && robot.RobotMeshList != null)
             {
                 robot.DrawRobotSetupMeshes(args);
             }
