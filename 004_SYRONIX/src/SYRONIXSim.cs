@@ -214,6 +214,11 @@ namespace SYRONIX
             // six joint planes, because the steps below index them directly.
             if (robAx.Length != 0)
             {
+                // Each call poses from the rest planes again, so what an earlier call placed is
+                // emptied first.
+                RobJPlsTrList.Clear(); BATLogoMeshTrList.Clear(); RobMeshesTrList.Clear(); ToolMeshesTrList.Clear();
+                PositionerJPlsTrList.Clear(); PositionerMeshTrList.Clear(); WorkBenchMeshTrList.Clear();
+
                 // Adjust Robot Joint FramePlane
                 for (int i = 0; i < RobJPlsList.Count; i++)
                 {
