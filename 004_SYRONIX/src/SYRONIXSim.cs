@@ -369,13 +369,13 @@ namespace SYRONIX
                 }
 
                 // Position of WorkBenchMeshes
-                if (WorkBenchMeshList != null)
+                if (WorkBenchMeshList != null && extAx.Length != 0)
                 {
                     for (int i = 0; i < WorkBenchMeshList.Count; i++)
                     {
                         GH_Mesh _WorkbenchMesh = WorkBenchMeshList[i].DuplicateMesh();
-                        // Workbench meshes follow the last positioner plane. This block runs even
-                        // when extAx is empty.
+                        // Workbench meshes follow the last positioner plane, so like the
+                        // positioner they are placed only when extAx holds its angles.
                         _WorkbenchMesh.Transform(Transform.PlaneToPlane(PositionerJPlsList.Last().Value, PositionerJPlsTrList.Last().Value));
                         WorkBenchMeshTrList.Insert(i, _WorkbenchMesh);
                         _clippingBox.Union(_WorkbenchMesh.Value.GetBoundingBox(true));
