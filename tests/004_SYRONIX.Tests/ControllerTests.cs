@@ -71,6 +71,31 @@ namespace SYRONIX.Tests
             Assert.Equal(10, Rhino.RhinoMath.ToDegrees(Rhino.Geometry.Vector3d.VectorAngle(Rhino.Geometry.Vector3d.XAxis, sim.RobJPlsTrList[0].Value.XAxis)), 6);
         }
 
+        [Fact]
+        public void EachRealtimeReadingPosesTheSetupAfresh()
+        {
+            ABBRobot robot = RobotProgramTests.Robot(Plane.WorldXY);
+            var positioner = new ABB_IRBP_Positioner("STN1", new GH_Plane(Plane.WorldXY), SYRONIX.Enum.ABBPositioners_ModelNo.IRBPA500_D1000_H700, Vector3d.YAxis, Vector3d.ZAxis, false);
+            var bench = new List<GH_Mesh> { new GH_Mesh(Mesh.CreateFromBox(new Box(new BoundingBox(0, 0, 0, 100, 100, 10)), 1, 1, 1)) };
+            positioner.Workbench = new WorkBench(bench, new GH_Plane(Plane.WorldXY), new GH_Plane(Plane.WorldXY), new GH_Colour(System.Drawing.Color.Gray), new GH_Number(0));
+            robot.SetPoisionerSetUp(positioner);
+            GH_Number[] Angles(double a) => Enumerable.Repeat(new GH_Number(a), 6).ToArray();
+
+            var once = new SYRONIXSim(robot);
+            once.realtimeSimulate(Angles(30), Angles(30));
+            var twice = new SYRONIXSim(robot);
+            twice.realtimeSimulate(Angles(0), Angles(0));
+            twice.realtimeSimulate(Angles(30), Angles(30));
+            Assert.Equal(7, twice.RobMeshesTrList.Count);
+            Assert.Single(twice.WorkBenchMeshTrList);
+            Assert.Equal(once.RobJPlsTrList.Last().Value.Origin, twice.RobJPlsTrList.Last().Value.Origin);
+
+            // Without an external axis reading the positioner, and the workbench on it, are not posed.
+            var noExtAx = new SYRONIXSim(robot);
+            noExtAx.realtimeSimulate(Angles(30), new GH_Number[0]);
+            Assert.Empty(noExtAx.WorkBenchMeshTrList);
+        }
+
         /// <summary>
         /// CodeSolver in an online mode (1 transfer, 2 transfer and load) writing eight moves as a
         /// single module (0) or split into four (1); the folder the transfer wrote on the controller.
