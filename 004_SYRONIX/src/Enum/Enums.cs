@@ -109,7 +109,7 @@ namespace SYRONIX.Enum
     }
 
     /// <summary>
-    /// The integers are exposed through InstructionID. TriggMove and WaitTime share the value 8.
+    /// The integers are exposed through InstructionID, one for each kind of instruction.
     /// </summary>
     public enum InstructionID
     {
@@ -122,10 +122,7 @@ namespace SYRONIX.Enum
         TriggIO = 6,
         TriggIOsMove = 7,
         TriggMove = 8,
-        /// <summary>
-        /// Because this shares 8 with TriggMove, a cast from 8 cannot tell these two members apart.
-        /// </summary>
-        WaitTime = 8,
+        WaitTime = 10,
         De_ActUnit = 9,
     }
 
