@@ -172,7 +172,7 @@ namespace SYRONIX.ABB_DataTypes
         private int cfx;
         /// <summary>
         /// Holds the same four values as the separate fields. Setting ConfValues later changes only
-        /// this array, while Write_ABBType_Declaration reads the separate fields.
+        /// this array, which is what Write_ABBType_Declaration reads.
         /// </summary>
         private int[] Conf;
 
@@ -233,8 +233,8 @@ namespace SYRONIX.ABB_DataTypes
 
         public override string Write_ABBType_Declaration()
         {
-            string rapidCode = "[" + cf1 + ", " + cf4 + ", " +
-            cf6 + ", " + cfx + "]";
+            string rapidCode = "[" + Conf[0] + ", " + Conf[1] + ", " +
+            Conf[2] + ", " + Conf[3] + "]";
             return rapidCode;
 
         }
