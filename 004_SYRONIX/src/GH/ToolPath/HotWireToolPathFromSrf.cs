@@ -324,8 +324,8 @@ namespace SYRONIX.GH.ToolPath
             {
                 // Spreads iDivVal samples evenly over 0..1 with both ends included; for example,
                 // iDivVal 5 gives 0, 0.25, 0.5, 0.75, 1, or 1, 0.75, 0.5, 0.25, 0 when the cut
-                // direction is reversed.
-                double t = iCutDirFlip ? 1 - k / (double)(iDivVal - 1) : k / (double)(iDivVal - 1);
+                // direction is reversed; iDivVal 1 gives only the first of these.
+                double t = iCutDirFlip ? 1 - k / (double)Math.Max(iDivVal - 1, 1) : k / (double)Math.Max(iDivVal - 1, 1);
 
                 if (shiftVal > 0 & srfIsClosed)
                 {
@@ -380,7 +380,7 @@ namespace SYRONIX.GH.ToolPath
             #endregion
             for (int k = 0; k < iDivVal; k++)
             {
-                double t = iCutDirFlip ? 1 - k / (double)(iDivVal - 1) : k / (double)(iDivVal - 1);
+                double t = iCutDirFlip ? 1 - k / (double)Math.Max(iDivVal - 1, 1) : k / (double)Math.Max(iDivVal - 1, 1);
 
                 if (shiftVal > 0 & srfIsClosed)
                 {
@@ -423,13 +423,13 @@ namespace SYRONIX.GH.ToolPath
             bool srfIsClosed = ghCutDirPreviewCrvs.Skip(ghCutDirPreviewCrvs.Count - 2).All(c => c.Value.IsClosed);
 
             // Divides the wrist curve into iDivVal points, ends included (a closed curve, whose
-            // end is its start, into iDivVal segments), so sample k on the wrist curve pairs with
-            // isocurve k.
-            double[] divPoints = iWristCrv.DivideByCount(iWristCrv.IsClosed ? iDivVal : iDivVal - 1, true);
+            // end is its start, into iDivVal segments; one point takes the start), so sample k on
+            // the wrist curve pairs with isocurve k.
+            double[] divPoints = iWristCrv.DivideByCount(iWristCrv.IsClosed ? iDivVal : Math.Max(iDivVal - 1, 1), true);
 
             for (int k = 0; k < iDivVal; k++)
             {
-                double t = iCutDirFlip ? 1 - k / (double)(iDivVal - 1) : k / (double)(iDivVal - 1);
+                double t = iCutDirFlip ? 1 - k / (double)Math.Max(iDivVal - 1, 1) : k / (double)Math.Max(iDivVal - 1, 1);
 
                 if (shiftVal > 0 & srfIsClosed)
                 {
