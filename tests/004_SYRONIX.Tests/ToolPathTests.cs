@@ -289,6 +289,19 @@ namespace SYRONIX.Tests
         }
 
         [Fact]
+        public void HotWireWithOneDivisionCutsAtTheSurfacesStartEdge()
+        {
+            // The plane helpers read no licence field, so the component is made without its constructor.
+            var hotWire = (HotWireToolPathFromSrf)FormatterServices.GetUninitializedObject(typeof(HotWireToolPathFromSrf));
+            foreach (string list in new[] { "ghToolpathCrvs", "ghCutDirPreviewCrvs" })
+                typeof(HotWireToolPathFromSrf).GetField(list, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(hotWire, new List<GH_Curve>());
+            Surface surface = Brep.CreateFromCornerPoints(new Point3d(0, 0, 0), new Point3d(40, 0, 0), new Point3d(40, 30, 0), new Point3d(0, 30, 0), 0.001).Faces[0];
+            var planes = new List<Plane>();
+            hotWire.Get_HotwireTargetPls_from_Surf(surface, false, false, false, 0, 1, new List<double> { 0.5 }, ref planes);
+            Assert.Equal(new Point3d(20, 0, 0), Assert.Single(planes).Origin);
+        }
+
+        [Fact]
         public void WipeRunsOnOverTheSeamAndStaysOutsideTheDepositedSpan()
         {
             var ring = new Polyline { new Point3d(0, 0, 0), new Point3d(10, 0, 0), new Point3d(10, 10, 0), new Point3d(0, 10, 0), new Point3d(0, 0, 0) };
